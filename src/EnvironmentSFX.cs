@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+/// <summary>
+/// Looping ambience that starts at a random offset so copies of the same clip do not play in phase.
+/// </summary>
+[RequireComponent(typeof(AudioSource))]
+public class EnvironmentSFX : MonoBehaviour
+{
+    AudioSource source;
+    public bool staggerPlaytime;
+
+    void OnEnable()
+    {
+        GameManager.onPauseGame += Pause;
+        GameManager.onUnpauseGame += Resume;
+    }
+
+    void OnDisable()
+    {
+        GameManager.onPauseGame -= Pause;
+        GameManager.onUnpauseGame -= Resume;
+    }
+
+    void Awake()
+    {
+        source = GetComponent<AudioSource>();
+    }
+
+    void Start()
+    {
+        Play();
+    }
+
+    public void Play()
+    {
+        source.Play();
+        // Set after Play so the seek applies to the clip now playing; needs a clip assigned.
+        source.time = UnityEngine.Random.Range(0.0f, source.clip.length);
+    }
+
+    public void Pause()
+    {
+        if (source != null)
+            source.Pause();
+    }
+
+    public void Resume()
+    {
+        source.UnPause();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the GapTrigger behaviour unchanged.
+/// </summary>
+public class FootplantGapTrigger : GapTrigger
+{
+    public FootplantGapTrigger() { }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class IntroAnimController : MonoBehaviour
+{
+    [SerializeField] BiosScreen biosScreen;
+
+    public void PlayBiosAudio()
+    {
+        // Called from animation events, so these names must stay as they are.
+        biosScreen.PlayBiosSound();
+    }
+
+    public void PushIntroScreen()
+    {
+        Singleton<ScreenManager>.Instance.Push<IntroScreen>();
+    }
+}

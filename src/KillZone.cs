@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class KillZone : MonoBehaviour
+{
+    public SpawnPoint spawn;
+
+    [SerializeField] private string[] killMessages;
+
+    public static event System.Action<string> onKillPlayer;
+
+    void OnTriggerEnter(Collider other)
+    {
+        MovementController movController = other.GetComponent<MovementController>();
+
+        if (movController != null)
+        {
+            // Needs the MovementController on the collider's own object, unlike GrindTrigger,
+            // which searches the parents.
+            movController.Respawn(spawn, false);
+            Singleton<GameManager>.Instance.sfx.PlayKillMessage();
+            Singleton<GameManager>.Instance.DoVibration(0, 0.5f, 0.3f);
+            
+            // An empty array reaches Random.Range(0, 0), which returns 0 and makes the index fail.
+            if (killMessages != null)
+                onKillPlayer?.Invoke(killMessages[Random.Range(0, killMessages.Length)]);
+        }
+    }
+}

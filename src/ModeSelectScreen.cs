@@ -1,0 +1,144 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Front-end screen for picking career, free play or the tutorial, steered by the horizontal UI
+/// axis and confirmed or cancelled with the UI buttons.
+/// </summary>
+public class ModeSelectScreen : FrontendMenuScreen
+{
+    [SerializeField] PolaroidSelector polaroidSelector;
+    [SerializeField] CareerProgress progressLabel;
+    [SerializeField] RandomSFX sfx;
+
+    /// <summary>
+    /// Latch so one push of the stick moves the selection once; it clears only when the axis
+    /// returns inside the 0.1 dead zone.
+    /// </summary>
+    private bool axisInUse = false;
+
+    //-------------------------------------------------------
+    protected override void Update() 
+    {
+        base.Update();
+        float hori = Singleton<GameManager>.Instance.player.GetAxis("UIHorizontal");
+        float vert = Singleton<GameManager>.Instance.player.GetAxis("UIVertical");
+        // Values within 0.1 of centre count as released, so stick drift neither moves the
+        // selection nor keeps the latch set.
+        if (Mathf.Abs(hori) > 0.1f)
+        {
+            if (!axisInUse)
+            {
+                axisInUse = true;
+                if (hori > 0.0f)
+                {
+                    polaroidSelector.NextSelection();
+                    sfx.PlaySFX();
+                }
+                else if ( hori < 0.0f )
+                {
+                    polaroidSelector.PreviousSelection();
+                    sfx.PlaySFX();
+                }
+            }
+        }
+        else
+        {
+            axisInUse = false;
+        }
+        // Cancel is checked before confirm, so if both arrive in the same frame the pop happens
+        // first and the confirm still reaches the selector.
+        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        {
+            Singleton<ScreenManager>.Instance.Pop();
+        }
+        if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
+        {
+            polaroidSelector.ConfirmSelection();
+        }
+    }
+
+    //-------------------------------------------------------
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+    }
+
+    //-------------------------------------------------------
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+    }
+
+    //-------------------------------------------------------
+    public override void OnPush()
+    {
+        base.OnPush();
+        progressLabel.UpdateProgressLabel();
+        // A player who has not finished the tutorial starts on entry 0; everyone else starts on
+        // entry 1.
+        if (!Singleton<GameManager>.Instance.saver.CurrentGameData.tutorialComplete)
+        {
+            polaroidSelector.InitializeSelection(0);
+        }
+        else
+        {
+            polaroidSelector.InitializeSelection(1);
+        }
+    }
+
+    //-------------------------------------------------------
+    public override void OnReturn(UIScreen fromScreen)
+    {
+        base.OnReturn(fromScreen);
+        progressLabel.UpdateProgressLabel();
+        // Coming back from a pushed screen passes -1 rather than a fixed entry, unlike the first
+        // push.
+        polaroidSelector.InitializeSelection(-1);
+    }
+
+    //-------------------------------------------------------
+    public void OnCareerButton()
+    {
+        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
+        Singleton<GameManager>.Instance.SetGameMode(GameManager.GameMode.Career);
+        // The game mode is set before the rider screen is pushed, so that screen sees the chosen
+        // mode when it initialises.
+        RiderSelectScreen sel = Singleton<ScreenManager>.Instance.Push<RiderSelectScreen>();
+        sel.InitCharacterSelection();
+    }
+
+    //-------------------------------------------------------
+    public void OnFreeButton()
+    {
+        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
+        Singleton<GameManager>.Instance.SetGameMode(GameManager.GameMode.Free);
+        RiderSelectScreen sel = Singleton<ScreenManager>.Instance.Push<RiderSelectScreen>();
+        sel.InitCharacterSelection();
+    }
+
+    //-------------------------------------------------------
+    public void OnTutorialButton()
+    {
+        Singleton<GameManager>.Instance.StartTutorial();
+    }
+
+    //-------------------------------------------------------
+    public void OnQuitButton()
+    {
+
+    }
+
+    //-------------------------------------------------------
+    public void OnConfirmExit()
+    {
+        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
+        Application.Quit();
+    }
+
+    //-------------------------------------------------------
+    private void OnCancelExit()
+    {
+
+    }
+}

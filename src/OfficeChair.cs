@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Bumpable behaviour with no additions of its own.
+/// </summary>
+public class OfficeChair : Bumpable
+{
+}

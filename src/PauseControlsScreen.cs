@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Controls page of the pause options; its only action leads to the remapping screen.
+/// </summary>
+public class PauseControlsScreen : PhoneUIScreen
+{
+    //-------------------------------------------------------
+    protected override void Update() 
+    {
+        base.Update();
+        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        {
+            OnReturnButton();
+        }
+    }
+
+    //-------------------------------------------------------
+    public void OnRemapButton()
+    {
+        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
+        Singleton<ScreenManager>.Instance.Push<ControlMappingScreen>();
+    }
+
+    //-------------------------------------------------------
+    public void OnReturnButton()
+    {
+        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
+        // Pop with no type argument removes whatever screen is on top.
+        Singleton<ScreenManager>.Instance.Pop();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScoreController : MonoBehaviour
+{
+    public int score = 0;
+}

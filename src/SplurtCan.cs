@@ -1,0 +1,39 @@
+using UnityEngine;
+using TMPro;
+
+public class SplurtCan : MonoBehaviour
+{
+    private float spawnForce;
+    private Rigidbody rb;
+
+    private void OnEnable()
+    {
+        GameManager.onRestartGame += DestroyOnRestart;
+    }
+
+    private void OnDisable()
+    {
+        GameManager.onRestartGame -= DestroyOnRestart;
+    }
+
+    /// <summary>
+    /// Subscribed to the restart event so spawned cans do not survive into a fresh run.
+    /// </summary>
+    private void DestroyOnRestart()
+    {
+        Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// spawnForce is never assigned here, so the pushed force stays zero unless set elsewhere.
+    /// </summary>
+    public void Initialize(Vector3 forceDirection)
+    {
+        rb = GetComponent<Rigidbody>();
+
+        if(rb != null)
+        {
+            rb.AddForce(forceDirection * spawnForce);
+        }
+    }
+}

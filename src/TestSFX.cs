@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Has no members and does nothing when added to an object.
+/// </summary>
+public class TestSFX : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses Bumpable's behaviour as is.
+/// </summary>
+public class TrashBag : Bumpable
+{   
+}

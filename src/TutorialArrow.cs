@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// Collected when a Trigger fires with an ID exactly equal to arrowID.
+/// </summary>
+public class TutorialArrow : MonoBehaviour {
+    [SerializeField]
+    string arrowID;
+    Animator anim;
+    [SerializeField]
+    SingleSFX sfx;
+    bool collected;
+    private void OnEnable() {
+        anim = GetComponentInChildren<Animator>();
+        Trigger.onTriggerFired += Triggered;
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDisable() {
+        Trigger.onTriggerFired -= Triggered;
+        GameManager.onRestartGame -= ReInitialize;
+    }
+    void Triggered(string triggerID) {
+        if (triggerID == arrowID) {
+            Collect();
+        }
+    }
+    void Collect() {
+        collected = true;
+        sfx.PlaySound();
+        if (anim != null) {
+            anim.SetBool("collected", true);
+        }
+    }
+    /// <summary>
+    /// Deactivating runs OnDisable, so a hidden arrow stops hearing triggers and restarts, and
+    /// ReInitialize cannot bring it back.
+    /// </summary>
+    public void DisableArrow() {
+        gameObject.SetActive(false);
+    }
+    void ReInitialize() {
+        gameObject.SetActive(true);
+        collected = true;
+        if (anim != null) {
+            anim.SetBool("collected", false);
+        }
+    }
+
+}

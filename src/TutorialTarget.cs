@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// Checkpoint target: on the first player entry it plays a random sound and moves the restart point
+/// here.
+/// </summary>
+[RequireComponent(typeof(RandomSFX))]
+public class TutorialTarget : MonoBehaviour
+{
+    Animator anim;
+    SpawnPoint restart;
+    RandomSFX sfx;
+
+    bool collected;
+
+    void Start()
+    {
+        anim = GetComponent<Animator>();
+        sfx = GetComponent<RandomSFX>();
+        // Needs an object named "Restart_Start" with a SpawnPoint when the scene starts.
+        restart = GameObject.Find("Restart_Start").GetComponent<SpawnPoint>();
+    }
+    void OnTriggerEnter(Collider other)
+    {
+        if (!collected && other.GetComponent<PlayerController>() != null)
+        {
+            Collect();
+        }
+    }
+    void Collect()
+    {
+        if(sfx != null && collected == false)
+        {
+            sfx.PlaySFX();
+        }
+        // Setting collected and moving the restart point both depend on an Animator being present.
+        if (anim != null)
+        {
+            collected = true;
+            anim.SetBool("collected", collected);
+            restart.transform.position = transform.position;
+            restart.transform.rotation = transform.rotation;
+        }
+        
+    }
+    private void Reset()
+    {
+        collected = false;
+        anim.SetBool("collected", collected);
+    }
+}

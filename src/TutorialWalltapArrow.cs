@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Collected when a WallplantTrigger reports an ID equal to arrowID. Nothing records collection, so
+/// each matching tap replays the sound and animation.
+/// </summary>
+public class TutorialWalltapArrow : MonoBehaviour {
+    [SerializeField]
+    string arrowID;
+    Animator anim;
+    [SerializeField]
+    SingleSFX sfx;
+    private void OnEnable() {
+        anim = GetComponentInChildren<Animator>();
+        WallplantTrigger.onTriggered += TutorialWallplantTriggered;
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDisable() {
+        WallplantTrigger.onTriggered -= TutorialWallplantTriggered;
+        GameManager.onRestartGame -= ReInitialize;
+    }
+    void TutorialWallplantTriggered(string triggerID) {
+        if (triggerID == arrowID) {
+            Collect();
+        }
+    }
+    void Collect() {
+        sfx.PlaySound();
+        if (anim != null) {
+            anim.SetBool("collected", true);
+        }
+    }
+    /// <summary>
+    /// Deactivating unsubscribes through OnDisable, so this arrow misses later restarts.
+    /// </summary>
+    public void DisableArrow() {
+        gameObject.SetActive(false);
+    }
+    void ReInitialize() {
+        gameObject.SetActive(true);
+        if (anim != null) {
+            anim.SetBool("collected", false);
+        }
+    }
+}
