@@ -213,7 +213,7 @@ public class ComboController : MonoBehaviour
 			}
 		}
 
-		activeCombo.Add(new Gap(activeGap));
+		activeCombo.Add(new Gap(activeGap, null));
 		if(multiplier) {
 			this.multiplier += 1;
 		}

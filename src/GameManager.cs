@@ -14,7 +14,7 @@ public class GameManager : Singleton<GameManager>
     /// <summary>
     /// Over is set only for a moment inside EndGame, which then moves to Paused.
     /// </summary>
-    public enum GameState { Over, Playing, Paused }
+    public enum GameState { Over, Playing, Paused, InCountdown, Provisional }
 
     public GameState gameState { get; private set; }
     public static event Action onStartGame;

@@ -45,7 +45,7 @@ public class Gap : IComboItem
 
     
 
-    public string GetDisplayName()
+    public string GetDisplayName(bool doSpin = true)
     {
         return data.displayName;
     }

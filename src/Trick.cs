@@ -78,7 +78,7 @@ public class Trick : IComboItem
         return data.Score;
     }
 
-    public string GetDisplayName()
+    public string GetDisplayName(bool doSpin = true)
     {
         return DisplayName;
     }

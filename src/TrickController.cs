@@ -123,7 +123,7 @@ public class TrickController : MonoBehaviour
             btnBuffer.RemoveAt(0);
         }
 
-        if (item == ButtonInput.ButtonName.Trick || item == ButtonInput.ButtonName.Grab)
+        if (item == ButtonInput.ButtonName.Flip || item == ButtonInput.ButtonName.Grab)
         {
             trickHold = true;
             anim.SetBool("trick-hold", trickHold);
@@ -196,7 +196,7 @@ public class TrickController : MonoBehaviour
     {
         if (item == ButtonInput.ButtonName.Any) { return; }
 
-        if (item == ButtonInput.ButtonName.Trick || item == ButtonInput.ButtonName.Grab)
+        if (item == ButtonInput.ButtonName.Flip || item == ButtonInput.ButtonName.Grab)
         {
             trickHold = false;
             anim.SetBool("trick-hold", trickHold);

@@ -1,0 +1,162 @@
+// The start: plays Unity's part for the game in src/. It builds the boot objects the boot scene would hold,
+// adds a blank placeholder level (a "Ground" box and the "Restart_Start" SpawnPoint) when a level scene loads,
+// and runs frames while it reads typed commands from standard input (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Rewired;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Boot
+{
+    private static readonly string[] levelFree = { SceneManager.BootScene, "main-menu" };
+
+    // Builds the boot objects: GameManager with its sibling components and the controllers it references,
+    // and ScreenManager with one inactive child per screen class.
+    public static GameManager Build()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+
+        GameObject managerObject = Root("GameManager", typeof(VersionChecker), typeof(ScoreController), typeof(GoalController),
+            typeof(SaveDataController), typeof(CheatController), typeof(UnlockablesController), typeof(GraphicsController),
+            typeof(SMSNetworkController), typeof(DemoResetter), typeof(Screenshotter), typeof(BailAchievementValidator),
+            typeof(FolksAchievementValidator), typeof(TonyAchievementValidator), typeof(AcabComboValidator));
+        GameManager gm = managerObject.AddComponent<GameManager>();
+        gm.sfx = Child(managerObject, "UIAudio").AddComponent<UIAudioController>();
+        gm.music = Child(managerObject, "Music").AddComponent<MusicController>();
+        gm.steam = Child(managerObject, "Steam").AddComponent<SteamAchievements>();
+        gm.gamepad = Child(managerObject, "Gamepad").AddComponent<GamepadInfo>();
+
+        GameObject screens = Root("ScreenManager", typeof(ScreenManager), typeof(DDOL));
+        Child(screens, "PhoneUI").AddComponent<PhoneUI>();
+        Child(screens, "SMSNotifier").AddComponent<SMSNotifier>();
+        foreach (Type type in typeof(UIScreen).Assembly.GetTypes().Where(t => typeof(UIScreen).IsAssignableFrom(t) && !t.IsAbstract))
+        {
+            GameObject screen = Child(screens, type.Name, typeof(Animator), typeof(AudioSource), typeof(SingleSFX));
+            screen.SetActive(false);
+            screen.AddComponent(type);
+        }
+        gm.initialScreen = screens.GetComponentInChildren<BroughtByScreen>(true);
+        GameObject hud = gm.initialScreen.transform.parent.Find("GameScreen").gameObject;
+        foreach (Type type in new[] { typeof(CornerMessageDisplay), typeof(SpinUI), typeof(SpeedLinesDisplay), typeof(DirectionalBufferDisplay) })
+            Child(hud, type.Name).AddComponent(type);
+
+        // The scene's data fields (riders, levels, tracks, item prefabs) come from Resources/Boot.json.
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.Root, "Boot.json"))))
+            foreach (JsonProperty entry in doc.RootElement.EnumerateObject())
+                foreach (GameObject root in new[] { managerObject, screens })
+                    foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Name == entry.Name))
+                        JsonUtility.FromJsonOverwrite(entry.Value.GetRawText(), c);
+        foreach (GameObject root in new[] { managerObject, screens })
+            foreach (Component c in root.GetComponentsInChildren<Component>(true))
+                if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => false);
+        managerObject.SetActive(true);
+        screens.SetActive(true);
+        return gm;
+    }
+
+    private static GameObject Root(string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    private static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    // What a level scene must hold for a round: ground to ride on and the spawn point.
+    private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == SceneManager.BootScene) { Build(); return; }
+        if (levelFree.Contains(scene.name)) return;
+        GameObject ground = new GameObject("Ground", typeof(BoxCollider));
+        ground.layer = LayerMask.NameToLayer("Ground");
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
+        new GameObject("Restart_Start", typeof(SpawnPoint));
+    }
+}
+
+public static class Program
+{
+    private static readonly List<UIScreen> shown = new List<UIScreen>();
+
+    public static void Main()
+    {
+        Boot.Build();
+        Player input = ReInput.players.GetPlayer(0);
+        string line;
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            string arg = words.Length > 1 ? words[1] : "";
+            switch (words[0])
+            {
+                case "press": input.Press(arg); Frames(0.1f); break;
+                case "hold": input.SetButton(arg, true); Frames(0.05f); break;
+                case "release": input.SetButton(arg, false); Frames(0.05f); break;
+                case "axis": input.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture)); Frames(0.05f); break;
+                case "anim": Anim(arg); Frames(0.05f); break;
+                case "wait": Frames(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "look": Look(); break;
+                case "quit": Application.Quit(); break;
+                default: Console.WriteLine("? press|hold|release ACTION, axis ACTION VALUE, anim NAME, wait SECONDS, look, quit"); break;
+            }
+        }
+        while (!Application.quitRequested) Frames(1);
+        PlayerPrefs.Save();
+    }
+
+    private static void Frames(float seconds)
+    {
+        for (float t = 0; t < seconds && !Application.quitRequested; t += PlayerLoop.FrameTime)
+        {
+            PlayerLoop.Step();
+            Report();
+        }
+    }
+
+    // Prints each screen that was pushed (turned on) or popped (turned off) since the last frame.
+    private static void Report()
+    {
+        UIScreen[] active = ScreenManager.Instance.GetComponentsInChildren<UIScreen>();
+        foreach (UIScreen s in shown.Where(s => !active.Contains(s)).ToArray()) { shown.Remove(s); Console.WriteLine("pop  " + s.GetType().Name); }
+        foreach (UIScreen s in active.Where(s => !shown.Contains(s))) { shown.Add(s); Console.WriteLine("push " + s.GetType().Name); }
+    }
+
+    // Sends an animation event to the active animators' objects, or enters a StateMachineBehaviour on them.
+    private static void Anim(string name)
+    {
+        Type behaviour = typeof(UIScreen).Assembly.GetType(name);
+        foreach (Animator a in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.isActiveAndEnabled))
+        {
+            if (behaviour != null && typeof(StateMachineBehaviour).IsAssignableFrom(behaviour)) a.EnterState(behaviour);
+            else a.gameObject.SendMessage(name);
+        }
+    }
+
+    // Prints the texts of the screens on top.
+    private static void Look()
+    {
+        foreach (UIScreen s in shown.Skip(Math.Max(0, shown.Count - 2)))
+        {
+            Console.WriteLine("[" + s.GetType().Name + "]");
+            foreach (TMP_Text t in s.GetComponentsInChildren<TMP_Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
+            foreach (UnityEngine.UI.Text t in s.GetComponentsInChildren<UnityEngine.UI.Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
+        }
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for TMPro.TMP_Dropdown (TextMeshPro): a list of options and the chosen index; the
+// list is never shown.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField] private string m_Text;
+
+            public OptionData()
+            {
+            }
+
+            public OptionData(string text)
+            {
+                m_Text = text;
+            }
+
+            public string text
+            {
+                get { return m_Text; }
+                set { m_Text = value; }
+            }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] private int m_Value;
+        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public List<OptionData> options
+        {
+            get { return m_Options; }
+            set { m_Options = value; }
+        }
+
+        public DropdownEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        // Clamped to the options; ignored while there are none; onValueChanged runs on a change.
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                if (m_Options.Count == 0)
+                {
+                    return;
+                }
+                int newValue = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                if (newValue == m_Value)
+                {
+                    return;
+                }
+                m_Value = newValue;
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+        }
+    }
+}
