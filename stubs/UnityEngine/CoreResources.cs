@@ -151,13 +151,21 @@ namespace UnityEngine
         }
 
         // Gives every serialized Component or GameObject field that is unset and not named in `keep` a blank
-        // placeholder: a child GameObject named after the field carrying that component, as the scene would.
+        // placeholder: a child GameObject named after the field carrying that component, as the scene would;
+        // an unset art field (AudioClip, Sprite, AudioMixer...) gets a blank one.
         public static void FillPlaceholders(Component c, Func<FieldInfo, bool> keep)
         {
             foreach (FieldInfo f in Serialization.SerializedFields(c.GetType()))
             {
                 if (keep(f) || f.GetCustomAttribute<HideInInspectorAttribute>() != null) continue;
                 Type ft = f.FieldType;
+                if (Serialization.IsArt(ft) && (f.GetValue(c) as Object) == null)
+                {
+                    Object art = (Object)Activator.CreateInstance(ft, true);
+                    art.name = f.Name;
+                    f.SetValue(c, art);
+                    continue;
+                }
                 if (!(typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject)) || ft.IsAbstract) continue;
                 if (ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) continue;
                 if ((f.GetValue(c) as Object) != null) continue;
@@ -186,7 +194,9 @@ namespace UnityEngine
         public static Type FindType(string name)
         {
             if (types.TryGetValue(name, out Type t)) return t;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            Assembly stubs = typeof(Object).Assembly;
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a == stubs || a.GetReferencedAssemblies().Any(r => r.Name == stubs.GetName().Name)))
             {
                 t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
                 if (t != null) break;

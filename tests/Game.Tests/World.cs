@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A fresh world for each test: an empty save folder, the stand-in engine reset and the boot objects built by
+// the start (host/Program.cs), then frames run through the stand-in's loop.
+public abstract class World : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    protected GameManager gm;
+    protected Player input;
+
+    protected World(bool boot = true)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        PlayerLoop.Reset();
+        input = ReInput.players.GetPlayer(0);
+        if (boot)
+        {
+            gm = Boot.Build();
+            Step();
+        }
+    }
+
+    public virtual void Dispose()
+    {
+        PlayerLoop.Reset();
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    protected static void Step(int frames = 1)
+    {
+        for (int i = 0; i < frames; i++) PlayerLoop.Step();
+    }
+
+    protected static void Run(float seconds)
+    {
+        PlayerLoop.Run(seconds);
+    }
+
+    protected void Press(string action)
+    {
+        input.Press(action);
+        Step(2);
+    }
+
+    protected static T Screen<T>() where T : UIScreen
+    {
+        return ScreenManager.Instance.GetScreenInstance<T>();
+    }
+
+    protected static bool Shown<T>() where T : UIScreen
+    {
+        T screen = Screen<T>();
+        return screen != null && screen.gameObject.activeInHierarchy;
+    }
+
+    protected static void SendAnim(Component target, string animEvent)
+    {
+        target.gameObject.SendMessage(animEvent);
+        Step();
+    }
+
+    protected static void NoErrors()
+    {
+        Assert.Empty(PlayerLoop.exceptions.Select(e => e.ToString()));
+    }
+}
