@@ -33,7 +33,7 @@ public static class Boot
         gm.steam = Child(managerObject, "Steam").AddComponent<SteamAchievements>();
         gm.gamepad = Child(managerObject, "Gamepad").AddComponent<GamepadInfo>();
 
-        GameObject screens = Root("ScreenManager", typeof(ScreenManager), typeof(DDOL));
+        GameObject screens = Root("ScreenManager", typeof(ScreenManager), typeof(DDOL), typeof(UnityEngine.EventSystems.EventSystem));
         Child(screens, "PhoneUI").AddComponent<PhoneUI>();
         Child(screens, "SMSNotifier").AddComponent<SMSNotifier>();
         foreach (Type type in typeof(UIScreen).Assembly.GetTypes().Where(t => typeof(UIScreen).IsAssignableFrom(t) && !t.IsAbstract))
@@ -47,12 +47,13 @@ public static class Boot
         foreach (Type type in new[] { typeof(CornerMessageDisplay), typeof(SpinUI), typeof(SpeedLinesDisplay), typeof(DirectionalBufferDisplay) })
             Child(hud, type.Name).AddComponent(type);
 
-        // The scene's data fields (riders, levels, tracks, item prefabs) come from Resources/Boot.json.
+        // The scene's values (riders, levels, tracks, item prefabs, the buttons on the screens and what they call)
+        // come from Resources/Boot.json: {"ClassName": {field: value, "children": [prefab nodes]}}.
         using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.Root, "Boot.json"))))
             foreach (JsonProperty entry in doc.RootElement.EnumerateObject())
                 foreach (GameObject root in new[] { managerObject, screens })
                     foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Name == entry.Name))
-                        JsonUtility.FromJsonOverwrite(entry.Value.GetRawText(), c);
+                        Prefabs.Apply(c, entry.Value);
         foreach (GameObject root in new[] { managerObject, screens })
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
                 if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => false);

@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.EventSystems (Unity UI): BaseEventData, the select/deselect handler
-// interfaces, UIBehaviour and EventSystem (the current selection; no pointer or navigation input).
+// interfaces, UIBehaviour and EventSystem (the current selection, and the input module's part: UIConfirm
+// clicks the selected button, UIVertical moves the selection among the selectables beside it, UIHorizontal
+// moves a selected slider; no pointer).
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -84,6 +88,24 @@ namespace UnityEngine.EventSystems
         {
             systems.Remove(this);
             base.OnDisable();
+        }
+
+        private void Update()
+        {
+            Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+            Selectable selected = selection != null && selection.activeInHierarchy ? selection.GetComponent<Selectable>() : null;
+            if (selected == null || !selected.interactable) return;
+            if (input.GetButtonDown("UIConfirm") && selected is Button button) button.Press();
+            int move = input.GetButtonDown("UIVertical") ? -1 : input.GetNegativeButtonDown("UIVertical") ? 1 : 0;
+            if (move != 0)
+            {
+                Selectable[] row = selected.transform.parent.GetComponentsInChildren<Selectable>()
+                    .Where(x => x.transform.parent == selected.transform.parent && x.interactable).ToArray();
+                int next = System.Array.IndexOf(row, selected) + move;
+                if (next >= 0 && next < row.Length) row[next].Select();
+            }
+            int slide = input.GetButtonDown("UIHorizontal") ? 1 : input.GetNegativeButtonDown("UIHorizontal") ? -1 : 0;
+            if (slide != 0 && selected is Slider slider) slider.value += slide * (slider.maxValue - slider.minValue) / 10f;
         }
 
         public void SetSelectedGameObject(GameObject selected)

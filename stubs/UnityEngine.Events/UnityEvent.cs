@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine.Events.UnityEvent / UnityEvent<T0> and UnityAction (Unity engine):
-// runtime listeners only; inspector-wired (persistent) calls are not modelled.
+// runtime listeners, and the calls the scene wires (persistent calls: a method by name on the target object's
+// components, with the event's argument or a fixed one).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,9 +13,33 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
+    public class PersistentCall
+    {
+        public GameObject target;
+        public string method;
+        public string argument;
+
+        internal void Invoke(object dynamicArgument)
+        {
+            if (target == null) return;
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length <= 1);
+                if (m == null) continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object arg = argument != null && ps.Length == 1 ? Convert.ChangeType(argument, ps[0].ParameterType) : dynamicArgument;
+                m.Invoke(mb, ps.Length == 0 ? null : new[] { arg });
+                return;
+            }
+        }
+    }
+
+    [Serializable]
     public class UnityEvent
     {
         [NonSerialized] private List<UnityAction> listeners;
+        public List<PersistentCall> calls = new List<PersistentCall>();
 
         public void AddListener(UnityAction call)
         {
@@ -38,6 +65,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall c in calls.ToArray()) c.Invoke(null);
             if (listeners == null)
             {
                 return;
@@ -55,6 +83,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         [NonSerialized] private List<UnityAction<T0>> listeners;
+        public List<PersistentCall> calls = new List<PersistentCall>();
 
         public void AddListener(UnityAction<T0> call)
         {
@@ -80,6 +109,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            foreach (PersistentCall c in calls.ToArray()) c.Invoke(arg0);
             if (listeners == null)
             {
                 return;

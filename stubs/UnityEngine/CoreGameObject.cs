@@ -121,6 +121,8 @@ namespace UnityEngine
 
         internal Component AddComponentRaw(Type type)
         {
+            if (!(tr is RectTransform) && type.GetCustomAttributes(typeof(RequireComponentAttribute), true)
+                .Any(a => ((RequireComponentAttribute)a).m_Type0 == typeof(RectTransform))) AddComponent(typeof(RectTransform));
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             c.name = name;

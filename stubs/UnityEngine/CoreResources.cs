@@ -114,6 +114,18 @@ namespace UnityEngine
             return root;
         }
 
+        // Gives a scene object its serialized values as the scene file would: the child nodes in "children" are
+        // built under it, then its fields are filled ("@path" is relative to it).
+        public static void Apply(Component target, JsonElement values)
+        {
+            var pending = new List<KeyValuePair<Component, JsonElement>>();
+            if (values.TryGetProperty("children", out JsonElement children))
+                foreach (JsonElement child in children.EnumerateArray()) Create(child, target.transform, pending);
+            foreach (var p in pending) Serialization.Fill(p.Key, p.Value, target.gameObject);
+            Serialization.Fill(target, values, target.gameObject);
+            foreach (var p in pending) FillPlaceholders(p.Key, p.Value);
+        }
+
         private static GameObject Create(JsonElement node, Transform parent, List<KeyValuePair<Component, JsonElement>> pending)
         {
             string name = node.TryGetProperty("name", out JsonElement n) ? n.GetString() : "GameObject";
@@ -175,9 +187,7 @@ namespace UnityEngine
                 if (ft == typeof(Transform) || ft == typeof(RectTransform)) value = holder.transform;
                 else if (ft != typeof(GameObject))
                 {
-                    Component added = holder.AddComponentRaw(ft);
-                    Serialization.FillDefaults(added, 0);
-                    value = added;
+                    value = holder.AddComponent(ft);
                 }
                 f.SetValue(c, value);
                 if (!c.gameObject.template && holder.activeInHierarchy) holder.PropagateActivation(true);
