@@ -26,7 +26,7 @@ public static class Boot
         GameObject managerObject = Root("GameManager", typeof(VersionChecker), typeof(ScoreController), typeof(GoalController),
             typeof(SaveDataController), typeof(CheatController), typeof(UnlockablesController), typeof(GraphicsController),
             typeof(SMSNetworkController), typeof(DemoResetter), typeof(Screenshotter), typeof(BailAchievementValidator),
-            typeof(FolksAchievementValidator), typeof(TonyAchievementValidator), typeof(AcabComboValidator));
+            typeof(FolksAchievementValidator), typeof(TonyAchievementValidator), typeof(AcabComboValidator), typeof(GoalSFX));
         GameManager gm = managerObject.AddComponent<GameManager>();
         gm.sfx = Child(managerObject, "UIAudio").AddComponent<UIAudioController>();
         gm.music = Child(managerObject, "Music").AddComponent<MusicController>();
@@ -34,7 +34,10 @@ public static class Boot
         gm.gamepad = Child(managerObject, "Gamepad").AddComponent<GamepadInfo>();
 
         GameObject screens = Root("ScreenManager", typeof(ScreenManager), typeof(DDOL), typeof(UnityEngine.EventSystems.EventSystem));
-        Child(screens, "PhoneUI").AddComponent<PhoneUI>();
+        ScreenManager manager = screens.GetComponent<ScreenManager>();
+        manager.cam3D = Child(screens, "Cam3D", typeof(Camera), typeof(PostProcess), typeof(cPrecision), typeof(DigitalRuby.SimpleLUT.SimpleLUT)).GetComponent<Camera>();
+        manager.camUI = Child(screens, "CamUI", typeof(Camera)).GetComponent<Camera>();
+        Child(screens, "PhoneUI", typeof(Animator), typeof(PhoneSFX)).AddComponent<PhoneUI>();
         Child(screens, "SMSNotifier").AddComponent<SMSNotifier>();
         foreach (Type type in typeof(UIScreen).Assembly.GetTypes().Where(t => typeof(UIScreen).IsAssignableFrom(t) && !t.IsAbstract))
         {
@@ -47,16 +50,20 @@ public static class Boot
         foreach (Type type in new[] { typeof(CornerMessageDisplay), typeof(SpinUI), typeof(SpeedLinesDisplay), typeof(DirectionalBufferDisplay) })
             Child(hud, type.Name).AddComponent(type);
 
+        // Unset scene references get blank placeholders (placeholders' own fields too, a few levels deep); a screen
+        // without buttons selects nothing, and GameManager's references are set at run time.
+        for (int depth = 0; depth < 3; depth++)
+            foreach (GameObject root in new[] { managerObject, screens })
+                foreach (Component c in root.GetComponentsInChildren<Component>(true))
+                    if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => f.Name == "firstSelected");
         // The scene's values (riders, levels, tracks, item prefabs, the buttons on the screens and what they call)
-        // come from Resources/Boot.json: {"ClassName": {field: value, "children": [prefab nodes]}}.
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.Root, "Boot.json"))))
+        // come from the files in Resources/Boot: {"ClassName": {field: value, "children": [prefab nodes]}}.
+        foreach (string file in Directory.GetFiles(Path.Combine(Resources.Root, "Boot"), "*.json").OrderBy(f => f))
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
             foreach (JsonProperty entry in doc.RootElement.EnumerateObject())
                 foreach (GameObject root in new[] { managerObject, screens })
                     foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Name == entry.Name))
                         Prefabs.Apply(c, entry.Value);
-        foreach (GameObject root in new[] { managerObject, screens })
-            foreach (Component c in root.GetComponentsInChildren<Component>(true))
-                if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => false);
         managerObject.SetActive(true);
         screens.SetActive(true);
         return gm;
@@ -83,6 +90,9 @@ public static class Boot
     {
         if (scene.name == SceneManager.BootScene) { Build(); return; }
         if (levelFree.Contains(scene.name)) return;
+        // A scene's own objects, where the data has them (the credits corridor, the tutorial's gates).
+        GameObject content = Resources.Load<GameObject>("Scenes/" + scene.name);
+        if (content != null) UnityEngine.Object.Instantiate(content);
         GameObject ground = new GameObject("Ground", typeof(BoxCollider));
         ground.layer = LayerMask.NameToLayer("Ground");
         ground.transform.position = new Vector3(0, -0.5f, 0);
