@@ -178,7 +178,10 @@ namespace UnityEngine
                     f.SetValue(c, art);
                     continue;
                 }
-                if (!(typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject)) || ft.IsAbstract) continue;
+                if (!(typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                // An abstract type (TMP_Text, Collider, Renderer) gets its first concrete kind.
+                if (ft.IsAbstract) ft = ft.Assembly.GetTypes().Where(x => !x.IsAbstract && ft.IsAssignableFrom(x)).OrderBy(x => x.Name).FirstOrDefault();
+                if (ft == null) continue;
                 if (ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) continue;
                 if ((f.GetValue(c) as Object) != null) continue;
                 GameObject holder = new GameObject(f.Name, c.gameObject.template, ft == typeof(RectTransform));
@@ -187,6 +190,8 @@ namespace UnityEngine
                 if (ft == typeof(Transform) || ft == typeof(RectTransform)) value = holder.transform;
                 else if (ft != typeof(GameObject))
                 {
+                    // The game's own parts look for their animator and sound beside them.
+                    if (ft.Assembly != typeof(Object).Assembly) { holder.AddComponent(typeof(Animator)); holder.AddComponent(typeof(AudioSource)); }
                     value = holder.AddComponent(ft);
                 }
                 f.SetValue(c, value);

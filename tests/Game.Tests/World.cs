@@ -68,6 +68,6 @@ public abstract class World : IDisposable
 
     protected static void NoErrors()
     {
-        Assert.Empty(PlayerLoop.exceptions.Select(e => e.ToString()));
+        Assert.True(PlayerLoop.exceptions.Count == 0, string.Join("\n\n", PlayerLoop.exceptions.Select(e => e.ToString())));
     }
 }
