@@ -26,12 +26,14 @@ public static class Boot
         GameObject managerObject = Root("GameManager", typeof(VersionChecker), typeof(ScoreController), typeof(GoalController),
             typeof(SaveDataController), typeof(CheatController), typeof(UnlockablesController), typeof(GraphicsController),
             typeof(SMSNetworkController), typeof(DemoResetter), typeof(Screenshotter), typeof(BailAchievementValidator),
-            typeof(FolksAchievementValidator), typeof(TonyAchievementValidator), typeof(AcabComboValidator), typeof(GoalSFX));
+            typeof(FolksAchievementValidator), typeof(TonyAchievementValidator), typeof(GoalSFX));
         GameManager gm = managerObject.AddComponent<GameManager>();
         gm.sfx = Child(managerObject, "UIAudio").AddComponent<UIAudioController>();
         gm.music = Child(managerObject, "Music").AddComponent<MusicController>();
         gm.steam = Child(managerObject, "Steam").AddComponent<SteamAchievements>();
         gm.gamepad = Child(managerObject, "Gamepad").AddComponent<GamepadInfo>();
+        // On its own object: it destroys its object once ACAB is unlocked.
+        Child(managerObject, "AcabCombo", typeof(AcabComboValidator));
 
         GameObject screens = Root("ScreenManager", typeof(ScreenManager), typeof(DDOL), typeof(UnityEngine.EventSystems.EventSystem));
         ScreenManager manager = screens.GetComponent<ScreenManager>();
@@ -48,14 +50,15 @@ public static class Boot
         gm.initialScreen = screens.GetComponentInChildren<BroughtByScreen>(true);
         GameObject hud = gm.initialScreen.transform.parent.Find("GameScreen").gameObject;
         foreach (Type type in new[] { typeof(CornerMessageDisplay), typeof(SpinUI), typeof(SpeedLinesDisplay), typeof(DirectionalBufferDisplay) })
-            Child(hud, type.Name).AddComponent(type);
+            Child(hud, type.Name, typeof(Animator)).AddComponent(type);
 
         // Unset scene references get blank placeholders (placeholders' own fields too, a few levels deep); a screen
-        // without buttons selects nothing, and GameManager's references are set at run time.
+        // without buttons selects nothing, and GameManager's references are set at run time, as is the screen's
+        // ControlMapper (the one in Boot/Options.json, found with FindObjectOfType).
         for (int depth = 0; depth < 3; depth++)
             foreach (GameObject root in new[] { managerObject, screens })
                 foreach (Component c in root.GetComponentsInChildren<Component>(true))
-                    if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => f.Name == "firstSelected");
+                    if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => f.Name == "firstSelected" || f.FieldType == typeof(Rewired.UI.ControlMapper.ControlMapper));
         // The scene's values (riders, levels, tracks, item prefabs, the buttons on the screens and what they call)
         // come from the files in Resources/Boot: {"ClassName": {field: value, "children": [prefab nodes]}}.
         foreach (string file in Directory.GetFiles(Path.Combine(Resources.Root, "Boot"), "*.json").OrderBy(f => f))
@@ -108,19 +111,22 @@ public static class Program
     public static void Main()
     {
         Boot.Build();
+        // The first frame runs GameManager.Start, which pushes the first screen, before any command.
+        Frames(PlayerLoop.FrameTime);
         Player input = ReInput.players.GetPlayer(0);
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
-            string arg = words.Length > 1 ? words[1] : "";
+            // Action names may hold spaces ("Move Horizontal"); an axis value is the last word.
+            string arg = string.Join(" ", words.Skip(1));
             switch (words[0])
             {
                 case "press": input.Press(arg); Frames(0.1f); break;
                 case "hold": input.SetButton(arg, true); Frames(0.05f); break;
                 case "release": input.SetButton(arg, false); Frames(0.05f); break;
-                case "axis": input.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture)); Frames(0.05f); break;
+                case "axis": input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture)); Frames(0.05f); break;
                 case "anim": Anim(arg); Frames(0.05f); break;
                 case "wait": Frames(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "look": Look(); break;
@@ -168,6 +174,11 @@ public static class Program
             Console.WriteLine("[" + s.GetType().Name + "]");
             foreach (TMP_Text t in s.GetComponentsInChildren<TMP_Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
             foreach (UnityEngine.UI.Text t in s.GetComponentsInChildren<UnityEngine.UI.Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
+            foreach (UnityEngine.UI.Slider t in s.GetComponentsInChildren<UnityEngine.UI.Slider>()) Console.WriteLine("  " + t.name + ": " + t.value.ToString(CultureInfo.InvariantCulture));
+            // A row of images made at run time (a rider's stat points) prints as its count.
+            foreach (Transform t in s.GetComponentsInChildren<Transform>())
+                if (t.childCount > 0 && t.Cast<Transform>().All(c => c.name.EndsWith("(Clone)") && c.childCount == 0 && c.GetComponent<UnityEngine.UI.Image>() != null))
+                    Console.WriteLine("  " + t.name + ": " + t.childCount);
         }
     }
 }

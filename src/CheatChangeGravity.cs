@@ -24,7 +24,9 @@ public class CheatChangeGravity : MonoBehaviour, ICheatEffect
 
     public void DisableCheat()
     {
-        // Throws if mc is null.
-        GameManager.Instance.mc.gravity = originalGravity;
+        if (GameManager.Instance.mc != null)
+        {
+            GameManager.Instance.mc.gravity = originalGravity;
+        }
     }
 }

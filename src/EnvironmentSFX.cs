@@ -8,17 +8,31 @@ public class EnvironmentSFX : MonoBehaviour
 {
     AudioSource source;
     public bool staggerPlaytime;
+    bool playingAtPause;
 
     void OnEnable()
     {
-        GameManager.onPauseGame += Pause;
-        GameManager.onUnpauseGame += Resume;
+        GameManager.onPauseGame += PauseGame;
+        GameManager.onUnpauseGame += UnpauseGame;
     }
 
     void OnDisable()
     {
-        GameManager.onPauseGame -= Pause;
-        GameManager.onUnpauseGame -= Resume;
+        GameManager.onPauseGame -= PauseGame;
+        GameManager.onUnpauseGame -= UnpauseGame;
+    }
+
+    // A sound its room had paused before the game paused stays paused after it
+    void PauseGame()
+    {
+        playingAtPause = source.isPlaying;
+        Pause();
+    }
+
+    void UnpauseGame()
+    {
+        if (playingAtPause)
+            Resume();
     }
 
     void Awake()

@@ -130,6 +130,8 @@ public class GameManager : Singleton<GameManager>
         if(Singleton<GameManager>.Instance.version.demo)
         {
             Singleton<GameManager>.Instance.GetComponent<DemoResetter>().RegisterDDOL(gameObject);
+            // The demo asks whether a newer demo is out.
+            version.GetLatestVersion();
         }
 
     }
@@ -207,7 +209,7 @@ public class GameManager : Singleton<GameManager>
                 case GameMode.Free:
 
                     //run through the playlist
-                    if (!music.isPlaying&&!music.isPaused)
+                    if (!music.isPlaying&&!music.isPaused&&!music.isPlayingNext)
                     {
                         music.PlayNext();
                     }
@@ -506,12 +508,12 @@ public class GameManager : Singleton<GameManager>
 
         if(levelSpawn!=null)
         {
-            mc.Respawn(levelSpawn);
+            mc.Respawn(levelSpawn, true);
         }
         else
         {
             //find spawn point again
-            mc.Respawn(FindObjectOfType<SpawnPoint>());
+            mc.Respawn(FindObjectOfType<SpawnPoint>(), true);
         }
         //resume (if paused)
         ResumeGame();

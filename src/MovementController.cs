@@ -1112,6 +1112,7 @@ public class MovementController : MonoBehaviour {
 
         movementEnabled = false;
         if(movState == MoveStates.Grinding) GrindStateExit();
+        if(movState == MoveStates.Coasting) CoastStateExit();
         tc.Respawn();
         if(tc.tricking) {
             if(combo.grabbing) combo.EndGrab();

@@ -106,6 +106,7 @@ public class MusicController : MonoBehaviour
     {
         // Wraps to track 0 after the last one.
         playingID = (playingID+1)%playlist.Length;
+        isPlayingNext = true;
         PlayMusic();
 
         // Listeners get the new track after playback has been started.
@@ -148,6 +149,7 @@ public class MusicController : MonoBehaviour
         // Playlist tracks do not loop, so Update sees their end and clears isPlaying.
         MusicManager.PlayMusicClip(playlist[playingID].audio, 0f, false, musGroup);
         isPlaying = true;
+        isPlayingNext = false;
         yield return true;
     }
 

@@ -14,18 +14,17 @@ public class RiderSaveData
     public Dictionary<string, CareerLevelSaveData> levels;
 
     /// <summary>
-    /// Throws KeyNotFoundException when any of these five levels is missing, as in the demo layout
-    /// that has no airship entry.
+    /// Goals done in the five career levels; a level the layout lacks (the demo has no airship)
+    /// counts 0.
     /// </summary>
     public int numGoalsComplete
     {
         get
         {
-            return levels["water"].goalsComplete.Count +
-                levels["downtown"].goalsComplete.Count +
-                levels["heizhaus"].goalsComplete.Count +
-                levels["school"].goalsComplete.Count +
-                levels["airship"].goalsComplete.Count;
+            int count = 0;
+            foreach (string id in new[] { "water", "downtown", "heizhaus", "school", "airship" })
+                if (levels.ContainsKey(id)) count += levels[id].goalsComplete.Count;
+            return count;
         }
     }
 

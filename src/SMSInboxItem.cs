@@ -37,14 +37,15 @@ public class SMSInboxItem : MonoBehaviour
 
     /// <summary>
     /// Restores an entry from save data. sms.ID must name an entry in allMessages, and the saved
-    /// read flag and timestamp are copied onto it before the labels are filled, so the icons and
-    /// time reflect the save.
+    /// read flag, timestamp and level are copied onto it before the labels are filled, so the icons,
+    /// time and level reflect the save.
     /// </summary>
     public void Initialize(SMSSaveData sms)
     {
         thisSMS = GameManager.Instance.sms.allMessages[sms.ID];
         thisSMS.isRead = sms.IsRead;
         thisSMS.timeStamp = sms.TimeStamp;
+        thisSMS.sentFrom = sms.SentFrom;
 
         if(thisSMS.isRead)
         {

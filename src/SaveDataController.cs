@@ -106,7 +106,7 @@ public class SaveDataController : MonoBehaviour
         }
         else
         {
-            CreateSavedGameData(saveName);
+            currentGameData = CreateSavedGameData(saveName);
         }
     }
 

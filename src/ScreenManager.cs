@@ -5,10 +5,10 @@ using UnityEngine;
 /// <summary>
 /// Keeps the stack of screens. Every screen is a child of this object, inactive until it is pushed
 /// or shown. The top screen is active; a covered screen is deactivated, so it gets no Update and
-/// one button press cannot act on two screens. The one exception is a screen that is not a phone
-/// screen under the phone screens on top: the phone is drawn over it, so it stays active and keeps
-/// hearing events (the GameScreen HUD under the pause phone hears onRestartGame and
-/// onUnpauseGame before the pause phone pops).
+/// one button press cannot act on two screens. The one exception is the GameScreen HUD under the
+/// phone screens on top: the phone is drawn over it, so it stays active and keeps hearing events
+/// (onRestartGame and onUnpauseGame before the pause phone pops). A menu under a phone popup is
+/// covered like any other, so it selects its first button again when the popup pops.
 /// </summary>
 public class ScreenManager : Singleton<ScreenManager>
 {
@@ -228,14 +228,14 @@ public class ScreenManager : Singleton<ScreenManager>
         ClosePhoneIfDone();
     }
 
-    // Every screen under the top is inactive, except the one the phone screens on top are drawn over.
+    // Every screen under the top is inactive, except the HUD the phone screens on top are drawn over.
     private void UpdateCovered()
     {
         UIScreen top = GetTop();
         UIScreen underPhone = null;
         if (top is PhoneUIScreen)
         {
-            underPhone = stack.FindLast(s => !(s is PhoneUIScreen));
+            underPhone = stack.FindLast(s => !(s is PhoneUIScreen)) as GameScreen;
         }
         for (int i = 0; i < stack.Count - 1; i++)
         {

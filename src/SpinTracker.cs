@@ -41,6 +41,7 @@ public class SpinTracker
         }
         CleanlinessCheck();
         spins = 0;
+        currentSpin = 0f;
     }
 
     //handle bonus flavor text for twists that were extra clean/sketchy

@@ -19,7 +19,8 @@ public class VersionChecker : MonoBehaviour
 
     UnityWebRequest request;
 
-    string versionURL;
+    // The address of the version record; the boot scene sets it.
+    [SerializeField] private string versionURL;
 
     SimpleJSON.JSONNode response;
     void Start()

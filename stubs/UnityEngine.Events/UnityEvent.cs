@@ -17,6 +17,7 @@ namespace UnityEngine.Events
     {
         public GameObject target;
         public string method;
+        // A fixed argument; empty (the serializer never leaves a string null) passes the event's own.
         public string argument;
 
         internal void Invoke(object dynamicArgument)
@@ -28,7 +29,7 @@ namespace UnityEngine.Events
                     .FirstOrDefault(x => x.Name == method && x.GetParameters().Length <= 1);
                 if (m == null) continue;
                 ParameterInfo[] ps = m.GetParameters();
-                object arg = argument != null && ps.Length == 1 ? Convert.ChangeType(argument, ps[0].ParameterType) : dynamicArgument;
+                object arg = !string.IsNullOrEmpty(argument) && ps.Length == 1 ? Convert.ChangeType(argument, ps[0].ParameterType) : dynamicArgument;
                 m.Invoke(mb, ps.Length == 0 ? null : new[] { arg });
                 return;
             }

@@ -123,7 +123,10 @@ namespace UnityEngine
         {
             if (!(tr is RectTransform) && type.GetCustomAttributes(typeof(RequireComponentAttribute), true)
                 .Any(a => ((RequireComponentAttribute)a).m_Type0 == typeof(RectTransform))) AddComponent(typeof(RectTransform));
-            Component c = (Component)Activator.CreateInstance(type, true);
+            // A component whose only constructor has optional parameters (GrindNode) is made with their defaults.
+            System.Reflection.ConstructorInfo ctor = type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .OrderBy(k => k.GetParameters().Length).First(k => k.GetParameters().All(p => p.IsOptional));
+            Component c = (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.DefaultValue).ToArray());
             c.go = this;
             c.name = name;
             components.Add(c);

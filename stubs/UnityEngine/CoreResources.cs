@@ -115,10 +115,18 @@ namespace UnityEngine
         }
 
         // Gives a scene object its serialized values as the scene file would: the child nodes in "children" are
-        // built under it, then its fields are filled ("@path" is relative to it).
+        // built under it, the components in "components" are added beside it, then its fields are filled ("@path"
+        // is relative to it).
         public static void Apply(Component target, JsonElement values)
         {
             var pending = new List<KeyValuePair<Component, JsonElement>>();
+            if (values.TryGetProperty("components", out JsonElement comps))
+                foreach (JsonElement c in comps.EnumerateArray())
+                {
+                    Component comp = target.gameObject.AddComponentRaw(Serialization.FindType(c.GetProperty("type").GetString()));
+                    Serialization.FillDefaults(comp, 0);
+                    pending.Add(new KeyValuePair<Component, JsonElement>(comp, c));
+                }
             if (values.TryGetProperty("children", out JsonElement children))
                 foreach (JsonElement child in children.EnumerateArray()) Create(child, target.transform, pending);
             foreach (var p in pending) Serialization.Fill(p.Key, p.Value, target.gameObject);

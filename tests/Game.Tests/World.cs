@@ -60,6 +60,47 @@ public abstract class World : IDisposable
         return screen != null && screen.gameObject.activeInHierarchy;
     }
 
+    // Pushes a stick one way for a moment and lets it back (one menu step).
+    protected void Tilt(string axis, float value)
+    {
+        input.SetAxis(axis, value);
+        Step(2);
+        input.SetAxis(axis, 0);
+        Step();
+    }
+
+    // Skips the intro to the main menu as a player does: the disc screen, then UICancel with UIStart held.
+    protected void ToMainMenu()
+    {
+        SendAnim(Screen<BroughtByScreen>(), "OnAnimOver");
+        input.SetButton("UICancel", true);
+        input.SetButton("UIStart", true);
+        Step(2);
+        input.SetButton("UICancel", false);
+        input.SetButton("UIStart", false);
+        Step();
+    }
+
+    // From the intro through Let's Ride (the save loaded) and Career to the rider select.
+    protected void ToRiderSelect()
+    {
+        ToMainMenu();
+        Press("UIConfirm");
+        Tilt("UIHorizontal", 1);
+        Press("UIConfirm");
+    }
+
+    // Starts a round as the level select does: the save loaded, Rider A on Harbor in the given mode.
+    protected void StartRound(GameManager.GameMode mode, LoadingScreen.ScreenToLoad next = LoadingScreen.ScreenToLoad.GameScreen)
+    {
+        gm.LoadGame();
+        gm.SetGameMode(mode);
+        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
+        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
+        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, next, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Run(2);
+    }
+
     protected static void SendAnim(Component target, string animEvent)
     {
         target.gameObject.SendMessage(animEvent);

@@ -1,0 +1,165 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+public class CheatTests : World
+{
+    private CheatData LowGravity { get { return Resources.Load<CheatData>("Cheats/LowGravity"); } }
+
+    private CheatData BigHead { get { return Resources.Load<CheatData>("Cheats/BigHead"); } }
+
+    // The code on the right stick, each direction pushed and let go.
+    private void Enter(params LookInput.DirectionState[] code)
+    {
+        foreach (LookInput.DirectionState d in code)
+        {
+            string s = d.ToString();
+            input.SetAxis("UILookVertical", s.Contains("U") ? 1 : s.StartsWith("D") ? -1 : 0);
+            input.SetAxis("UILookHorizontal", s.Contains("R") ? 1 : s.Contains("L") ? -1 : 0);
+            Step(2);
+            input.SetAxis("UILookVertical", 0);
+            input.SetAxis("UILookHorizontal", 0);
+            Step(2);
+        }
+    }
+
+    private Transform Head { get { return Bone("Head"); } }
+
+    private Transform Bone(string name)
+    {
+        return gm.charModel.GetComponentsInChildren<Transform>().First(t => t.name == name);
+    }
+
+    [Fact]
+    public void CheatCodeAtRiderSelect()
+    {
+        ToRiderSelect();
+        Enter(LowGravity.cheatCode);
+        Assert.Equal(new[] { LowGravity }, gm.cheat.enabledCheats);
+        SteamUserStats.GetAchievement("ACH_CHEATER", out bool cheater);
+        Assert.True(cheater);
+
+        // A second time turns it off, with no round (and no rider to change) yet.
+        Enter(LowGravity.cheatCode);
+        Assert.Empty(gm.cheat.enabledCheats);
+
+        // Part of a code and a wrong step do nothing; the whole code after them works, on the rider shown.
+        Enter(BigHead.cheatCode.Take(4).Append(LookInput.DirectionState.DR).ToArray());
+        Assert.Empty(gm.cheat.enabledCheats);
+        Enter(BigHead.cheatCode);
+        Step();
+        Assert.Equal(new[] { BigHead }, gm.cheat.enabledCheats);
+        Assert.Equal(2f, Head.localScale.y);
+        NoErrors();
+    }
+
+    [Fact]
+    public void CheatListTogglesUnlockedCheats()
+    {
+        StartRound(GameManager.GameMode.Career);
+        gm.saver.SetCheatUnlocked(BigHead);
+        gm.PauseGame();
+        Step();
+        CheatListScreen list = ScreenManager.Instance.Push<CheatListScreen>();
+        Step();
+        Transform content = list.transform.Find("Menu/View/Content");
+        CheatListItem[] items = content.GetComponentsInChildren<CheatListItem>();
+        Assert.Equal("Big Head", items.Single().GetComponentInChildren<TMPro.TMP_Text>().text);
+        GameObject icon = items[0].transform.Find("EnabledIcon").gameObject;
+        Assert.False(icon.activeSelf);
+
+        Press("UIConfirm");
+        Assert.Equal(new[] { BigHead }, gm.cheat.enabledCheats);
+        Assert.True(icon.activeSelf);
+        Step();
+        Assert.Equal(2f, Head.localScale.y);
+        Press("UIConfirm");
+        Assert.Empty(gm.cheat.enabledCheats);
+        Assert.False(icon.activeSelf);
+        Assert.Null(Head.GetComponent<ChangeSizeInLateUpdate>());
+
+        gm.saver.SetCheatUnlocked(LowGravity);
+        Press("UICancel");
+        Assert.False(Shown<CheatListScreen>());
+        list = ScreenManager.Instance.Push<CheatListScreen>();
+        Step();
+        Assert.Equal(2, content.GetComponentsInChildren<CheatListItem>().Length);
+        NoErrors();
+    }
+
+    [Fact]
+    public void EnabledCheatsApplyToANewPlayerAndAShownRider()
+    {
+        ToRiderSelect();
+        gm.cheat.ToggleCheat(LowGravity);
+        gm.cheat.ToggleCheat(BigHead);
+        Step();
+        Assert.Equal(2f, Head.localScale.y);
+        input.SetAxis("UIHorizontal", 1);
+        Step(2);
+        Assert.Equal("noli", gm.selectedCharacter.riderID);
+        Assert.Equal(2f, Head.localScale.y);
+        input.SetAxis("UIHorizontal", 0);
+
+        StartRound(GameManager.GameMode.Career);
+        Step();
+        Assert.Equal(9.8f * 0.5f, gm.mc.gravity, 3);
+        Assert.Equal(2f, Head.localScale.y);
+        gm.cheat.ToggleCheat(LowGravity);
+        Assert.Equal(9.8f, gm.mc.gravity, 3);
+        NoErrors();
+    }
+
+    // Each effect kind, on the rider of a round: what it changes, and the same value back when it is turned off.
+    [Theory]
+    [InlineData("CheatChangeGravity", "\"gravityMultiplier\": 2")]
+    [InlineData("CheatChangeBoneSize", "\"boneSize\": 3, \"boneName\": \"Spine\"")]
+    [InlineData("CheatChangeCameraSize", "\"newSize\": 2")]
+    [InlineData("CheatChangePlayerMaterial", "\"newMaterial\": \"cheat-mat\", \"targetName\": \"Body\"")]
+    [InlineData("CheatChangeUnicycleMaterial", "\"newMaterial\": \"cheat-mat\", \"targetNames\": [\"Unicycle\"]")]
+    [InlineData("CheatChangeEveryPlayerMaterial", "\"newMaterial\": \"cheat-mat\"")]
+    [InlineData("CheatChangeGrindOffset", "\"newSize\": 2")]
+    [InlineData("CheatChangeBailSFX", "\"newSFX\": [\"cheat-bail\"]")]
+    [InlineData("CheatOffsetBonePosition", "\"bonePosOffset\": [0, 1, 0], \"boneName\": \"Hips\"")]
+    public void EffectChangesItsPartAndPutsItBack(string kind, string fields)
+    {
+        StartRound(GameManager.GameMode.Career);
+        Func<string> probe = Probe(kind);
+        string before = probe();
+        GameObject effects = new GameObject("Effects");
+        JsonUtility.FromJsonOverwrite("{" + fields + "}", effects.AddComponent(typeof(GameManager).Assembly.GetType(kind)));
+        CheatData cheat = ScriptableObject.CreateInstance<CheatData>();
+        cheat.effects = effects;
+
+        gm.cheat.ToggleCheat(cheat);
+        Step();
+        string on = probe();
+        Assert.NotEqual(before, on);
+        gm.cheat.ToggleCheat(cheat);
+        Step();
+        Assert.Equal(before, probe());
+        NoErrors();
+    }
+
+    private Func<string> Probe(string kind)
+    {
+        Transform model = gm.charModel.transform;
+        Func<string, Renderer> renderer = name => model.Find(name).GetComponent<Renderer>();
+        switch (kind)
+        {
+            case "CheatChangeGravity": return () => gm.mc.gravity.ToString();
+            // The bone helpers act after each frame's animation while they are there (the animation sets the bone back).
+            case "CheatChangeBoneSize": return () => Bone("Spine").GetComponents<ChangeSizeInLateUpdate>().Length.ToString();
+            case "CheatChangeCameraSize": return () => gm.playerGO.GetComponent<CameraController>().camHeight + " " + gm.playerGO.GetComponent<CameraController>().distance;
+            case "CheatChangeGrindOffset": return () => gm.mc.grindOffsetLeft + " " + gm.mc.grindOffsetRight;
+            case "CheatChangeBailSFX":
+                FieldInfo bail = typeof(PlayerSFX).GetField("sfxBail", BindingFlags.NonPublic | BindingFlags.Instance);
+                return () => ((AudioClip[])bail.GetValue(gm.playerGO.GetComponent<PlayerSFX>()))[0].name;
+            case "CheatOffsetBonePosition": return () => Bone("Hips").GetComponents<OffsetBoneInLateUpdate>().Length.ToString();
+            default: return () => renderer("Body").material.name + " " + renderer("Unicycle").material.name;
+        }
+    }
+}

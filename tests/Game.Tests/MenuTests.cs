@@ -1,0 +1,152 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The menu jobs: main menu, mode select, rider select, level select, loading.
+public class MenuTests : World
+{
+    private static string Text<T>(string name) where T : UIScreen
+    {
+        return Screen<T>().transform.Find(name).GetComponent<TMP_Text>().text;
+    }
+
+    private static bool Picked(string polaroid)
+    {
+        return Screen<ModeSelectScreen>().transform.Find("Polaroids/" + polaroid).GetComponent<SelectablePolaroid>().selected;
+    }
+
+    [Fact]
+    public void MainMenuOptionsAndPowerOff()
+    {
+        ToMainMenu();
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Assert.True(Shown<MainOptionsScreen>());
+        Press("UICancel");
+        Assert.True(Shown<MainMenuScreen>());
+        // Back on Let's Ride; Power off is the fourth button.
+        Tilt("UIVertical", -1);
+        Tilt("UIVertical", -1);
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Assert.True(Shown<PowerOffScreen>());
+        Assert.False(Application.quitRequested);
+        SendAnim(Screen<PowerOffScreen>(), "OnAnimOver");
+        Assert.True(Application.quitRequested);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ModeSelectBrowsesThePolaroidsAndPicksAMode()
+    {
+        ToMainMenu();
+        Press("UIConfirm");
+        // A save without the tutorial done starts on the tutorial; the stick wraps and a held stick moves once.
+        Assert.True(Picked("Tutorial"));
+        Tilt("UIHorizontal", -1);
+        Assert.True(Picked("Exit"));
+        Assert.False(Picked("Tutorial"));
+        input.SetAxis("UIHorizontal", 1);
+        Step(10);
+        input.SetAxis("UIHorizontal", 0);
+        Step();
+        Assert.True(Picked("Tutorial"));
+        Tilt("UIHorizontal", 1);
+        Tilt("UIHorizontal", 1);
+        Press("UIConfirm");
+        Assert.True(Shown<RiderSelectScreen>());
+        Assert.Equal(GameManager.GameMode.Free, gm.gameMode);
+        Assert.False(Screen<RiderSelectScreen>().transform.Find("progressPanel").gameObject.activeSelf);
+
+        // With the tutorial done, mode select starts on Career.
+        Press("UICancel");
+        Press("UICancel");
+        gm.saver.CurrentGameData.tutorialComplete = true;
+        Press("UIConfirm");
+        Assert.True(Picked("Career"));
+        Tilt("UIHorizontal", -1);
+        Press("UIConfirm");
+        Assert.Equal(GameManager.GameMode.Tutorial, gm.gameMode);
+        Assert.True(Shown<LoadingScreen>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void RiderSelectBrowsesUnlockedRidersAndConfirms()
+    {
+        ToRiderSelect();
+        CharacterData a = Resources.Load<CharacterData>("Riders/RiderA");
+        CharacterData b = Resources.Load<CharacterData>("Riders/RiderB");
+        RiderSelectScreen screen = Screen<RiderSelectScreen>();
+        Assert.Equal(a.riderName, Text<RiderSelectScreen>("charName"));
+        Assert.Equal(a.stats.jump, screen.transform.Find("statJump").childCount);
+        Assert.Equal(a.stats.grind, screen.transform.Find("statGrind").childCount);
+        Assert.EndsWith("\n0%", Text<RiderSelectScreen>("progress"));
+        // Rider C is locked in a new save: two headshots, and the stick wraps between A and B.
+        Assert.Equal(2, screen.transform.Find("charactersBar").childCount);
+        Tilt("UIHorizontal", 1);
+        Assert.Equal(b.riderName, Text<RiderSelectScreen>("charName"));
+        Tilt("UIHorizontal", 1);
+        Assert.Same(a, gm.selectedCharacter);
+        Tilt("UIHorizontal", -1);
+        Assert.Same(b, gm.selectedCharacter);
+        Assert.Equal(b.stats.jump, screen.transform.Find("statJump").childCount);
+        Press("UIConfirm");
+        Assert.True(Shown<LevelSelectScreen>());
+        Assert.Same(b, gm.selectedCharacter);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LevelSelectLocksByGoalsAndListsThem()
+    {
+        ToRiderSelect();
+        Level water = Resources.Load<Level>("Levels/Water");
+        gm.saver.CurrentRiderData.levels["water"].goalsComplete.Add(water.Goals[0].goalID);
+        Press("UIConfirm");
+        Assert.Equal(water.LevelName, Text<LevelSelectScreen>("levelName"));
+        string goals = Text<LevelSelectScreen>("goalsList");
+        Assert.Contains("<sprite name=checkbox-checked>" + water.Goals[0].description, goals);
+        Assert.Contains("<sprite name=checkbox-unchecked>" + water.Goals[1].description, goals);
+
+        // Downtown opens at 4 goals: locked with one done, and confirm does nothing.
+        Tilt("UIHorizontal", 1);
+        Assert.Equal("downtown", gm.selectedLevel.LevelID);
+        Assert.Equal("complete 3 more goals to unlock", Text<LevelSelectScreen>("unlockReqsText"));
+        Assert.True(Screen<LevelSelectScreen>().transform.Find("lockedOverlay").gameObject.activeSelf);
+        Press("UIConfirm");
+        Assert.True(Shown<LevelSelectScreen>());
+
+        Tilt("UIHorizontal", -1);
+        Assert.False(Screen<LevelSelectScreen>().transform.Find("lockedOverlay").gameObject.activeSelf);
+        Press("UIConfirm");
+        Assert.True(Shown<LoadingScreen>());
+        Assert.Same(water, gm.selectedLevel);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LoadingSwapsTheSceneAndGoesBackToTheMenus()
+    {
+        ToRiderSelect();
+        Press("UIConfirm");
+        Press("UIConfirm");
+        string before = SceneManager.GetActiveScene().name;
+        Run(1);
+        // A career round: the level scene replaces the old one and the goal cams come next.
+        Assert.Equal("water", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName(before).isLoaded);
+        Assert.True(Shown<GoalCamScreen>());
+        Assert.NotNull(GameObject.Find("Ground"));
+
+        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync("main-menu", LoadingScreen.ScreenToLoad.LevelSelectScreen);
+        Run(1);
+        Assert.Equal("main-menu", SceneManager.GetActiveScene().name);
+        Assert.Null(GameObject.Find("Ground"));
+        Assert.True(Shown<LevelSelectScreen>());
+        Press("UICancel");
+        Assert.True(Shown<RiderSelectScreen>());
+        NoErrors();
+    }
+}
