@@ -25,12 +25,7 @@ public class DataTests : World
     public void RiderStatsAndACheatReachTheRidersMovement()
     {
         CharacterData rider = Resources.Load<CharacterData>("Riders/RiderB");
-        gm.LoadGame();
-        gm.SetGameMode(GameManager.GameMode.Free);
-        gm.SetCharacter(rider);
-        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
-        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, LoadingScreen.ScreenToLoad.GameScreen, LoadSceneMode.Additive);
-        Run(1);
+        StartRound(GameManager.GameMode.Free, rider: "Riders/RiderB");
         Assert.Equal(rider.stats.jump / 10f, Field(gm.mc, "jumpStatModifier"), 4);
         Assert.Equal(rider.stats.speed / 10f * 1.5f, Field(gm.mc, "speedStatModifier"), 4);
         Assert.Equal(rider.stats.grind / 10f, Field(gm.mc, "grindStatModifier"), 4);

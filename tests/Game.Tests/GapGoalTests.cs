@@ -11,12 +11,7 @@ public abstract class CareerWorld : RiderWorld
 {
     protected CareerWorld()
     {
-        gm.LoadGame();
-        gm.SetGameMode(GameManager.GameMode.Career);
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
-        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
-        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, LoadingScreen.ScreenToLoad.GameScreen, LoadSceneMode.Additive);
-        Run(2);
+        StartRound(GameManager.GameMode.Career);
         mc = gm.mc;
     }
 

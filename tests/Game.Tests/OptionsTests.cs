@@ -54,12 +54,7 @@ public class OptionsTests : World
     // A free round, then the pause phone's options page.
     private PauseOptionsScreen PauseOptionsInARound()
     {
-        gm.LoadGame();
-        gm.SetGameMode(GameManager.GameMode.Free);
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
-        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
-        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, LoadingScreen.ScreenToLoad.GameScreen, LoadSceneMode.Additive);
-        Run(1);
+        StartRound(GameManager.GameMode.Free);
         Press("Pause");
         Screen<PhonePauseScreen>().OnOptionsButton();
         Step();

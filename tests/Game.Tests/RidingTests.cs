@@ -16,12 +16,7 @@ public abstract class RiderWorld : World
 
     protected void StartRound()
     {
-        gm.LoadGame();
-        gm.SetGameMode(GameManager.GameMode.Free);
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
-        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
-        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, LoadingScreen.ScreenToLoad.GameScreen, LoadSceneMode.Additive);
-        Run(2);
+        StartRound(GameManager.GameMode.Free);
         mc = gm.mc;
         tc = mc.GetComponent<TrickController>();
         combo = mc.GetComponent<ComboController>();

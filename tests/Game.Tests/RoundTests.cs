@@ -7,17 +7,6 @@ using Xunit;
 // Issue 6: a round from its start to the results, pause, restart and the way back to the menus.
 public class RoundTests : World
 {
-    // Starts a round as LevelSelectScreen does: the save loaded, a mode, rider and level chosen, the level loaded.
-    private void StartRound(GameManager.GameMode mode, LoadingScreen.ScreenToLoad next)
-    {
-        gm.LoadGame();
-        gm.SetGameMode(mode);
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
-        gm.selectedLevel = Resources.Load<Level>("Levels/Water");
-        ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, next, LoadSceneMode.Additive);
-        Run(1);
-    }
-
     private static void Click<T>(string button) where T : UIScreen
     {
         Screen<T>().transform.Find("Buttons/" + button).GetComponent<Button>().Press();

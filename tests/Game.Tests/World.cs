@@ -90,12 +90,12 @@ public abstract class World : IDisposable
         Press("UIConfirm");
     }
 
-    // Starts a round as the level select does: the save loaded, Rider A on Harbor in the given mode.
-    protected void StartRound(GameManager.GameMode mode, LoadingScreen.ScreenToLoad next = LoadingScreen.ScreenToLoad.GameScreen)
+    // Starts a round as the level select does: the save loaded, a rider (Rider A) on Harbor in the given mode.
+    protected void StartRound(GameManager.GameMode mode, LoadingScreen.ScreenToLoad next = LoadingScreen.ScreenToLoad.GameScreen, string rider = "Riders/RiderA")
     {
         gm.LoadGame();
         gm.SetGameMode(mode);
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderA"));
+        gm.SetCharacter(Resources.Load<CharacterData>(rider));
         gm.selectedLevel = Resources.Load<Level>("Levels/Water");
         ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, next, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         Run(2);
