@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using Rewired;
 using TMPro;
@@ -39,6 +40,13 @@ public static class Boot
         ScreenManager manager = screens.GetComponent<ScreenManager>();
         manager.cam3D = Child(screens, "Cam3D", typeof(Camera), typeof(PostProcess), typeof(cPrecision), typeof(DigitalRuby.SimpleLUT.SimpleLUT)).GetComponent<Camera>();
         manager.camUI = Child(screens, "CamUI", typeof(Camera)).GetComponent<Camera>();
+        // What the scene links across its two roots: the game image the cameras draw into, which GraphicsController
+        // shows the picture on and the screen size scales, and the colour effect (LUT) on the 3D camera.
+        GraphicsController graphics = managerObject.GetComponent<GraphicsController>();
+        UnityEngine.UI.RawImage gameImage = Child(screens, "GameImage", typeof(UnityEngine.UI.RawImage)).GetComponent<UnityEngine.UI.RawImage>();
+        Link(graphics, "gameImage", gameImage);
+        Link(graphics, "lut", manager.cam3D.GetComponent<DigitalRuby.SimpleLUT.SimpleLUT>());
+        Link(manager, "screenRect", gameImage.GetComponent<RectTransform>());
         Child(screens, "PhoneUI", typeof(Animator), typeof(PhoneSFX)).AddComponent<PhoneUI>();
         Child(screens, "SMSNotifier").AddComponent<SMSNotifier>();
         foreach (Type type in typeof(UIScreen).Assembly.GetTypes().Where(t => typeof(UIScreen).IsAssignableFrom(t) && !t.IsAbstract))
@@ -52,21 +60,25 @@ public static class Boot
         foreach (Type type in new[] { typeof(CornerMessageDisplay), typeof(SpinUI), typeof(SpeedLinesDisplay), typeof(DirectionalBufferDisplay) })
             Child(hud, type.Name, typeof(Animator)).AddComponent(type);
 
+        // The Boot data (below) is read first: a field it sets gets no placeholder.
+        List<JsonProperty> data = new List<JsonProperty>();
+        foreach (string file in Directory.GetFiles(Path.Combine(Resources.Root, "Boot"), "*.json").OrderBy(f => f))
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+                data.AddRange(doc.RootElement.Clone().EnumerateObject());
         // Unset scene references get blank placeholders (placeholders' own fields too, a few levels deep); a screen
         // without buttons selects nothing, and GameManager's references are set at run time, as is the screen's
         // ControlMapper (the one in Boot/Options.json, found with FindObjectOfType).
         for (int depth = 0; depth < 3; depth++)
             foreach (GameObject root in new[] { managerObject, screens })
                 foreach (Component c in root.GetComponentsInChildren<Component>(true))
-                    if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => f.Name == "firstSelected" || f.FieldType == typeof(Rewired.UI.ControlMapper.ControlMapper));
+                    if (!(c is GameManager)) Prefabs.FillPlaceholders(c, f => f.Name == "firstSelected" || f.FieldType == typeof(Rewired.UI.ControlMapper.ControlMapper)
+                        || data.Any(e => e.Name == c.GetType().Name && e.Value.TryGetProperty(f.Name, out _)));
         // The scene's values (riders, levels, tracks, item prefabs, the buttons on the screens and what they call)
         // come from the files in Resources/Boot: {"ClassName": {field: value, "children": [prefab nodes]}}.
-        foreach (string file in Directory.GetFiles(Path.Combine(Resources.Root, "Boot"), "*.json").OrderBy(f => f))
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-            foreach (JsonProperty entry in doc.RootElement.EnumerateObject())
-                foreach (GameObject root in new[] { managerObject, screens })
-                    foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Name == entry.Name))
-                        Prefabs.Apply(c, entry.Value);
+        foreach (JsonProperty entry in data)
+            foreach (GameObject root in new[] { managerObject, screens })
+                foreach (Component c in root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Name == entry.Name))
+                    Prefabs.Apply(c, entry.Value);
         managerObject.SetActive(true);
         screens.SetActive(true);
         return gm;
@@ -78,6 +90,12 @@ public static class Boot
         go.SetActive(false);
         foreach (Type t in components) go.AddComponent(t);
         return go;
+    }
+
+    // Sets a serialized field to an object under the other root (the Boot data reaches only inside its own).
+    private static void Link(Component owner, string field, object value)
+    {
+        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
     }
 
     private static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -138,7 +156,8 @@ public static class Program
         PlayerPrefs.Save();
     }
 
-    private static void Frames(float seconds)
+    // Runs frames for that long, reporting the screens (a test runs the start's frames too).
+    public static void Frames(float seconds)
     {
         for (float t = 0; t < seconds && !Application.quitRequested; t += PlayerLoop.FrameTime)
         {
@@ -150,7 +169,9 @@ public static class Program
     // Prints each screen that was pushed (turned on) or popped (turned off) since the last frame.
     private static void Report()
     {
-        UIScreen[] active = ScreenManager.Instance.GetComponentsInChildren<UIScreen>();
+        // None between a demo build's reset destroying the boot objects and "_preload" building them again.
+        ScreenManager manager = ScreenManager.Instance;
+        UIScreen[] active = manager != null ? manager.GetComponentsInChildren<UIScreen>() : new UIScreen[0];
         foreach (UIScreen s in shown.Where(s => !active.Contains(s)).ToArray()) { shown.Remove(s); Console.WriteLine("pop  " + s.GetType().Name); }
         foreach (UIScreen s in active.Where(s => !shown.Contains(s))) { shown.Add(s); Console.WriteLine("push " + s.GetType().Name); }
     }
@@ -175,6 +196,7 @@ public static class Program
             foreach (TMP_Text t in s.GetComponentsInChildren<TMP_Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
             foreach (UnityEngine.UI.Text t in s.GetComponentsInChildren<UnityEngine.UI.Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
             foreach (UnityEngine.UI.Slider t in s.GetComponentsInChildren<UnityEngine.UI.Slider>()) Console.WriteLine("  " + t.name + ": " + t.value.ToString(CultureInfo.InvariantCulture));
+            foreach (TMP_Dropdown t in s.GetComponentsInChildren<TMP_Dropdown>()) if (t.options.Count > 0) Console.WriteLine("  " + t.name + ": " + t.options[t.value].text);
             // A row of images made at run time (a rider's stat points) prints as its count.
             foreach (Transform t in s.GetComponentsInChildren<Transform>())
                 if (t.childCount > 0 && t.Cast<Transform>().All(c => c.name.EndsWith("(Clone)") && c.childCount == 0 && c.GetComponent<UnityEngine.UI.Image>() != null))

@@ -1,5 +1,5 @@
-// Stand-in for TMPro.TMP_Dropdown (TextMeshPro): a list of options and the chosen index; the
-// list is never shown.
+// Stand-in for TMPro.TMP_Dropdown (TextMeshPro): a list of options and the chosen index; the open list is
+// the option highlighted in it, which the EventSystem's input moves and takes (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -76,6 +76,42 @@ namespace TMPro
         {
             m_Options.Clear();
             m_Value = 0;
+        }
+
+        // The option highlighted in the open list; -1 while it is closed.
+        internal int highlighted = -1;
+
+        internal bool IsExpanded
+        {
+            get { return highlighted >= 0; }
+        }
+
+        // Opens the list on the chosen option.
+        internal void Show()
+        {
+            if (IsActive() && IsInteractable() && m_Options.Count > 0)
+            {
+                highlighted = Mathf.Clamp(m_Value, 0, m_Options.Count - 1);
+            }
+        }
+
+        internal void Hide()
+        {
+            highlighted = -1;
+        }
+
+        // Takes the highlighted option (onValueChanged runs if it is another) and closes the list.
+        internal void TakeHighlighted()
+        {
+            int chosen = highlighted;
+            Hide();
+            value = chosen;
+        }
+
+        protected override void OnDisable()
+        {
+            Hide();
+            base.OnDisable();
         }
     }
 }

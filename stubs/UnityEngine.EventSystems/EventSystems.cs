@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.EventSystems (Unity UI): BaseEventData, the select/deselect handler
 // interfaces, UIBehaviour and EventSystem (the current selection, and the input module's part: UIConfirm
 // clicks the selected button, UIVertical moves the selection among the selectables beside it, UIHorizontal
-// moves a selected slider; no pointer).
+// moves a selected slider; a selected dropdown opens on UIConfirm, UIVertical moves in its list, UIConfirm
+// takes the option and UICancel closes it; no pointer).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
@@ -97,6 +98,21 @@ namespace UnityEngine.EventSystems
             if (selected == null || !selected.interactable) return;
             if (input.GetButtonDown("UIConfirm") && selected is Button button) button.Press();
             int move = input.GetButtonDown("UIVertical") ? -1 : input.GetNegativeButtonDown("UIVertical") ? 1 : 0;
+            if (selected is TMPro.TMP_Dropdown dropdown)
+            {
+                if (!dropdown.IsExpanded)
+                {
+                    if (input.GetButtonDown("UIConfirm")) dropdown.Show();
+                }
+                else
+                {
+                    // The open list keeps the input: it moves among the options, not among the selectables.
+                    if (input.GetButtonDown("UIConfirm")) dropdown.TakeHighlighted();
+                    else if (input.GetButtonDown("UICancel")) dropdown.Hide();
+                    else dropdown.highlighted = Mathf.Clamp(dropdown.highlighted + move, 0, dropdown.options.Count - 1);
+                    return;
+                }
+            }
             if (move != 0)
             {
                 Selectable[] row = selected.transform.parent.GetComponentsInChildren<Selectable>()

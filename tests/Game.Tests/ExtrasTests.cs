@@ -528,4 +528,21 @@ public class DemoTests : World
         Assert.True(Shown<MainMenuScreen>());
         NoErrors();
     }
+
+    [Fact]
+    public void DemoResetFromTheStartShowsTheIntroAgain()
+    {
+        BootDemo();
+        using (JsonDocument doc = JsonDocument.Parse("{\"demoTimer\": 5}")) Prefabs.Apply(gm.GetComponent<DemoResetter>(), doc.RootElement);
+        ToMainMenu();
+        // The start's own frames: its report of the screens goes on through the reset.
+        StringWriter output = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        try { Program.Frames(7); }
+        finally { System.Console.SetOut(console); }
+        Assert.True(Shown<BroughtByScreen>());
+        Assert.Contains("push BroughtByScreen", output.ToString());
+        NoErrors();
+    }
 }

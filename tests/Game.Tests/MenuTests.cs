@@ -82,7 +82,7 @@ public class MenuTests : World
         Assert.Equal(a.riderName, Text<RiderSelectScreen>("charName"));
         Assert.Equal(a.stats.jump, screen.transform.Find("statJump").childCount);
         Assert.Equal(a.stats.grind, screen.transform.Find("statGrind").childCount);
-        Assert.EndsWith("\n0%", Text<RiderSelectScreen>("progress"));
+        Assert.EndsWith("\n0%", Text<RiderSelectScreen>("progressPanel/progress"));
         // Rider C is locked in a new save: two headshots, and the stick wraps between A and B.
         Assert.Equal(2, screen.transform.Find("charactersBar").childCount);
         Tilt("UIHorizontal", 1);
@@ -148,5 +148,30 @@ public class MenuTests : World
         Press("UICancel");
         Assert.True(Shown<RiderSelectScreen>());
         NoErrors();
+    }
+
+    [Fact]
+    public void UnlockScreensLeaveByEachOfTheirButtons()
+    {
+        // A level opened by goals: ride it now, or later; a career reward: change rider, cheats, or later.
+        for (int i = 0; i < 5; i++)
+        {
+            PlayerLoop.Reset();
+            gm = Boot.Build();
+            Step();
+            StartRound(GameManager.GameMode.Career);
+            if (i < 2) gm.saver.CurrentRiderData.levels["water"].goalsComplete.AddRange(new[] { "a", "b", "c", "d" });
+            else gm.rewards.newlyUnlocked.Enqueue(Resources.Load<Unlockable>("Unlockables/CareerReward1"));
+            gm.EndGame(false);
+            Step(2);
+            for (int cams = 0; cams < 20 && Shown<GoalCamScreen>(); cams++) Press("UIConfirm");
+            Assert.True(i < 2 ? Shown<LevelUnlockedScreen>() : Shown<RewardUnlockedScreen>());
+            for (int down = i < 2 ? i : i - 2; down > 0; down--) Tilt("UIVertical", -1);
+            Press("UIConfirm");
+            Run(1);
+            Assert.False(Shown<LevelUnlockedScreen>() || Shown<RewardUnlockedScreen>());
+            Assert.True(new[] { Shown<GoalCamScreen>(), Shown<GameEndScreen>(), Shown<RiderSelectScreen>(), Shown<CheatListScreen>(), Shown<GameEndScreen>() }[i]);
+            NoErrors();
+        }
     }
 }

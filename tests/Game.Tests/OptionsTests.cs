@@ -337,4 +337,33 @@ public class OptionsTests : World
         Assert.False(Shown<ControlMappingScreen>());
         NoErrors();
     }
+
+    [Fact]
+    public void DisplayDropdownPickedByThePlayer()
+    {
+        ScreenManager.Instance.Push<MainOptionsScreen>();
+        Click(Screen<MainOptionsScreen>(), "Items/Display");
+        DisplayOptionsScreen screen = Screen<DisplayOptionsScreen>();
+        TMP_Dropdown resolution = Get<TMP_Dropdown>(screen, "Items/Resolution");
+        // The selected resolution dropdown: confirm opens its list, up moves to the option above, confirm takes it.
+        Press("UIConfirm");
+        Tilt("UIVertical", 1);
+        Press("UIConfirm");
+        Assert.Equal("1600 x 900", resolution.options[resolution.value].text);
+        Click(screen, "Items/Apply");
+        Press("UIConfirm");
+        Run(10.1f);
+        Assert.Equal(1600, UnityEngine.Screen.width);
+
+        // Another time: 1280 x 720, applied and left to revert after 10 s.
+        Press("UIConfirm");
+        Tilt("UIVertical", 1);
+        Press("UIConfirm");
+        Click(screen, "Items/Apply");
+        Assert.Equal(1280, UnityEngine.Screen.width);
+        Run(10.1f);
+        Assert.Equal(1600, UnityEngine.Screen.width);
+        Assert.Equal(1, resolution.value);
+        NoErrors();
+    }
 }
