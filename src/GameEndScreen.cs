@@ -64,9 +64,10 @@ public class GameEndScreen : PhoneUIScreen
         {
             if (GameManager.Instance.sc.score > levelData.highScore)
             {
-                // The best score is only raised, never lowered, and it is updated in memory only;
-                // nothing is saved here.
+                // The best score is only raised, never lowered; saved again, as EndGame saved before
+                // it was raised.
                 levelData.highScore = GameManager.Instance.sc.score;
+                GameManager.Instance.SaveGame();
             }
 
             highScoreDisplay.text = levelData.highScore.ToString("#,#");

@@ -44,6 +44,7 @@ public class GoalController : MonoBehaviour
         sfx.PlayWifiCollect();
 
         lastCollectedClip = clipID;
+        ScreenManager.Instance.Push<PhoneScreen>().SetClip(clipID);
     }
     private void Awake()
     {

@@ -233,9 +233,9 @@ public class ScreenManager : Singleton<ScreenManager>
     {
         UIScreen top = GetTop();
         UIScreen underPhone = null;
-        if (top is PhoneUIScreen)
+        if (top is PhoneUIScreen || top is PhoneScreen)
         {
-            underPhone = stack.FindLast(s => !(s is PhoneUIScreen)) as GameScreen;
+            underPhone = stack.FindLast(s => !(s is PhoneUIScreen || s is PhoneScreen)) as GameScreen;
         }
         for (int i = 0; i < stack.Count - 1; i++)
         {

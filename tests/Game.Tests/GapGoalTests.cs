@@ -243,4 +243,36 @@ public class GapGoalTests : CareerWorld
         Assert.Equal(rail, validated.Last());
         NoErrors();
     }
+
+    [Fact]
+    public void WifiClipShowsOnThePhoneAndTheRoundGoesOn()
+    {
+        // A landed combo is counting up on the HUD when the wifi spot is collected.
+        GameScreen hud = Screen<GameScreen>();
+        new GameObject("Gap", typeof(GapTrigger)).GetComponent<GapTrigger>().gap = Resources.Load<GapData>("Gaps/Water1");
+        Object.FindObjectOfType<GapTrigger>().Fire();
+        Land();
+        Assert.NotEqual(gm.sc.score.ToString("#,#"), hud.scoreDisplay.text);
+        Visit(Object.FindObjectOfType<CollectableWifi>());
+
+        // The rider's clip slides up over the HUD; its end plays the video and marks the clip shown.
+        PhoneScreen phone = Screen<PhoneScreen>();
+        PhoneClip clip = gm.selectedCharacter.clips[0];
+        Assert.True(Shown<PhoneScreen>() && Shown<GameScreen>());
+        Assert.Equal("@Rider A", phone.transform.Find("riderName").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Same(clip.rider.headshot, phone.transform.Find("riderAvatar").GetComponent<UnityEngine.UI.Image>().sprite);
+        UnityEngine.Video.VideoPlayer video = phone.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
+        Assert.Same(clip.clip, video.clip);
+        SendAnim(phone, "PlayClip");
+        Assert.True(video.isPlaying);
+        Assert.Equal(-1, gm.gc.lastCollectedClip);
+
+        // Cancel closes it; the round and the HUD's count-up went on.
+        Press("UICancel");
+        Run(3);
+        Assert.False(Shown<PhoneScreen>() || video.isPlaying);
+        Assert.Equal(GameManager.GameState.Playing, gm.gameState);
+        Assert.Equal(gm.sc.score.ToString("#,#"), hud.scoreDisplay.text);
+        NoErrors();
+    }
 }

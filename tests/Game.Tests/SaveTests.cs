@@ -282,4 +282,16 @@ public class SaveTests : World
         Assert.Equal(0.25f, gm.sfx.GetSFXVolume(), 3);
         NoErrors();
     }
+
+    [Fact]
+    public void BestScoreRaisedAtTheResultsIsSaved()
+    {
+        StartRound(GameManager.GameMode.Career);
+        gm.sc.score = 150;
+        EndRound();
+        Restart();
+        LoadAndChoose();
+        Assert.Equal(150, Data.levels["water"].highScore);
+        NoErrors();
+    }
 }
