@@ -197,6 +197,7 @@ public static class Program
             foreach (UnityEngine.UI.Text t in s.GetComponentsInChildren<UnityEngine.UI.Text>()) if (!string.IsNullOrEmpty(t.text)) Console.WriteLine("  " + t.name + ": " + t.text);
             foreach (UnityEngine.UI.Slider t in s.GetComponentsInChildren<UnityEngine.UI.Slider>()) Console.WriteLine("  " + t.name + ": " + t.value.ToString(CultureInfo.InvariantCulture));
             foreach (TMP_Dropdown t in s.GetComponentsInChildren<TMP_Dropdown>()) if (t.options.Count > 0) Console.WriteLine("  " + t.name + ": " + t.options[t.value].text);
+            foreach (UnityEngine.UI.Image t in s.GetComponentsInChildren<UnityEngine.UI.Image>()) if (t.fillAmount < 1) Console.WriteLine("  " + t.name + ": " + t.fillAmount.ToString(CultureInfo.InvariantCulture));
             // A row of images made at run time (a rider's stat points) prints as its count.
             foreach (Transform t in s.GetComponentsInChildren<Transform>())
                 if (t.childCount > 0 && t.Cast<Transform>().All(c => c.name.EndsWith("(Clone)") && c.childCount == 0 && c.GetComponent<UnityEngine.UI.Image>() != null))

@@ -202,6 +202,10 @@ public class GameScreen : UIScreen {
         // combo is assigned together with mc in StartGame, so this check also guards the combo
         // reads below.
         if (mc == null) { return; }
+        // The heat meter: the committed heat, the combo's uncommitted potential and the heat colour.
+        heatBar.fillAmount = special.normalizedHeat;
+        heatPotential.fillAmount = special.normalizedPotential;
+        heatBar.color = special.GetHeatColor();
         if (mc.movState == MovementController.MoveStates.Coasting) {
             if (!coastBal.activeInHierarchy) {
                 coastBal.SetActive(true);

@@ -21,6 +21,14 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private float m_FillAmount = 1f;
+
+        // Unity keeps the fill between 0 and 1.
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); }
+        }
 
         public Sprite sprite
         {

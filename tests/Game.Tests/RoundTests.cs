@@ -251,4 +251,28 @@ public class RoundTests : World
         Assert.Equal("MenuMusic", MusicManager.GetPlaybackSource().clip.name);
         NoErrors();
     }
+
+    [Fact]
+    public void HeatMeterShowsHeatPotentialAndFire()
+    {
+        StartRound(GameManager.GameMode.Career, LoadingScreen.ScreenToLoad.GameScreen);
+        GameScreen hud = Screen<GameScreen>();
+        SpecialController special = gm.special;
+
+        // A trick in the air fills the potential over the still empty heat.
+        JumpAndKickflip();
+        Assert.True(hud.heatPotential.fillAmount > 0 && hud.heatPotential.fillAmount == special.normalizedPotential);
+        Assert.Equal(0, hud.heatBar.fillAmount);
+        Color cold = hud.heatBar.color;
+
+        // A combo past the max lands: the rider is on fire, the bar full in the fire colour.
+        special.AddHeat(3200);
+        while (gm.combo.comboing) Step();
+        Step();
+        Assert.True(special.OnFire);
+        Assert.Equal(special.normalizedHeat, hud.heatBar.fillAmount, 2);
+        Assert.Equal(special.heatGradient.Evaluate(1), hud.heatBar.color);
+        Assert.NotEqual(cold, hud.heatBar.color);
+        NoErrors();
+    }
 }
