@@ -1,5 +1,5 @@
-// Stand-in for the namespaces src imports but uses nothing from: UnityEngine.Rendering and
-// UnityEngine.Animations. A namespace needs one type for `using` to compile.
+// Stand-in for the namespaces src imports but uses nothing from: UnityEngine.Rendering,
+// UnityEngine.Animations and Personas. A namespace needs one type for `using` to compile.
 namespace UnityEngine.Rendering
 {
     internal static class NamespacePlaceholder
@@ -8,6 +8,13 @@ namespace UnityEngine.Rendering
 }
 
 namespace UnityEngine.Animations
+{
+    internal static class NamespacePlaceholder
+    {
+    }
+}
+
+namespace Personas
 {
     internal static class NamespacePlaceholder
     {

@@ -1,7 +1,6 @@
 // Stand-in for Rewired.UI.ControlMapper.ControlMapper (Rewired's rebinding screen): open or
-// closed only; nothing is shown and no binding changes. Closing raises ScreenClosedEvent and the
-// onScreenClosed UnityEvent that the scene wires.
-using System;
+// closed only; nothing is shown and no binding changes. Closing raises the onScreenClosed UnityEvent
+// that the scene wires.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -13,8 +12,6 @@ namespace Rewired.UI.ControlMapper
 
         [SerializeField] private UnityEvent onScreenClosed = new UnityEvent();
 
-        public event Action ScreenClosedEvent;
-
         public bool isOpen => open;
 
         public void Open()
@@ -22,7 +19,7 @@ namespace Rewired.UI.ControlMapper
             open = true;
         }
 
-        // Raises the closed events when it was open. save is ignored: there are no bindings to save.
+        // Raises the closed event when it was open. save is ignored: there are no bindings to save.
         public void Close(bool save)
         {
             if (!open)
@@ -30,7 +27,6 @@ namespace Rewired.UI.ControlMapper
                 return;
             }
             open = false;
-            ScreenClosedEvent?.Invoke();
             onScreenClosed.Invoke();
         }
     }

@@ -43,7 +43,6 @@ namespace Rewired
         public float lastVibrationLevel;
         public float lastVibrationDuration;
         public int vibrationCount;
-        public int stopVibrationCount;
 
         internal Player(int id)
         {
@@ -133,7 +132,6 @@ namespace Rewired
         public void StopVibration()
         {
             lastVibrationLevel = 0f;
-            stopVibrationCount++;
         }
 
         private static float Value(Dictionary<string, float> state, string action)
@@ -163,7 +161,6 @@ namespace Rewired
             lastVibrationLevel = 0f;
             lastVibrationDuration = 0f;
             vibrationCount = 0;
-            stopVibrationCount = 0;
             controllers.Clear();
         }
 
@@ -247,10 +244,6 @@ namespace Rewired
             {
                 private readonly Dictionary<string, bool> enabledByCategory = new Dictionary<string, bool>();
 
-                // Stand-in record of LoadMap calls, for tests.
-                public readonly List<(ControllerType controllerType, int controllerId, string categoryName, string layoutName)> loadedMaps
-                    = new List<(ControllerType, int, string, string)>();
-
                 internal MapHelper()
                 {
                 }
@@ -263,7 +256,6 @@ namespace Rewired
 
                 public void LoadMap(ControllerType controllerType, int controllerId, string categoryName, string layoutName, bool startEnabled)
                 {
-                    loadedMaps.Add((controllerType, controllerId, categoryName, layoutName));
                     enabledByCategory[categoryName] = startEnabled;
                 }
 
@@ -276,7 +268,6 @@ namespace Rewired
                 internal void Clear()
                 {
                     enabledByCategory.Clear();
-                    loadedMaps.Clear();
                 }
             }
         }

@@ -51,19 +51,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            if (listeners != null)
-            {
-                listeners.Remove(call);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners?.Clear();
-        }
-
         public void Invoke()
         {
             foreach (PersistentCall c in calls.ToArray()) c.Invoke(null);
@@ -93,19 +80,6 @@ namespace UnityEngine.Events
                 listeners = new List<UnityAction<T0>>();
             }
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            if (listeners != null)
-            {
-                listeners.Remove(call);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners?.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -69,15 +69,10 @@ namespace UnityEngine
             return S.ints.TryGetValue(name, out v) ? v : 0;
         }
 
-        // No controller consumes it, so a trigger stays set until ResetTrigger.
+        // No controller consumes it, so a trigger stays set.
         public void SetTrigger(string name)
         {
             S.bools[name] = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            S.bools[name] = false;
         }
 
         // "Base Layer" is 0; any other name gets the next index on first ask, then keeps it.

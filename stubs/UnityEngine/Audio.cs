@@ -156,15 +156,9 @@ namespace UnityEngine.Audio
         {
             return values.TryGetValue(name, out value);
         }
-
-        public bool ClearFloat(string name)
-        {
-            return values.Remove(name);
-        }
     }
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer;
     }
 }

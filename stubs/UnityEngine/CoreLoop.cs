@@ -12,11 +12,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; } = PlayerLoop.FrameTime;
-        public static float unscaledDeltaTime { get; internal set; } = PlayerLoop.FrameTime;
-        public static float fixedDeltaTime { get; set; } = PlayerLoop.FrameTime;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
@@ -44,7 +41,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += FrameTime;
@@ -333,14 +329,11 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0.5f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
 
         protected internal void SetDone()
         {
             if (isDone) return;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

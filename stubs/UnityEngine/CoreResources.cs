@@ -93,13 +93,6 @@ namespace UnityEngine
             using (JsonDocument doc = JsonDocument.Parse(json))
                 Serialization.Fill(objectToOverwrite, doc.RootElement, null);
         }
-
-        public static T FromJson<T>(string json)
-        {
-            object o = Activator.CreateInstance(typeof(T), true);
-            FromJsonOverwrite(json, o);
-            return (T)o;
-        }
     }
 
     // Builds prefab templates from JSON nodes, and fills unset scene-object fields with blank placeholders.
@@ -353,7 +346,7 @@ namespace UnityEngine
                 string[] names = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => x.GetString()).ToArray() : new[] { e.GetString() };
                 return (LayerMask)LayerMask.GetMask(names);
             }
-            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4) || t == typeof(Quaternion) || t == typeof(Color))
+            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Quaternion) || t == typeof(Color))
             {
                 float[] v = e.ValueKind == JsonValueKind.Array
                     ? e.EnumerateArray().Select(x => (float)x.GetDouble()).ToArray()
@@ -362,7 +355,6 @@ namespace UnityEngine
                 float At(int i, float d) { return i < v.Length ? v[i] : d; }
                 if (t == typeof(Vector2)) return new Vector2(At(0, 0), At(1, 0));
                 if (t == typeof(Vector3)) return new Vector3(At(0, 0), At(1, 0), At(2, 0));
-                if (t == typeof(Vector4)) return new Vector4(At(0, 0), At(1, 0), At(2, 0), At(3, 0));
                 if (t == typeof(Color)) return new Color(At(0, 0), At(1, 0), At(2, 0), At(3, 1));
                 return v.Length == 4 ? new Quaternion(v[0], v[1], v[2], v[3]) : Quaternion.Euler(At(0, 0), At(1, 0), At(2, 0));
             }

@@ -36,12 +36,6 @@ namespace UnityEngine
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         public Color Evaluate(float time)
         {
             Color c = Color.white;
@@ -114,52 +108,15 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
     }
 
-    // Evaluates straight lines between keys (tangents are ignored) and holds the end values outside them.
+    // Evaluates straight lines between keys and holds the end values outside them.
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
 
-        public AnimationCurve()
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys ?? new Keyframe[0];
-        }
-
         public int length { get { return keys == null ? 0 : keys.Length; } }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
-        public int AddKey(float time, float value)
-        {
-            Keyframe[] list = new Keyframe[length + 1];
-            if (keys != null)
-            {
-                keys.CopyTo(list, 0);
-            }
-            list[list.Length - 1] = new Keyframe(time, value);
-            Array.Sort(list, (p, q) => p.time.CompareTo(q.time));
-            keys = list;
-            return Array.FindIndex(list, k => k.time == time);
-        }
 
         public float Evaluate(float time)
         {

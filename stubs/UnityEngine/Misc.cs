@@ -30,17 +30,8 @@ namespace UnityEngine
             Console.Error.WriteLine("Error: " + Text(message));
         }
 
-        public static void LogException(Exception exception)
-        {
-            Console.Error.WriteLine("Exception: " + exception);
-        }
-
         // There is no scene view: lines are not drawn.
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
         {
         }
     }
@@ -54,59 +45,20 @@ namespace UnityEngine
         F4 = 285
     }
 
-    // Keyboard state is set by the start or a test with SetKey; a press counts as "down" for one frame.
+    // No keyboard is read: the start and the tests press Rewired actions, so no key is ever down.
     public static class Input
     {
-        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> pendingDown = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> downThisFrame = new HashSet<KeyCode>();
-
-        static Input()
-        {
-            PlayerLoop.onFrameStart += Latch;
-            PlayerLoop.onReset += Clear;
-        }
-
-        // Stand-in only: press (true) or release (false) a key; takes effect from the next frame.
-        public static void SetKey(KeyCode key, bool pressed)
-        {
-            if (pressed)
-            {
-                if (held.Add(key))
-                {
-                    pendingDown.Add(key);
-                }
-            }
-            else
-            {
-                held.Remove(key);
-            }
-        }
-
-        private static void Latch()
-        {
-            downThisFrame = pendingDown;
-            pendingDown = new HashSet<KeyCode>();
-        }
-
-        private static void Clear()
-        {
-            held.Clear();
-            pendingDown.Clear();
-            downThisFrame.Clear();
-        }
-
         public static bool GetKey(KeyCode key)
         {
-            return held.Contains(key);
+            return false;
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return downThisFrame.Contains(key);
+            return false;
         }
 
-        public static bool anyKey { get { return held.Count > 0; } }
+        public static bool anyKey { get { return false; } }
     }
 
     public enum FullScreenMode
@@ -178,11 +130,6 @@ namespace UnityEngine
             curHeight = height;
             curRefresh = preferredRefreshRate > 0 ? preferredRefreshRate : curRefresh;
             fullScreenMode = fullscreenMode;
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
         }
     }
 
@@ -291,30 +238,12 @@ namespace UnityEngine
         public static void DrawIcon(Vector3 center, string name, bool allowScaling)
         {
         }
-
-        public static void DrawIcon(Vector3 center, string name)
-        {
-        }
     }
 
     // Text data; the field is public so a data file can fill it.
     public class TextAsset : Object
     {
         public string text = "";
-
-        public TextAsset()
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            this.text = text ?? "";
-        }
-
-        public override string ToString()
-        {
-            return text;
-        }
     }
 
     public class Canvas : Behaviour
@@ -328,8 +257,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Light : Behaviour

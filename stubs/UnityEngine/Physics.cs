@@ -184,17 +184,14 @@ namespace UnityEngine
     public class Collision
     {
         private readonly Collider other;
-        private readonly Vector3 relative;
 
-        internal Collision(Collider other, Vector3 relativeVelocity)
+        internal Collision(Collider other)
         {
             this.other = other;
-            relative = relativeVelocity;
         }
 
         public Collider collider { get { return other; } }
         public GameObject gameObject { get { return other != null ? other.gameObject : null; } }
-        public Vector3 relativeVelocity { get { return relative; } }
     }
 
     public struct RaycastHit
@@ -314,11 +311,6 @@ namespace UnityEngine
             ignored[layer2, layer1] = true;
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            return ignored[layer1, layer2];
-        }
-
         // ---- Queries (triggers are hit too, as Unity's default) ----
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
@@ -329,30 +321,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
         {
             return Cast(origin, 0f, direction, out hitInfo, maxDistance, layerMask);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -5)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            Vector3 dir;
-            if (!Normalize(ray.direction, out dir))
-            {
-                return hits.ToArray();
-            }
-            foreach (Collider c in Candidates(layerMask))
-            {
-                RaycastHit hit;
-                if (CastBox(c, ray.origin, 0f, dir, maxDistance, out hit))
-                {
-                    hits.Add(hit);
-                }
-            }
-            return hits.ToArray();
-        }
-
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
-        {
-            return Cast(origin, radius, direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
@@ -366,18 +334,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = -5)
-        {
-            foreach (Collider c in Candidates(layerMask))
-            {
-                if (SphereTouches(c, position, radius))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         // Colliders that queries see: enabled, on active objects, on a layer in the mask.
@@ -567,10 +523,8 @@ namespace UnityEngine
                 }
                 else if (!was)
                 {
-                    Vector3 va = Velocity(p.a);
-                    Vector3 vb = Velocity(p.b);
-                    Send(p.a, "OnCollisionEnter", new Collision(p.b, vb - va));
-                    Send(p.b, "OnCollisionEnter", new Collision(p.a, va - vb));
+                    Send(p.a, "OnCollisionEnter", new Collision(p.b));
+                    Send(p.b, "OnCollisionEnter", new Collision(p.a));
                 }
             }
         }
@@ -586,12 +540,6 @@ namespace UnityEngine
         {
             Rigidbody rb = c.attachedRigidbody;
             return rb != null && !rb.isKinematic;
-        }
-
-        private static Vector3 Velocity(Collider c)
-        {
-            Rigidbody rb = c.attachedRigidbody;
-            return rb != null ? rb.velocity : new Vector3(0f, 0f, 0f);
         }
 
         // To the collider's object and, when its body is on another object, to that one too; never to a

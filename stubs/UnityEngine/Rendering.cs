@@ -53,18 +53,6 @@ namespace UnityEngine
             return m_Materials;
         }
 
-        public Material sharedMaterial
-        {
-            get { return Shared()[0]; }
-            set { Shared()[0] = value; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])Shared().Clone(); }
-            set { m_Materials = value; instanced = false; }
-        }
-
         // Reading material(s) gives this renderer its own copies, as in Unity.
         private Material[] Instanced()
         {
@@ -118,8 +106,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
-
         public Material()
         {
         }
@@ -129,22 +115,12 @@ namespace UnityEngine
             if (source != null)
             {
                 name = source.name + " (Instance)";
-                foreach (KeyValuePair<string, Vector2> kv in source.textureOffsets)
-                {
-                    textureOffsets[kv.Key] = kv.Value;
-                }
             }
         }
 
+        // Nothing is drawn: the offset is not kept.
         public void SetTextureOffset(string name, Vector2 value)
         {
-            textureOffsets[name] = value;
-        }
-
-        public Vector2 GetTextureOffset(string name)
-        {
-            Vector2 v;
-            return textureOffsets.TryGetValue(name, out v) ? v : Vector2.zero;
         }
     }
 
@@ -156,8 +132,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        private bool created;
-
         public RenderTexture()
         {
         }
@@ -170,18 +144,11 @@ namespace UnityEngine
 
         public bool Create()
         {
-            created = true;
             return true;
         }
 
         public void Release()
         {
-            created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return created;
         }
     }
 
@@ -222,7 +189,7 @@ namespace UnityEngine
         }
     }
 
-    // Keeps play state and a particle count; the module structs write through to their system.
+    // Keeps play state; the module structs write through to their system.
     public class ParticleSystem : Component
     {
         private bool playing;
@@ -230,10 +197,8 @@ namespace UnityEngine
         private bool emissionEnabled = true;
         private ParticleSystemMinMaxCurve rotX, rotY, rotZ;
 
-        public int particleCount { get; private set; }
         public bool isPlaying { get { return playing && !paused; } }
         public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing && !paused; } }
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
@@ -292,21 +257,12 @@ namespace UnityEngine
             Stop(true, ParticleSystemStopBehavior.StopEmitting);
         }
 
-        public void Stop(bool withChildren)
-        {
-            Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-        }
-
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (ParticleSystem ps in Targets(withChildren))
             {
                 ps.playing = false;
                 ps.paused = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
-                {
-                    ps.particleCount = 0;
-                }
             }
         }
 
@@ -323,22 +279,13 @@ namespace UnityEngine
             }
         }
 
+        // No particles are made: clearing and emitting change nothing.
         public void Clear()
         {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                ps.particleCount = 0;
-            }
         }
 
         public void Emit(int count)
         {
-            particleCount += count;
         }
     }
 }

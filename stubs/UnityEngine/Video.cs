@@ -17,7 +17,6 @@ namespace UnityEngine.Video
         public event EventHandler loopPointReached;
 
         public VideoClip clip;
-        public bool isLooping;
 
         private bool playing;
         private float startTime;
@@ -54,7 +53,7 @@ namespace UnityEngine.Video
             active.Remove(this);
         }
 
-        // After each frame's Update: end (or loop) players whose clip has run out.
+        // After each frame's Update: end players whose clip has run out.
         private static void Tick()
         {
             foreach (VideoPlayer vp in active.ToArray())
@@ -70,15 +69,8 @@ namespace UnityEngine.Video
                 }
                 if (Time.time - vp.startTime >= vp.clip.length)
                 {
-                    if (vp.isLooping)
-                    {
-                        vp.startTime = Time.time;
-                    }
-                    else
-                    {
-                        vp.playing = false;
-                        active.Remove(vp);
-                    }
+                    vp.playing = false;
+                    active.Remove(vp);
                     if (vp.loopPointReached != null)
                     {
                         vp.loopPointReached(vp);
