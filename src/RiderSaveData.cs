@@ -14,17 +14,18 @@ public class RiderSaveData
     public Dictionary<string, CareerLevelSaveData> levels;
 
     /// <summary>
-    /// Goals done in the five career levels; a level the layout lacks (the demo has no airship)
-    /// counts 0.
+    /// Counts 0 for the airship level when it is missing, as in the demo layout
+    /// that has no airship entry.
     /// </summary>
     public int numGoalsComplete
     {
         get
         {
-            int count = 0;
-            foreach (string id in new[] { "water", "downtown", "heizhaus", "school", "airship" })
-                if (levels.ContainsKey(id)) count += levels[id].goalsComplete.Count;
-            return count;
+            return levels["water"].goalsComplete.Count +
+                levels["downtown"].goalsComplete.Count +
+                levels["heizhaus"].goalsComplete.Count +
+                levels["school"].goalsComplete.Count +
+                (levels.ContainsKey("airship") ? levels["airship"].goalsComplete.Count : 0);
         }
     }
 
