@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Music (menu, tutorial, round, playlist, pause, fade) and the tips shown in a round (issue 11).
+// Music (menu, tutorial, round, playlist, pause, fade) and the tips shown in a round.
 public class MusicTipsTests : World
 {
     private static AudioSource Music

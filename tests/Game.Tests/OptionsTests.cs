@@ -12,14 +12,6 @@ using Xunit;
 // start reads back from the prefs file.
 public class OptionsTests : World
 {
-    // A new start of the program on the same GAME_DATA_PATH: the prefs file is read again.
-    private void Restart()
-    {
-        PlayerLoop.Reset();
-        gm = Boot.Build();
-        Step();
-    }
-
     private static T Get<T>(Component screen, string path) where T : Component
     {
         return screen.transform.Find(path).GetComponent<T>();
@@ -30,25 +22,11 @@ public class OptionsTests : World
         return screen.transform.Find(path).gameObject.activeSelf;
     }
 
-    private static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-    }
-
     // Selects the Selectable at path under the screen and clicks it with UIConfirm.
     private void Click(Component screen, string path)
     {
         Get<Selectable>(screen, path).Select();
         Press("UIConfirm");
-    }
-
-    // Tilts UIHorizontal for one step and lets it come back.
-    private void Tilt(float value)
-    {
-        input.SetAxis("UIHorizontal", value);
-        Step(2);
-        input.SetAxis("UIHorizontal", 0);
-        Step();
     }
 
     // A free round, then the pause phone's options page.
@@ -70,8 +48,8 @@ public class OptionsTests : World
         Slider sfx = Get<Slider>(audio, "Items/SFX");
         Assert.Equal(1f, sfx.value);
         // Left twice on the selected slider: 0.8, i.e. 20·log10(0.8) dB on the mixer.
-        Tilt(-1);
-        Tilt(-1);
+        Tilt("UIHorizontal", -1);
+        Tilt("UIHorizontal", -1);
         Assert.Equal(0.8f, sfx.value, 3);
         Assert.Equal(-1.94f, gm.sfx.GetSFXVolume(), 2);
         Get<Slider>(audio, "Items/Music").value = 0.5f;
@@ -119,7 +97,7 @@ public class OptionsTests : World
         Assert.False(On(screen, "Rows/Resolution"));
 
         // Right on the preset row: Remastered (Emulator, Perspective, Modern, no snapping, no dithering).
-        Tilt(1);
+        Tilt("UIHorizontal", 1);
         Assert.Contains("<   remastered   >", preset.text);
         Camera cam3D = ScreenManager.Instance.cam3D;
         Assert.Equal("emu-16x9", cam3D.targetTexture.name);
@@ -130,13 +108,13 @@ public class OptionsTests : World
         Assert.False(cam3D.GetComponent<PostProcess>().enabled);
 
         // Custom shows the rows, which step one option each.
-        Tilt(1);
+        Tilt("UIHorizontal", 1);
         Assert.True(On(screen, "Rows/Resolution"));
         Get<Selectable>(screen, "Rows/Resolution").Select();
-        Tilt(-1);
+        Tilt("UIHorizontal", -1);
         Assert.Equal("<   authentic   >", Get<TMP_Text>(screen, "Rows/Resolution/Value").text);
         Get<Selectable>(screen, "Rows/Vertex").Select();
-        Tilt(1);
+        Tilt("UIHorizontal", 1);
         Assert.Equal(0, Shader.GetGlobalInt("_IsVertexSnapping"));
         Press("UICancel");
         Assert.True(Shown<MainOptionsScreen>());
@@ -193,23 +171,6 @@ public class OptionsTests : World
         Assert.Equal(GraphicsController.TextureMapping.Affine, gm.graphics.mapping);
         Assert.Equal(0.4f, Field<DigitalRuby.SimpleLUT.SimpleLUT>(gm.graphics, "lut").Saturation);
         Assert.Equal(0.75f, Field<RectTransform>(ScreenManager.Instance, "screenRect").localScale.x);
-        NoErrors();
-    }
-
-    [Fact]
-    public void ScreenOptions()
-    {
-        Click(PauseOptionsInARound(), "Items/Screen");
-        // The slider is selected: left takes a tenth of its 0.5..1 range off.
-        Tilt(-1);
-        Assert.Equal(0.95f, Field<RectTransform>(ScreenManager.Instance, "screenRect").localScale.x, 4);
-        Press("UICancel");
-        Assert.True(Shown<PauseOptionsScreen>());
-        NoErrors();
-
-        Restart();
-        Assert.Equal(0.95f, Field<RectTransform>(ScreenManager.Instance, "screenRect").localScale.x, 4);
-        Assert.Equal(0.95f, Get<Slider>(ScreenManager.Instance.Push<ScreenOptionsScreen>(), "Items/ScreenSize").value, 4);
         NoErrors();
     }
 

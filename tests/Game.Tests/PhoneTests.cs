@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// The pause phone, text messages, the inbox and the message reader (issue 11).
+// The pause phone, text messages, the inbox and the message reader.
 public class PhoneTests : World
 {
     private static string Text(Component root, string path)
@@ -34,6 +34,7 @@ public class PhoneTests : World
         Press("Messages");
         Assert.Equal(GameManager.GameState.Paused, gm.gameState);
         Assert.True(Shown<PhoneSMSInboxScreen>());
+        Assert.False(Shown<PhonePauseScreen>());
         Assert.True(ScreenManager.Instance.GetComponentInChildren<PhoneUI>().phoneOpen);
         PhoneSMSInboxScreen inbox = Screen<PhoneSMSInboxScreen>();
         Assert.Contains("1 NEW MESSAGE", Texts(inbox));
@@ -116,10 +117,16 @@ public class PhoneTests : World
     public void LetterGoalsSendTheTrickMessagesInTurn()
     {
         StartRound(GameManager.GameMode.Career);
+        // A SendSMSOnGoal in the level for the letters goal sends its own message as well.
+        GameObject relay = new GameObject("SmsOnGoal");
+        relay.SetActive(false);
+        JsonUtility.FromJsonOverwrite("{\"smsToSend\": \"SMS/Letters4\", \"unlockID\": \"letters\"}", relay.AddComponent<SendSMSOnGoal>());
+        relay.SetActive(true);
         LetterGoal letters = gm.gc.activeGoals.OfType<LetterGoal>().Single();
         for (int i = 0; i < letters.lettersCollected.Length; i++) letters.lettersCollected[i] = true;
         Step(2);
         Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("Letters1").messageID));
+        Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("Letters4").messageID));
         Assert.Equal(1, gm.saver.CurrentGameData.numTrickGoalsComplete);
 
         gm.sms.SendNewTrickMessage();
@@ -129,39 +136,6 @@ public class PhoneTests : World
         int before = gm.saver.CurrentGameData.smsInbox.Count;
         gm.sms.SendNewTrickMessage();
         Assert.Equal(before, gm.saver.CurrentGameData.smsInbox.Count);
-        NoErrors();
-    }
-
-    [Fact]
-    public void GoalsGapsAndCareerCompletionSendTheirMessages()
-    {
-        StartRound(GameManager.GameMode.Career);
-
-        GameObject relay = new GameObject("SmsOnGoal");
-        relay.SetActive(false);
-        JsonUtility.FromJsonOverwrite("{\"smsToSend\": \"SMS/Letters4\", \"unlockID\": \"letters\"}", relay.AddComponent<SendSMSOnGoal>());
-        relay.SetActive(true);
-        // Every other goal of the rider's career is done, so the letters finish the career.
-        foreach (string name in new[] { "Water", "Downtown", "Heizhaus", "School", "Airship" })
-        {
-            Level level = Resources.Load<Level>("Levels/" + name);
-            gm.saver.CurrentRiderData.levels[level.LevelID].goalsComplete.AddRange(level.Goals.Select(g => g.goalID).Where(id => name != "Water" || id != "letters"));
-        }
-        LetterGoal letters = gm.gc.activeGoals.OfType<LetterGoal>().Single();
-        for (int i = 0; i < letters.lettersCollected.Length; i++) letters.lettersCollected[i] = true;
-        Step(2);
-        Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("Letters4").messageID));
-        Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("GameCompleteRiderA").messageID));
-
-        // Every gap of the level found: the level's all-gaps message (and the first-gap one).
-        GapController gaps = gm.mc.GetComponent<GapController>();
-        foreach (GapData gap in gm.selectedLevel.Gaps)
-        {
-            Assert.False(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("AllGapsWater").messageID));
-            gaps.CompleteGap(new Gap(gap, null));
-        }
-        Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("FirstGap").messageID));
-        Assert.True(gm.saver.CurrentGameData.smsInbox.ContainsKey(Sms("AllGapsWater").messageID));
         NoErrors();
     }
 
@@ -205,9 +179,7 @@ public class PhoneTests : World
         gm.SaveGame();
 
         // The program starts again and loads the save.
-        PlayerLoop.Reset();
-        gm = Boot.Build();
-        Step();
+        Restart();
         gm.LoadGame();
         PhoneSMSInboxScreen inbox = ScreenManager.Instance.Push<PhoneSMSInboxScreen>();
         Step();

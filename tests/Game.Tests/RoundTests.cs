@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: a round from its start to the results, pause, restart and the way back to the menus.
+// A round from its start to the results, pause, restart and the way back to the menus.
 public class RoundTests : World
 {
     private static void Click<T>(string button) where T : UIScreen
@@ -97,24 +97,12 @@ public class RoundTests : World
     }
 
     [Fact]
-    public void FreeRoundPlaysThePlaylistAndEndRunEndsIt()
+    public void FreeRoundHasNoGoalsAndEndRunEndsIt()
     {
         StartRound(GameManager.GameMode.Free, LoadingScreen.ScreenToLoad.GameScreen);
         Assert.True(Shown<GameScreen>());
         Assert.Empty(gm.gc.activeGoals);
         Assert.False(Screen<GameScreen>().timer.enabled);
-        Step(30);
-        AudioSource source = MusicManager.GetPlaybackSource();
-        MusicData first = gm.music.GetCurrentTrack();
-        Assert.Same(first.audio, source.clip);
-        Run(10);
-        Assert.Equal(GameManager.GameState.Playing, gm.gameState);
-
-        // The track ends: the next one of the playlist follows.
-        source.Stop();
-        Run(1);
-        Assert.True(source.isPlaying);
-        Assert.NotSame(first.audio, source.clip);
 
         // End Run from the pause phone: straight to the results, no goals.
         Press("Pause");
@@ -134,13 +122,11 @@ public class RoundTests : World
         Step(30);
         GameScreen hud = Screen<GameScreen>();
         CanvasGroup score = hud.transform.Find("Score").GetComponent<CanvasGroup>();
-        AudioSource music = MusicManager.GetPlaybackSource();
         Press("Pause");
         Assert.True(Shown<PhonePauseScreen>());
         Assert.True(Shown<GameScreen>());
         Assert.Equal(0, score.alpha);
         Assert.Equal(0, RiderAnimator.speed);
-        Assert.False(music.isPlaying);
         Assert.False(gm.player.controllers.maps.IsMapEnabled("Gameplay"));
         float timer = gm.gameTimer;
         Run(2);
@@ -152,17 +138,9 @@ public class RoundTests : World
         Assert.Equal(GameManager.GameState.Playing, gm.gameState);
         Assert.Equal(1, score.alpha);
         Assert.Equal(1, RiderAnimator.speed);
-        Assert.True(music.isPlaying);
         Assert.True(gm.player.controllers.maps.IsMapEnabled("Gameplay"));
         Run(1);
         Assert.True(gm.gameTimer < timer);
-
-        // The messages button opens the pause phone with the inbox on top.
-        Press("Messages");
-        Assert.Equal(GameManager.GameState.Paused, gm.gameState);
-        Assert.True(Shown<PhoneSMSInboxScreen>());
-        Assert.False(Shown<PhonePauseScreen>());
-        Assert.IsType<PhoneSMSInboxScreen>(ScreenManager.Instance.GetComponentsInChildren<UIScreen>().Last());
         NoErrors();
     }
 

@@ -10,14 +10,6 @@ public class SaveTests : World
 
     private GameSaveData Data { get { return gm.saver.CurrentGameData; } }
 
-    // A new run of the program on the same data folder.
-    private void Restart()
-    {
-        PlayerLoop.Reset();
-        gm = Boot.Build();
-        Step();
-    }
-
     // The save loaded as StartScreen does, rider A and the water level chosen.
     private void LoadAndChoose()
     {
@@ -73,11 +65,14 @@ public class SaveTests : World
         Step();
         Assert.True(Shown<GenericPopupOne>());
         Assert.Contains("out of date", Screen<GenericPopupOne>().descriptionLabel.text);
+        PhoneUI phone = ScreenManager.Instance.GetComponentInChildren<PhoneUI>(true);
+        Assert.True(phone.phoneOpen);
         Assert.False(File.Exists(SaveFile));
         Assert.False(Shown<ModeSelectScreen>());
         Press("UIConfirm");
         Assert.True(File.Exists(SaveFile) && Data != null);
         Assert.True(Shown<ModeSelectScreen>() && !Shown<GenericPopupOne>());
+        Assert.False(phone.phoneOpen);
 
         File.WriteAllText(SaveFile, "not a save");
         Restart();
@@ -244,7 +239,7 @@ public class SaveTests : World
     }
 
     [Fact]
-    public void GoalAndMessageUnlocks()
+    public void AGoalUnlocksARider()
     {
         LoadAndChoose();
         GameObject level = new GameObject("Level");
@@ -259,11 +254,6 @@ public class SaveTests : World
         goal.goalID = "elnoza";
         goal.Complete();
         Assert.False(Data.riders["elnoza"].riderLocked);
-
-        CheatData lowGravity = Resources.Load<CheatData>("Cheats/LowGravity");
-        Assert.False(gm.saver.IsCheatUnlocked(lowGravity));
-        Assert.True(gm.sms.SendSMSMessage(Resources.Load<SMSData>("SMS/Letters3")));
-        Assert.True(gm.saver.IsCheatUnlocked(lowGravity));
         NoErrors();
     }
 

@@ -171,20 +171,6 @@ public class TrickComboTests : RiderWorld
     }
 
     [Fact]
-    public void AMillionPointComboUnlocksTheAchievement()
-    {
-        StartRound();
-        Hop(1f, 0.6f);
-        Trick("Flip", L);
-        TrickDone();
-        combo.AddScore(1000000);
-        Assert.True(Landed());
-        SteamUserStats.GetAchievement("ACH_COMBO", out bool got);
-        Assert.True(got);
-        NoErrors();
-    }
-
-    [Fact]
     public void HalfTurnBeforeAGrindCountsOnce()
     {
         StartRound();

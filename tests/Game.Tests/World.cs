@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,14 @@ public abstract class World : IDisposable
     {
         PlayerLoop.Reset();
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    // A new start of the program on the same data folder: the prefs and the save are read again.
+    protected void Restart()
+    {
+        PlayerLoop.Reset();
+        gm = Boot.Build();
+        Step();
     }
 
     protected static void Step(int frames = 1)
@@ -99,6 +108,12 @@ public abstract class World : IDisposable
         gm.selectedLevel = Resources.Load<Level>("Levels/Water");
         ScreenManager.Instance.Push<LoadingScreen>().LoadAsync(gm.selectedLevel.Scene, next, UnityEngine.SceneManagement.LoadSceneMode.Additive);
         Run(2);
+    }
+
+    // A private field's value, as the scene file or the inspector would show it.
+    protected static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
     protected static void SendAnim(Component target, string animEvent)
