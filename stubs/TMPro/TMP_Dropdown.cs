@@ -27,7 +27,6 @@ namespace TMPro
             public string text
             {
                 get { return m_Text; }
-                set { m_Text = value; }
             }
         }
 
@@ -43,13 +42,11 @@ namespace TMPro
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; }
         }
 
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         // Clamped to the options; ignored while there are none; onValueChanged runs on a change.

@@ -76,8 +76,6 @@ namespace UnityEngine.EventSystems
             get { return systems.Count > 0 ? systems[systems.Count - 1] : null; }
         }
 
-        public GameObject currentSelectedGameObject => selection;
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -122,11 +120,6 @@ namespace UnityEngine.EventSystems
             }
             int slide = input.GetButtonDown("UIHorizontal") ? 1 : input.GetNegativeButtonDown("UIHorizontal") ? -1 : 0;
             if (slide != 0 && selected is Slider slider) slider.value += slide * (slider.maxValue - slider.minValue) / 10f;
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            Select(selected);
         }
 
         // Deselects the old object and selects the new one, as Unity's ExecuteEvents would.
