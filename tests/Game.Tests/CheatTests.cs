@@ -113,26 +113,23 @@ public class CheatTests : World
         NoErrors();
     }
 
-    // Each effect kind, on the rider of a round: what it changes, and the same value back when it is turned off.
+    // Each effect kind, in the project's cheats, on the rider of a round: what it changes, and the same value back when it is turned off.
     [Theory]
-    [InlineData("CheatChangeGravity", "\"gravityMultiplier\": 2")]
-    [InlineData("CheatChangeBoneSize", "\"boneSize\": 3, \"boneName\": \"Spine\"")]
-    [InlineData("CheatChangeCameraSize", "\"newSize\": 2")]
-    [InlineData("CheatChangePlayerMaterial", "\"newMaterial\": \"cheat-mat\", \"targetName\": \"Body\"")]
-    [InlineData("CheatChangeUnicycleMaterial", "\"newMaterial\": \"cheat-mat\", \"targetNames\": [\"Unicycle\"]")]
-    [InlineData("CheatChangeEveryPlayerMaterial", "\"newMaterial\": \"cheat-mat\"")]
-    [InlineData("CheatChangeGrindOffset", "\"newSize\": 2")]
-    [InlineData("CheatChangeBailSFX", "\"newSFX\": [\"cheat-bail\"]")]
-    [InlineData("CheatOffsetBonePosition", "\"bonePosOffset\": [0, 1, 0], \"boneName\": \"Hips\"")]
-    public void EffectChangesItsPartAndPutsItBack(string kind, string fields)
+    [InlineData("LowGravity")]
+    [InlineData("BigHead")]
+    [InlineData("FarCamera")]
+    [InlineData("GoldBody")]
+    [InlineData("ChromeWheel")]
+    [InlineData("GhostRider")]
+    [InlineData("WideGrinds")]
+    [InlineData("LoudBails")]
+    [InlineData("LongNeck")]
+    public void EffectChangesItsPartAndPutsItBack(string name)
     {
         StartRound(GameManager.GameMode.Career);
-        Func<string> probe = Probe(kind);
+        CheatData cheat = Resources.Load<CheatData>("Cheats/" + name);
+        Func<string> probe = Probe(cheat.effects.GetComponent<ICheatEffect>().GetType().Name);
         string before = probe();
-        GameObject effects = new GameObject("Effects");
-        JsonUtility.FromJsonOverwrite("{" + fields + "}", effects.AddComponent(typeof(GameManager).Assembly.GetType(kind)));
-        CheatData cheat = ScriptableObject.CreateInstance<CheatData>();
-        cheat.effects = effects;
 
         gm.cheat.ToggleCheat(cheat);
         Step();
@@ -152,14 +149,34 @@ public class CheatTests : World
         {
             case "CheatChangeGravity": return () => gm.mc.gravity.ToString();
             // The bone helpers act after each frame's animation while they are there (the animation sets the bone back).
-            case "CheatChangeBoneSize": return () => Bone("Spine").GetComponents<ChangeSizeInLateUpdate>().Length.ToString();
+            case "CheatChangeBoneSize": return () => model.GetComponentsInChildren<ChangeSizeInLateUpdate>().Length.ToString();
             case "CheatChangeCameraSize": return () => gm.playerGO.GetComponent<CameraController>().camHeight + " " + gm.playerGO.GetComponent<CameraController>().distance;
             case "CheatChangeGrindOffset": return () => gm.mc.grindOffsetLeft + " " + gm.mc.grindOffsetRight;
             case "CheatChangeBailSFX":
                 FieldInfo bail = typeof(PlayerSFX).GetField("sfxBail", BindingFlags.NonPublic | BindingFlags.Instance);
                 return () => ((AudioClip[])bail.GetValue(gm.playerGO.GetComponent<PlayerSFX>()))[0].name;
-            case "CheatOffsetBonePosition": return () => Bone("Hips").GetComponents<OffsetBoneInLateUpdate>().Length.ToString();
+            case "CheatOffsetBonePosition": return () => model.GetComponentsInChildren<OffsetBoneInLateUpdate>().Length.ToString();
             default: return () => renderer("Body").material.name + " " + renderer("Unicycle").material.name;
         }
+    }
+
+    [Fact]
+    public void EveryCheatCanBeUnlockedAndTyped()
+    {
+        ToRiderSelect();
+        // The career rewards and the message attachments unlock every cheat.
+        FieldInfo rewards = typeof(UnlockablesController).GetField("unlockables", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (Unlockable u in ((Unlockable[])rewards.GetValue(gm.GetComponent<UnlockablesController>())).Concat(gm.sms.allMessages.Values.Select(m => m.attachment)))
+            if (u != null) u.Unlock();
+        Assert.All(gm.cheat.allCheats.Values, c => Assert.True(gm.saver.IsCheatUnlocked(c), c.DisplayName));
+
+        // Each code typed at rider select turns on its own cheat.
+        foreach (CheatData c in gm.cheat.allCheats.Values)
+        {
+            Enter(c.cheatCode);
+            Assert.Same(c, gm.cheat.enabledCheats.Last());
+        }
+        Assert.Equal(gm.cheat.allCheats.Count, gm.cheat.enabledCheats.Distinct().Count());
+        NoErrors();
     }
 }

@@ -32,7 +32,7 @@ public class DataTests : World
 
         // The cheats load from Resources/Cheats by Id; low gravity halves the rider's gravity and gives it back.
         CheatController cheats = gm.GetComponent<CheatController>();
-        Assert.Equal(new[] { 1, 2 }, cheats.allCheats.Keys.OrderBy(k => k));
+        Assert.Equal(Enumerable.Range(1, 9), cheats.allCheats.Keys.OrderBy(k => k));
         float gravity = gm.mc.gravity;
         cheats.ToggleCheat(cheats.allCheats[1]);
         Assert.Equal(gravity * 0.5f, gm.mc.gravity, 4);

@@ -325,6 +325,108 @@ public class ExtrasTests : RiderWorld
         }
         NoErrors();
     }
+
+    [Fact]
+    public void TutorialRunOpensEachGateByRiding()
+    {
+        StartTutorial();
+        Transform restart = GameObject.Find("Restart_Start").transform;
+        // Rides on, steering toward x, until past z.
+        void RideTo(float x, float z)
+        {
+            input.SetAxis("Move Vertical", 1);
+            Until(() =>
+            {
+                Vector3 to = new Vector3(x, 0, z) - mc.transform.position;
+                input.SetAxis("Move Horizontal", Mathf.Clamp(Vector3.SignedAngle(mc.transform.forward, to, Vector3.up) / 20f, -1, 1));
+                return mc.transform.position.z > z;
+            }, 20);
+            input.SetAxis("Move Horizontal", 0);
+        }
+        void Plant(float z)
+        {
+            RideTo(0, z);
+            Hop(0.05f, 0.3f);
+            input.SetAxis("Move Vertical", -1);
+            input.SetButton("Jump", true);
+            Assert.True(Until(() => anim.GetBool("impact"), 1));
+            SendAnim(anim, "FootplantImpactOver");
+            Run(0.1f);
+            input.SetButton("Jump", false);
+            input.SetAxis("Move Vertical", 0);
+            Step(2);
+            Assert.True(Landed());
+        }
+        // A double tap toward the wall beside the rider in the air.
+        void Tap(string button, float x, float z)
+        {
+            RideTo(x, z);
+            Hop(0.05f, 0.3f);
+            Press(button);
+            input.SetButton(button, true);
+            Assert.True(Until(() => mc.movState == State.Walltapping, 1));
+            Assert.True(Until(() => mc.movState == State.Airborne, 1));
+            input.SetButton(button, false);
+            Assert.True(Landed());
+        }
+
+        // The target, then a footplant on each pad: the wall goes and the coast area opens.
+        Plant(6);
+        Assert.Equal(GameObject.Find("Target").transform.position, restart.position);
+        Plant(13);
+        Assert.Equal(new Vector3(0, 0, 40), restart.position);
+
+        // A balanced coast through both coast spots.
+        RideTo(0, 42);
+        input.SetAxis("Move Vertical", 0);
+        Press("Coast");
+        Assert.True(Until(() => { input.SetAxis("Move Vertical", mc.coastBal > 0 ? -1 : 1); return mc.transform.position.z > 55; }));
+        Assert.Equal(State.Coasting, mc.movState);
+        Assert.Equal(new Vector3(0, 0, 60), restart.position);
+        Hop(0.05f);
+        Assert.True(Landed());
+
+        // A tap on the right wall bounces the rider to the left one.
+        Tap("Grind Right", 1.4f, 63);
+        Tap("Grind Left", -1.4f, 71);
+        Assert.Equal(new Vector3(0, 0, 80), restart.position);
+
+        // A grind along the rail collects its arrow; two flips and a half twist open the last gate.
+        RideTo(0.4f, 87);
+        input.SetButton("Grind Left", true);
+        Assert.True(Until(() => mc.movState == State.Grinding, 1));
+        input.SetButton("Grind Left", false);
+        input.SetAxis("Move Vertical", 0);
+        Assert.True(Until(() => mc.movState == State.Airborne));
+        Assert.True(Find<Animator>("RailArrow").GetBool("collected"));
+        Assert.True(Landed());
+        Hop(0.5f, 0.3f);
+        Trick("Flip", Vector2.left);
+        SendAnim(anim, "TrickDone");
+        Assert.True(Landed());
+        Hop(0.5f, 0.3f);
+        Trick("Flip", Vector2.left);
+        SendAnim(anim, "TrickDone");
+        input.SetAxis("Twist Right", 1);
+        Assert.True(Until(() => restart.position == new Vector3(0, 0, 100), 1));
+        input.SetAxis("Twist Right", 0);
+        NoErrors();
+    }
+
+    [Fact]
+    public void CreditsRunPassesTheLinesBeforeTheKillZone()
+    {
+        ToMainMenu();
+        Screen<MainMenuScreen>().OnCreditsButton();
+        Run(2);
+        float[] lines = Object.FindObjectsOfType<CreditsChunk>().Where(c => c.text.text != "").Select(c => c.transform.position.z).ToArray();
+        Assert.True(gm.mc.transform.position.z < lines.Min());
+        Assert.True(lines.Max() < GameObject.Find("KillZone").transform.position.z);
+        // Riding straight on passes every line and reaches the kill zone, which ends the run.
+        input.SetAxis("Move Vertical", 1);
+        Assert.True(Until(() => Shown<MainMenuScreen>(), 20));
+        NoErrors();
+    }
 }
 
 // The demo build: VersionChecker.demo set in the boot scene before the first frame.

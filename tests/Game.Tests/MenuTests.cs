@@ -83,13 +83,13 @@ public class MenuTests : World
         Assert.Equal(a.stats.jump, screen.transform.Find("statJump").childCount);
         Assert.Equal(a.stats.grind, screen.transform.Find("statGrind").childCount);
         Assert.EndsWith("\n0%", Text<RiderSelectScreen>("progress"));
-        // Rider C is locked in a new save: two headshots, and the stick wraps between A and B.
-        Assert.Equal(2, screen.transform.Find("charactersBar").childCount);
+        // Six riders are unlocked in a new save: six headshots, and the stick moves one rider a push either way.
+        Assert.Equal(6, screen.transform.Find("charactersBar").childCount);
         Tilt("UIHorizontal", 1);
         Assert.Equal(b.riderName, Text<RiderSelectScreen>("charName"));
-        Tilt("UIHorizontal", 1);
-        Assert.Same(a, gm.selectedCharacter);
         Tilt("UIHorizontal", -1);
+        Assert.Same(a, gm.selectedCharacter);
+        Tilt("UIHorizontal", 1);
         Assert.Same(b, gm.selectedCharacter);
         Assert.Equal(b.stats.jump, screen.transform.Find("statJump").childCount);
         Press("UIConfirm");
@@ -147,6 +147,29 @@ public class MenuTests : World
         Assert.True(Shown<LevelSelectScreen>());
         Press("UICancel");
         Assert.True(Shown<RiderSelectScreen>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void RiderSelectListsEveryUnlockedRider()
+    {
+        ToRiderSelect();
+        Transform bar = Screen<RiderSelectScreen>().transform.Find("charactersBar");
+        // From the first rider of a new save the stick wraps to the last one unlocked.
+        Tilt("UIHorizontal", -1);
+        Assert.Equal("roos", gm.selectedCharacter.riderID);
+
+        // The others come with the career rewards, the message attachments and the airship goal that names a rider.
+        Press("UICancel");
+        System.Reflection.FieldInfo rewards = typeof(UnlockablesController).GetField("unlockables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        foreach (Unlockable reward in (Unlockable[])rewards.GetValue(gm.GetComponent<UnlockablesController>())) reward.Unlock();
+        gm.selectedLevel = Resources.Load<Level>("Levels/Airship");
+        foreach (SMSData message in gm.sms.allMessages.Values) gm.sms.SendSMSMessage(message);
+        gm.gc.LoadGoals(gm.selectedLevel);
+        foreach (Goal goal in gm.gc.activeGoals) if (goal.GetComponent<CharacterUnlocker>() != null) goal.Complete();
+        Press("UIConfirm");
+        Assert.True(Shown<RiderSelectScreen>());
+        Assert.Equal(12, bar.childCount);
         NoErrors();
     }
 }

@@ -282,4 +282,29 @@ public class SaveTests : World
         Assert.Equal(0.25f, gm.sfx.GetSFXVolume(), 3);
         NoErrors();
     }
+
+    [Fact]
+    public void EachFinishedCareerGivesTheNextReward()
+    {
+        StartRound(GameManager.GameMode.Career);
+        UnlockablesController unlocks = gm.GetComponent<UnlockablesController>();
+        var given = new System.Collections.Generic.List<Unlockable>();
+        gm.sc.score = 20000;
+        // Each rider in turn: every career goal done before but the harbor high score, which the round's score completes.
+        foreach (CharacterData rider in Resources.LoadAll<CharacterData>("Riders"))
+        {
+            gm.SetCharacter(rider);
+            foreach (Level level in Resources.LoadAll<Level>("Levels").Where(l => l.Goals.Length > 0))
+                Data.riders[rider.riderID].levels[level.LevelID].goalsComplete.AddRange(level.Goals.Select(g => g.goalID).Where(id => level.LevelID != "water" || id != "highscore"));
+            gm.gc.LoadGoals(gm.selectedLevel);
+            Step(2);
+            Unlockable reward = unlocks.GetUnlockedReward();
+            Assert.DoesNotContain(reward, given);
+            Assert.All(reward.riders, r => Assert.False(Data.riders[r.riderID].riderLocked));
+            Assert.All(reward.cheats, c => Assert.True(gm.saver.IsCheatUnlocked(c)));
+            given.Add(reward);
+        }
+        Assert.Equal(12, Data.timesCompleted);
+        NoErrors();
+    }
 }
