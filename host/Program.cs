@@ -1,6 +1,6 @@
 // The start: plays Unity's part for the game in src/. It builds the boot objects the boot scene would hold,
-// adds a blank placeholder level (a "Ground" box and the "Restart_Start" SpawnPoint) when a level scene loads,
-// and runs frames while it reads typed commands from standard input (see README.md).
+// adds a blank placeholder level when a level scene loads (a "Ground" box, and the "Restart_Start" SpawnPoint where
+// the scene has none), and runs frames while it reads typed commands from standard input (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -118,7 +118,7 @@ public static class Boot
         ground.layer = LayerMask.NameToLayer("Ground");
         ground.transform.position = new Vector3(0, -0.5f, 0);
         ground.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
-        new GameObject("Restart_Start", typeof(SpawnPoint));
+        if (GameObject.Find("Restart_Start") == null) new GameObject("Restart_Start", typeof(SpawnPoint));
     }
 }
 

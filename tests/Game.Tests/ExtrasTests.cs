@@ -32,67 +32,6 @@ public class ExtrasTests : RiderWorld
     }
 
     [Fact]
-    public void TutorialGatesArrowsAndTargetMoveTheRestartPoint()
-    {
-        StartTutorial();
-        Assert.True(Shown<GameScreen>());
-        Assert.Equal(GameManager.GameMode.Tutorial, gm.gameMode);
-        Assert.Equal("tutorial", SceneManager.GetActiveScene().name);
-        Assert.Same(Resources.Load<CharacterData>("Riders/TutorialRider"), gm.selectedCharacter);
-        Transform restart = GameObject.Find("Restart_Start").transform;
-
-        // The target: the rider reaching it plays its sound and makes it the restart point.
-        Transform target = GameObject.Find("Target").transform;
-        mc.transform.position = target.position;
-        Step(2);
-        Assert.True(target.GetComponent<Animator>().GetBool("collected"));
-        Assert.True(target.GetComponent<AudioSource>().isPlaying);
-        Assert.Equal(target.position, restart.position);
-
-        // Grind gate: an arrow is collected by its own ID; two "grind" IDs open the coast area.
-        Find<Trigger>("Grind1").Fire();
-        Assert.True(Find<Animator>("Arrow1").GetBool("collected") && Find<AudioSource>("Arrow1").isPlaying);
-        Assert.False(Find<Animator>("Arrow2").GetBool("collected"));
-        Assert.Null(GameObject.Find("CoastArea"));
-        Find<Trigger>("Grind2").Fire();
-        Step();
-        Assert.NotNull(GameObject.Find("CoastArea"));
-        Assert.Null(GameObject.Find("GrindWall"));
-        Assert.Null(GameObject.Find("GrindGate"));
-        Assert.Equal(new Vector3(0, 0, 40), restart.position);
-
-        // Coast gate, then walltap gate.
-        Find<CoastTrigger>("Coast1").Trigger();
-        Assert.True(Find<Animator>("CoastArrow").GetBool("collected"));
-        Find<CoastTrigger>("Coast2").Trigger();
-        Step();
-        Assert.Equal(new Vector3(0, 0, 60), restart.position);
-        Find<WallplantTrigger>("Walltap1").Trigger();
-        Assert.True(Find<Animator>("WalltapArrow").GetBool("collected"));
-        Find<WallplantTrigger>("Walltap2").Trigger();
-        Step();
-        Assert.Equal(new Vector3(0, 0, 80), restart.position);
-
-        // Trick gate: two flips and a half twist in the air.
-        mc.transform.position = Vector3.zero;
-        Hop(0.5f, 0.3f);
-        Trick("Flip", Vector2.left);
-        SendAnim(anim, "TrickDone");
-        Assert.True(Find<Animator>("FlipArrow").GetBool("collected"));
-        Assert.True(Landed());
-        Hop(0.5f, 0.3f);
-        Trick("Flip", Vector2.left);
-        SendAnim(anim, "TrickDone");
-        input.SetAxis("Twist Right", 1);
-        Assert.True(Until(() => Find<Animator>("TwistArrow").GetBool("collected"), 1f));
-        input.SetAxis("Twist Right", 0);
-        Step();
-        Assert.Equal(new Vector3(0, 0, 100), restart.position);
-        Assert.Null(GameObject.Find("GrindArea"));
-        NoErrors();
-    }
-
-    [Fact]
     public void CreditsSpawnALineChunkEachAndTheKillZoneReturnsToTheMenu()
     {
         ToMainMenu();
@@ -110,10 +49,11 @@ public class ExtrasTests : RiderWorld
         Assert.Equal("See you at the spots", chunks[8].text.text);
         Assert.Equal(new Vector3(0, 0, -54 + 6 * 8), chunks[8].transform.position);
 
-        // Riding into the kill zone ends the run and loads the menu.
-        gm.mc.transform.position = GameObject.Find("KillZone").transform.position;
-        Run(2);
-        Assert.True(Shown<MainMenuScreen>());
+        // Riding straight on passes every line and reaches the kill zone, which ends the run and loads the menu.
+        Assert.True(gm.mc.transform.position.z < chunks[1].transform.position.z);
+        Assert.True(chunks[8].transform.position.z < GameObject.Find("KillZone").transform.position.z);
+        input.SetAxis("Move Vertical", 1);
+        Assert.True(Until(() => Shown<MainMenuScreen>(), 20));
         Assert.True(gm.playerGO == null);
         NoErrors();
     }
@@ -301,6 +241,10 @@ public class ExtrasTests : RiderWorld
     public void TutorialRunOpensEachGateByRiding()
     {
         StartTutorial();
+        Assert.True(Shown<GameScreen>());
+        Assert.Equal(GameManager.GameMode.Tutorial, gm.gameMode);
+        Assert.Equal("tutorial", SceneManager.GetActiveScene().name);
+        Assert.Same(Resources.Load<CharacterData>("Riders/TutorialRider"), gm.selectedCharacter);
         Transform restart = GameObject.Find("Restart_Start").transform;
         // Rides on, steering toward x, until past z.
         void RideTo(float x, float z)
@@ -341,11 +285,17 @@ public class ExtrasTests : RiderWorld
             Assert.True(Landed());
         }
 
-        // The target, then a footplant on each pad: the wall goes and the coast area opens.
+        // The target, then a footplant on each pad, each collecting its own arrow: the wall goes and the coast area opens.
         Plant(6);
+        Assert.True(Find<Animator>("Target").GetBool("collected"));
         Assert.Equal(GameObject.Find("Target").transform.position, restart.position);
+        Assert.True(Find<Animator>("Arrow1").GetBool("collected"));
+        Assert.False(Find<Animator>("Arrow2").GetBool("collected"));
+        Assert.Null(GameObject.Find("CoastArea"));
         Plant(13);
         Assert.Equal(new Vector3(0, 0, 40), restart.position);
+        Assert.Null(GameObject.Find("FootplantWall"));
+        Assert.NotNull(GameObject.Find("CoastArea"));
 
         // A balanced coast through both coast spots.
         RideTo(0, 42);
@@ -381,21 +331,7 @@ public class ExtrasTests : RiderWorld
         input.SetAxis("Twist Right", 1);
         Assert.True(Until(() => restart.position == new Vector3(0, 0, 100), 1));
         input.SetAxis("Twist Right", 0);
-        NoErrors();
-    }
-
-    [Fact]
-    public void CreditsRunPassesTheLinesBeforeTheKillZone()
-    {
-        ToMainMenu();
-        Screen<MainMenuScreen>().OnCreditsButton();
-        Run(2);
-        float[] lines = Object.FindObjectsOfType<CreditsChunk>().Where(c => c.text.text != "").Select(c => c.transform.position.z).ToArray();
-        Assert.True(gm.mc.transform.position.z < lines.Min());
-        Assert.True(lines.Max() < GameObject.Find("KillZone").transform.position.z);
-        // Riding straight on passes every line and reaches the kill zone, which ends the run.
-        input.SetAxis("Move Vertical", 1);
-        Assert.True(Until(() => Shown<MainMenuScreen>(), 20));
+        Assert.Null(GameObject.Find("FootplantArea"));
         NoErrors();
     }
 }

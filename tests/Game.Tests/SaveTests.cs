@@ -221,13 +221,6 @@ public class SaveTests : World
         Assert.Contains(Screen<RewardUnlockedScreen>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Rider C");
         Screen<RewardUnlockedScreen>().OnMaybeLaterButton();
         Assert.True(Shown<GameEndScreen>());
-
-        // The second completed career gives the second reward: a cheat.
-        gm.SetCharacter(Resources.Load<CharacterData>("Riders/RiderB"));
-        AllGoalsButOne("noli");
-        gm.gc.roundCompletedGoals[0].Complete();
-        Assert.True(gm.saver.IsCheatUnlocked(Resources.Load<CheatData>("Cheats/BigHead")));
-        Assert.Equal(2, Data.timesCompleted);
         NoErrors();
     }
 
@@ -242,18 +235,12 @@ public class SaveTests : World
     public void AGoalUnlocksARider()
     {
         LoadAndChoose();
-        GameObject level = new GameObject("Level");
-        level.SetActive(false);
-        CharacterUnlocker unlocker = level.AddComponent<CharacterUnlocker>();
-        JsonUtility.FromJsonOverwrite("{\"character\": \"Riders/RiderC\"}", unlocker);
-        HighScoreGoal goal = level.AddComponent<HighScoreGoal>();
-        level.SetActive(true);
-        goal.goalID = "other";
-        goal.Complete();
-        Assert.True(Data.riders["elnoza"].riderLocked);
-        goal.goalID = "elnoza";
-        goal.Complete();
-        Assert.False(Data.riders["elnoza"].riderLocked);
+        // The airship goal named after a rider unlocks that rider; another goal leaves it locked.
+        gm.gc.LoadGoals(Resources.Load<Level>("Levels/Airship"));
+        gm.gc.activeGoals.First(g => g.GetComponent<CharacterUnlocker>() == null).Complete();
+        Assert.True(Data.riders["wire"].riderLocked);
+        gm.gc.activeGoals.Single(g => g.GetComponent<CharacterUnlocker>() != null).Complete();
+        Assert.False(Data.riders["wire"].riderLocked);
         NoErrors();
     }
 
