@@ -262,14 +262,7 @@ public class ExtrasTests : RiderWorld
         {
             RideTo(0, z);
             Hop(0.05f, 0.3f);
-            input.SetAxis("Move Vertical", -1);
-            input.SetButton("Jump", true);
-            Assert.True(Until(() => anim.GetBool("impact"), 1));
-            SendAnim(anim, "FootplantImpactOver");
-            Run(0.1f);
-            input.SetButton("Jump", false);
-            input.SetAxis("Move Vertical", 0);
-            Step(2);
+            Footplant();
             Assert.True(Landed());
         }
         // A double tap toward the wall beside the rider in the air.

@@ -187,10 +187,20 @@ public class OptionsTests : World
         Assert.Equal(2, resolution.value);
         Assert.Equal("FullScreenWindow", mode.options[mode.value].text);
 
+        // The dropdowns worked as a player does: confirm opens the list, up and down move in it, confirm takes the
+        // option; with the list closed, down moves to the next dropdown.
+        Press("UIConfirm");
+        Tilt("UIVertical", 1);
+        Tilt("UIVertical", 1);
+        Press("UIConfirm");
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Assert.Equal("1280 x 720", resolution.options[resolution.value].text);
+        Assert.Equal(2, mode.value);
+
         // Apply with no answer: the popup counts down and reverts after 10 s.
-        resolution.value = 0;
-        mode.value = 2;
-        Step();
         Click(screen, "Items/Apply");
         Assert.Equal(1280, UnityEngine.Screen.width);
         Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
@@ -205,8 +215,9 @@ public class OptionsTests : World
         Assert.Equal(2, resolution.value);
 
         // Apply and "Looks Good": the new size stays.
-        resolution.value = 1;
-        Step();
+        Press("UIConfirm");
+        Tilt("UIVertical", 1);
+        Press("UIConfirm");
         Click(screen, "Items/Apply");
         Run(2);
         Press("UIConfirm");
@@ -296,35 +307,6 @@ public class OptionsTests : World
         Step();
         Assert.True(Shown<PauseControlsScreen>());
         Assert.False(Shown<ControlMappingScreen>());
-        NoErrors();
-    }
-
-    [Fact]
-    public void DisplayDropdownPickedByThePlayer()
-    {
-        ScreenManager.Instance.Push<MainOptionsScreen>();
-        Click(Screen<MainOptionsScreen>(), "Items/Display");
-        DisplayOptionsScreen screen = Screen<DisplayOptionsScreen>();
-        TMP_Dropdown resolution = Get<TMP_Dropdown>(screen, "Items/Resolution");
-        // The selected resolution dropdown: confirm opens its list, up moves to the option above, confirm takes it.
-        Press("UIConfirm");
-        Tilt("UIVertical", 1);
-        Press("UIConfirm");
-        Assert.Equal("1600 x 900", resolution.options[resolution.value].text);
-        Click(screen, "Items/Apply");
-        Press("UIConfirm");
-        Run(10.1f);
-        Assert.Equal(1600, UnityEngine.Screen.width);
-
-        // Another time: 1280 x 720, applied and left to revert after 10 s.
-        Press("UIConfirm");
-        Tilt("UIVertical", 1);
-        Press("UIConfirm");
-        Click(screen, "Items/Apply");
-        Assert.Equal(1280, UnityEngine.Screen.width);
-        Run(10.1f);
-        Assert.Equal(1600, UnityEngine.Screen.width);
-        Assert.Equal(1, resolution.value);
         NoErrors();
     }
 }

@@ -60,6 +60,20 @@ public abstract class RiderWorld : World
         Press(button);
     }
 
+    // Down with jump held in the air plants a foot; letting go of jump just after the impact bounces.
+    protected void Footplant()
+    {
+        input.SetAxis("Move Vertical", -1);
+        input.SetButton("Jump", true);
+        Assert.True(Until(() => mc.movState == State.Footplanting, 0.2f));
+        Assert.True(Until(() => anim.GetBool("impact"), 1));
+        SendAnim(anim, "FootplantImpactOver");
+        Run(0.1f);
+        input.SetButton("Jump", false);
+        input.SetAxis("Move Vertical", 0);
+        Step(2);
+    }
+
     protected bool Landed()
     {
         return Until(() => mc.movState != State.Airborne) && mc.movState == State.Riding;
@@ -229,19 +243,10 @@ public class RidingTests : RiderWorld
     public void FootplantAndFastplantBounceAndAHeldPlantBails()
     {
         StartRound();
-        // Down with jump held in the air plants a foot; letting go of jump just after the impact bounces.
         void Plant(float wait)
         {
             Run(wait);
-            input.SetAxis("Move Vertical", -1);
-            input.SetButton("Jump", true);
-            Assert.True(Until(() => mc.movState == State.Footplanting, 0.2f));
-            Assert.True(Until(() => anim.GetBool("impact"), 1));
-            SendAnim(model, "FootplantImpactOver");
-            Run(0.1f);
-            input.SetButton("Jump", false);
-            input.SetAxis("Move Vertical", 0);
-            Step(2);
+            Footplant();
         }
         Hop(1f, 0.6f);
         Plant(0);
