@@ -446,9 +446,15 @@ public class DemoTests : World
         Step();
         Assert.False(text.gameObject.activeInHierarchy);
 
-        // At zero the registered objects go and "_preload" loads: the boot is built again and the intro starts.
+        // At zero the registered objects go and "_preload" loads: the boot is built again and the intro starts. The
+        // frames are the start's own: its report of the screens goes on through the reset.
         GameManager old = gm;
-        Run(31);
+        StringWriter output = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        try { Program.Frames(31); }
+        finally { System.Console.SetOut(console); }
+        Assert.Contains("push BroughtByScreen", output.ToString());
         Assert.True(old == null);
         Assert.True(GameManager.Instance != null && GameManager.Instance != old);
         Assert.Single(Object.FindObjectsOfType<GameManager>());
@@ -529,23 +535,6 @@ public class DemoTests : World
         Assert.Contains(Screen<GameEndScreen>().GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.StartsWith("demo resetting in "));
         Run(12);
         Assert.True(Shown<MainMenuScreen>());
-        NoErrors();
-    }
-
-    [Fact]
-    public void DemoResetFromTheStartShowsTheIntroAgain()
-    {
-        BootDemo();
-        using (JsonDocument doc = JsonDocument.Parse("{\"demoTimer\": 5}")) Prefabs.Apply(gm.GetComponent<DemoResetter>(), doc.RootElement);
-        ToMainMenu();
-        // The start's own frames: its report of the screens goes on through the reset.
-        StringWriter output = new StringWriter();
-        TextWriter console = System.Console.Out;
-        System.Console.SetOut(output);
-        try { Program.Frames(7); }
-        finally { System.Console.SetOut(console); }
-        Assert.True(Shown<BroughtByScreen>());
-        Assert.Contains("push BroughtByScreen", output.ToString());
         NoErrors();
     }
 }
