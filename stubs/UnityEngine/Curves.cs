@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Gradient and UnityEngine.AnimationCurve (Unity engine): colour keys and linear keyframes.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -38,68 +39,10 @@ namespace UnityEngine
 
         public Color Evaluate(float time)
         {
-            Color c = Color.white;
-            if (colorKeys != null && colorKeys.Length > 0)
-            {
-                GradientColorKey[] keys = (GradientColorKey[])colorKeys.Clone();
-                Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
-                c = keys[0].color;
-                if (time >= keys[keys.Length - 1].time)
-                {
-                    c = keys[keys.Length - 1].color;
-                }
-                else
-                {
-                    for (int i = 1; i < keys.Length; i++)
-                    {
-                        if (time < keys[i].time)
-                        {
-                            if (time > keys[i - 1].time)
-                            {
-                                float t = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
-                                c = Color.Lerp(keys[i - 1].color, keys[i].color, t);
-                            }
-                            else
-                            {
-                                c = keys[i - 1].color;
-                            }
-                            break;
-                        }
-                    }
-                }
-            }
-            float alpha = 1f;
-            if (alphaKeys != null && alphaKeys.Length > 0)
-            {
-                GradientAlphaKey[] keys = (GradientAlphaKey[])alphaKeys.Clone();
-                Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
-                alpha = keys[0].alpha;
-                if (time >= keys[keys.Length - 1].time)
-                {
-                    alpha = keys[keys.Length - 1].alpha;
-                }
-                else
-                {
-                    for (int i = 1; i < keys.Length; i++)
-                    {
-                        if (time < keys[i].time)
-                        {
-                            if (time > keys[i - 1].time)
-                            {
-                                float t = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
-                                alpha = Mathf.Lerp(keys[i - 1].alpha, keys[i].alpha, t);
-                            }
-                            else
-                            {
-                                alpha = keys[i - 1].alpha;
-                            }
-                            break;
-                        }
-                    }
-                }
-            }
-            c.a = alpha;
-            return c;
+            return new Color(AnimationCurve.Linear(colorKeys, k => k.time, k => k.color.r, time, 1f),
+                AnimationCurve.Linear(colorKeys, k => k.time, k => k.color.g, time, 1f),
+                AnimationCurve.Linear(colorKeys, k => k.time, k => k.color.b, time, 1f),
+                AnimationCurve.Linear(alphaKeys, k => k.time, k => k.alpha, time, 1f));
         }
     }
 
@@ -120,25 +63,30 @@ namespace UnityEngine
 
         public float Evaluate(float time)
         {
-            if (length == 0)
+            return Linear(keys, k => k.time, k => k.value, time, 0f);
+        }
+
+        // The value at time on straight lines between keys in any order, the end values outside them; none gives empty.
+        internal static float Linear<T>(T[] keys, Func<T, float> timeOf, Func<T, float> valueOf, float time, float empty)
+        {
+            if (keys == null || keys.Length == 0)
             {
-                return 0f;
+                return empty;
             }
-            Keyframe[] sorted = (Keyframe[])keys.Clone();
-            Array.Sort(sorted, (p, q) => p.time.CompareTo(q.time));
-            if (time <= sorted[0].time)
+            T[] sorted = keys.OrderBy(timeOf).ToArray();
+            if (time <= timeOf(sorted[0]))
             {
-                return sorted[0].value;
+                return valueOf(sorted[0]);
             }
             for (int i = 1; i < sorted.Length; i++)
             {
-                if (time < sorted[i].time)
+                if (time < timeOf(sorted[i]))
                 {
-                    Keyframe a = sorted[i - 1], b = sorted[i];
-                    return Mathf.LerpUnclamped(a.value, b.value, (time - a.time) / (b.time - a.time));
+                    T a = sorted[i - 1], b = sorted[i];
+                    return Mathf.Lerp(valueOf(a), valueOf(b), (time - timeOf(a)) / (timeOf(b) - timeOf(a)));
                 }
             }
-            return sorted[sorted.Length - 1].value;
+            return valueOf(sorted[sorted.Length - 1]);
         }
     }
 }

@@ -74,6 +74,17 @@ public abstract class RiderWorld : World
         Step(2);
     }
 
+    // Rides ahead for a while, lets go of the stick and starts a coast.
+    protected void Coast(float ride)
+    {
+        input.SetAxis("Move Vertical", 1);
+        Run(ride);
+        input.SetAxis("Move Vertical", 0);
+        Step();
+        Press("Coast");
+        Assert.Equal(State.Coasting, mc.movState);
+    }
+
     protected bool Landed()
     {
         return Until(() => mc.movState != State.Airborne) && mc.movState == State.Riding;
@@ -137,12 +148,7 @@ public class RidingTests : RiderWorld
     public void CoastHoldsByBalanceAndBailsWhenItTips()
     {
         StartRound();
-        input.SetAxis("Move Vertical", 1);
-        Run(1);
-        input.SetAxis("Move Vertical", 0);
-        Step();
-        Press("Coast");
-        Assert.Equal(State.Coasting, mc.movState);
+        Coast(1);
         Assert.True(combo.coasting);
         Assert.Equal("Coast", combo.comboString);
         // Leaning against the tilt keeps the rider up; letting go tips it over.
@@ -320,12 +326,7 @@ public class RidingTests : RiderWorld
         JsonUtility.FromJsonOverwrite("{\"killMessages\": [\"Splash!\"]}", zone);
         string message = null;
         KillZone.onKillPlayer += m => message = m;
-        input.SetAxis("Move Vertical", 1);
-        Run(1.5f);
-        input.SetAxis("Move Vertical", 0);
-        Step();
-        Press("Coast");
-        Assert.Equal(State.Coasting, mc.movState);
+        Coast(1.5f);
         Assert.True(Until(() => message != null, 1.5f));
         Assert.Equal("Splash!", message);
         Assert.Equal(Vector3.zero, mc.transform.position);
