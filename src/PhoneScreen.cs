@@ -80,6 +80,7 @@ public class PhoneScreen : UIScreen {
         phoneScreen.clip = currentClip.clip;
         riderAvatar.sprite = currentClip.rider.headshot;
         riderName.text = "@" + currentClip.rider.riderName;
+        postCaption.text = currentClip.caption;
     }
 
     void PlayClip() {

@@ -36,13 +36,13 @@ public class RewardUnlockedScreen : PhoneUIScreen {
     }
 
     public void Initialize(Unlockable newReward) {
-        // Only the first rider is shown; an empty or null first entry shows the error text and
-        // keeps the old sprite.
+        // Only the first rider is shown; an empty or null first entry shows the reward's
+        // congratsMessage and keeps the old sprite.
         if (newReward.riders.Length > 0 && newReward.riders[0] != null) {
             riderDisplay.sprite = newReward.riders[0].headshot;
             unlockText.text = newReward.riders[0].riderName;
         } else {
-            unlockText.text = "Something went wrong...";
+            unlockText.text = newReward.congratsMessage;
         }
     }
 

@@ -260,6 +260,7 @@ public class GapGoalTests : CareerWorld
         PhoneClip clip = gm.selectedCharacter.clips[0];
         Assert.True(Shown<PhoneScreen>() && Shown<GameScreen>());
         Assert.Equal("@Rider A", phone.transform.Find("riderName").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(clip.caption, phone.transform.Find("postCaption").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Same(clip.rider.headshot, phone.transform.Find("riderAvatar").GetComponent<UnityEngine.UI.Image>().sprite);
         UnityEngine.Video.VideoPlayer video = phone.GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
         Assert.Same(clip.clip, video.clip);

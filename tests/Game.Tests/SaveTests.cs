@@ -221,6 +221,15 @@ public class SaveTests : World
         Assert.Contains(Screen<RewardUnlockedScreen>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Rider C");
         Screen<RewardUnlockedScreen>().OnMaybeLaterButton();
         Assert.True(Shown<GameEndScreen>());
+
+        // A second finished career gives a cheat, and the screen shows the reward's message.
+        Restart();
+        StartRound(GameManager.GameMode.Career, rider: "Riders/RiderB");
+        AllGoalsButOne("noli");
+        gm.sc.score = 20000;
+        Step(2);
+        EndRound();
+        Assert.Contains(Screen<RewardUnlockedScreen>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Cheat unlocked: Big Head");
         NoErrors();
     }
 
