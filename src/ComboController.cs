@@ -157,6 +157,8 @@ public class ComboController : MonoBehaviour
 	{
 		if(staleMultipliers != null) {
 			staleMultipliers.Clear();
+			// The bail snapshot is cleared too, so a bail cannot bring back counts from before.
+			lastStaleMultipliers.Clear();
 		}
 	}
 

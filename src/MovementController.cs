@@ -1113,6 +1113,7 @@ public class MovementController : MonoBehaviour {
         movementEnabled = false;
         if(movState == MoveStates.Grinding) GrindStateExit();
         if(movState == MoveStates.Coasting) CoastStateExit();
+        if(movState == MoveStates.RailRiding) RailRidingStateExit();
         tc.Respawn();
         if(tc.tricking) {
             if(combo.grabbing) combo.EndGrab();
@@ -1133,6 +1134,8 @@ public class MovementController : MonoBehaviour {
         viewModel.rotation = Quaternion.FromToRotation( viewModel.up, Vector3.up) * viewModel.rotation;
         viewModel.localPosition = Vector3.zero;
         StopAllCoroutines();
+        // The dismount timer was stopped above before it could restore the full ground probe.
+        adjustDismountCollision = false;
 
         ChangeMoveState( MoveStates.Airborne );
         int riderLayer = anims.GetLayerIndex( "Rider" );
@@ -2667,7 +2670,8 @@ public class MovementController : MonoBehaviour {
                 // Check to see if the player hit anythign then leap to the point of collision once instead of doing dgz checks
                 RaycastHit hit;
                 Ray checkRay = new Ray(transform.position, Vector3.down);
-                if(Physics.Raycast( checkRay, out hit, footplantDist, groundLayer)) {
+                // A ground hit already made takes the impact below, so it fires only once.
+                if(!grounded && Physics.Raycast( checkRay, out hit, footplantDist, groundLayer)) {
                     initialImpactPos = transform.position;
                     targetImpactPos = hit.point;
                     impactNormal = hit.normal;
@@ -2736,6 +2740,8 @@ public class MovementController : MonoBehaviour {
                 ApplyTwist(0.1f);
 
                 yield return null;
+
+                continue;
             }
             else if (curBounceTimer < bounceBufferTime) {
                 //Exit condiitons

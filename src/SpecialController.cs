@@ -321,6 +321,7 @@ public class SpecialController : MonoBehaviour
             specialFlamesFX.Stop();
         }
         specialSmokeFX.Stop();
+        smoking = false;
     }
 
     public Color GetHeatColor()

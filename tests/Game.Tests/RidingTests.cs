@@ -230,6 +230,41 @@ public class RidingTests : RiderWorld
     }
 
     [Fact]
+    public void RespawnEndsARailRideAndLandsRightAfterAGrindHop()
+    {
+        StartRound();
+        PlayerSFX sfx = mc.GetComponent<PlayerSFX>();
+        Rail(new Vector3(0, 0.3f, 1.5f), new Vector3(0, 0.3f, 9));
+        input.SetButton("Grind Left", true);
+        input.SetButton("Grind Right", true);
+        Hop(1.2f);
+        Assert.True(Until(() => mc.movState == State.RailRiding, 1));
+        input.SetButton("Grind Left", false);
+        input.SetButton("Grind Right", false);
+        Run(0.3f);
+        // The pedal loop stops with the ride.
+        Assert.True(sfx.isPlaying);
+        mc.Respawn(FindSpawn());
+        Assert.False(sfx.isPlaying);
+        Assert.True(Landed());
+
+        // Respawned within the short dismount window after a grind hop, the rider lands on the ground, not in it.
+        Rail(new Vector3(-0.4f, 0.5f, 2), new Vector3(-0.4f, 0.5f, 9));
+        input.SetButton("Grind Left", true);
+        input.SetAxis("Move Vertical", 1);
+        Assert.True(Until(() => mc.movState == State.Grinding));
+        input.SetButton("Grind Left", false);
+        input.SetAxis("Move Vertical", 0);
+        Run(0.2f);
+        Press("Jump");
+        Assert.Equal(State.Airborne, mc.movState);
+        mc.Respawn(FindSpawn());
+        Assert.True(Until(() => mc.movState != State.Airborne));
+        Assert.True(mc.transform.position.y > -0.1f, "landed at " + mc.transform.position.y);
+        NoErrors();
+    }
+
+    [Fact]
     public void WallTapWithADoubleTapTowardTheWall()
     {
         StartRound();
