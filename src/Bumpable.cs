@@ -49,10 +49,10 @@ public class Bumpable : MonoBehaviour
 
     void Initialize()
     {
-        // Stops a pending hide so that it cannot hide the prop after it has been reset.
+        // Stops every pending hide so that none can hide the prop after it has been reset.
         if (hideRoutine != null)
         {
-            StopCoroutine(hideRoutine);
+            StopAllCoroutines();
         }
 
         // The prop stays kinematic until it is bumped. Collisions are re-enabled because the hide

@@ -34,9 +34,12 @@ public class CheatChangeBoneSize : MonoBehaviour, ICheatEffect
 
     public void DisableCheat()
     {
-        // Throws if ApplyCheat found no bone; restores scale to 1, not to the bone's earlier
-        // scale.
-        cheatSizer.transform.localScale = new Vector3(1f, 1f, 1f);
-        Destroy(cheatSizer);
+        // Nothing to undo if ApplyCheat found no bone; restores scale to 1, not to the bone's
+        // earlier scale.
+        if (cheatSizer != null)
+        {
+            cheatSizer.transform.localScale = new Vector3(1f, 1f, 1f);
+            Destroy(cheatSizer);
+        }
     }
 }

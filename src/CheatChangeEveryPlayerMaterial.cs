@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,7 @@ public class CheatChangeEveryPlayerMaterial : MonoBehaviour, ICheatEffect
 
     [SerializeField]
     private Material newMaterial;
-    private Material oldMaterial;
+    private Dictionary<SkinnedMeshRenderer, Material> oldMaterials = new Dictionary<SkinnedMeshRenderer, Material>();
 
 
     public void ApplyCheat()
@@ -19,9 +20,8 @@ public class CheatChangeEveryPlayerMaterial : MonoBehaviour, ICheatEffect
         {
             for (int i = 0; i < renderList.Length; i++)
             {
-                // Only the last renderer's material is kept, so disabling puts that one material
-                // on every renderer.
-                oldMaterial = renderList[i].material;
+                // Each renderer's own material is kept for disabling.
+                oldMaterials[renderList[i]] = renderList[i].material;
                 renderList[i].material = newMaterial;
             }
         }
@@ -35,7 +35,7 @@ public class CheatChangeEveryPlayerMaterial : MonoBehaviour, ICheatEffect
             for (int i = 0; i < renderList.Length; i++)
             {
                 // With no saved material, disabling leaves the new material in place.
-                if (oldMaterial != null)
+                if (oldMaterials.TryGetValue(renderList[i], out Material oldMaterial))
                 {
                     renderList[i].material = oldMaterial;
                 }

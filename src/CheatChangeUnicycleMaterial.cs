@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,7 @@ public class CheatChangeUnicycleMaterial : MonoBehaviour, ICheatEffect
 
     [SerializeField]
     private Material newMaterial;
-    private Material oldMaterial;
+    private Dictionary<SkinnedMeshRenderer, Material> oldMaterials = new Dictionary<SkinnedMeshRenderer, Material>();
     [SerializeField]
     private string[] targetNames;
 
@@ -27,9 +28,8 @@ public class CheatChangeUnicycleMaterial : MonoBehaviour, ICheatEffect
                 {
                     if (renderList[i].transform.name == targetNames[n])
                     {
-                        // One field holds the material for every matched renderer; after disabling
-                        // they all share the last one saved.
-                        oldMaterial = renderList[i].material;
+                        // Each matched renderer's own material is kept for disabling.
+                        oldMaterials[renderList[i]] = renderList[i].material;
                         renderList[i].material = newMaterial;
                         break;
                     }
@@ -49,7 +49,7 @@ public class CheatChangeUnicycleMaterial : MonoBehaviour, ICheatEffect
                 {
                     if (renderList[i].transform.name == targetNames[n])
                     {
-                        if (oldMaterial != null)
+                        if (oldMaterials.TryGetValue(renderList[i], out Material oldMaterial))
                         {
                             renderList[i].material = oldMaterial;
                             break;

@@ -65,15 +65,20 @@ public class CollectableFloating : CollectableObject
     protected override void Collect()
     {
         base.Collect();
-        // Unlike Float, this assumes view is set, so a collectable without a view throws here.
-        view.SetActive(false);
+        if (view != null)
+        {
+            view.SetActive(false);
+        }
     }
     protected virtual void Initialize(CollectableGoal goal)
     {
         if (goal.goalID == collectID && !GameManager.Instance.saver.IsGoalCompleted(goal, GameManager.Instance.selectedLevel.LevelID))
         {
             collected = false;
-            view.SetActive(true);
+            if (view != null)
+            {
+                view.SetActive(true);
+            }
         }
     }
     private void GoalsLoaded(List<Goal> goals)
@@ -91,7 +96,10 @@ public class CollectableFloating : CollectableObject
         if(!hasGoal || GameManager.Instance.gameMode == GameManager.GameMode.Free)
         {
             collected = true;
-            view.SetActive(false);
+            if (view != null)
+            {
+                view.SetActive(false);
+            }
         }
     }
 }

@@ -30,15 +30,12 @@ public class DirectionInput
         }
         set {
             if(_state != value) {
-                // Only the onStateChange null check guards both events; leaving None raises
-                // onStatePress, any other change raises onStateChange.
-                if(onStateChange != null) {
+                // Leaving None raises onStatePress, any other change raises onStateChange.
 					if(_state == DirectionState.None) {
-						onStatePress(value);
+						onStatePress?.Invoke(value);
 					} else {
-						onStateChange(value);
+						onStateChange?.Invoke(value);
 					}
-                }
             }
             _state = value;
         }
@@ -69,13 +66,11 @@ public class LookInput
         }
         set {
             if(_state != value) {
-                if(onStateChange != null) {
                     if(_state == DirectionState.None) {
-                        onStatePress(value);
+                        onStatePress?.Invoke(value);
                     } else {
-                        onStateChange(value);
+                        onStateChange?.Invoke(value);
                     }
-                }
             }
             _state = value;
         }

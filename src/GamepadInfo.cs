@@ -92,7 +92,7 @@ public class GamepadInfo : MonoBehaviour
             switch (lastActiveController.type)
             {
                 case ControllerType.Joystick:
-                    if (controllerTypes.ContainsKey(lastActiveController.hardwareTypeGuid))
+                    if (controllerTypes != null && controllerTypes.ContainsKey(lastActiveController.hardwareTypeGuid))
                     {
                         padType = controllerTypes[lastActiveController.hardwareTypeGuid];
                     }

@@ -20,8 +20,8 @@ public class KillZone : MonoBehaviour
             Singleton<GameManager>.Instance.sfx.PlayKillMessage();
             Singleton<GameManager>.Instance.DoVibration(0, 0.5f, 0.3f);
             
-            // An empty array reaches Random.Range(0, 0), which returns 0 and makes the index fail.
-            if (killMessages != null)
+            // An empty array has no message to show.
+            if (killMessages != null && killMessages.Length > 0)
                 onKillPlayer?.Invoke(killMessages[Random.Range(0, killMessages.Length)]);
         }
     }

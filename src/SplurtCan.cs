@@ -3,7 +3,7 @@ using TMPro;
 
 public class SplurtCan : MonoBehaviour
 {
-    private float spawnForce;
+    [SerializeField] private float spawnForce;
     private Rigidbody rb;
 
     private void OnEnable()
@@ -25,7 +25,7 @@ public class SplurtCan : MonoBehaviour
     }
 
     /// <summary>
-    /// spawnForce is never assigned here, so the pushed force stays zero unless set elsewhere.
+    /// spawnForce is set on the can's prefab.
     /// </summary>
     public void Initialize(Vector3 forceDirection)
     {

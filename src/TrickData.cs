@@ -29,6 +29,7 @@ public class TrickData : ScriptableObject
     /// Directions paired with the button for non-iterative tricks.
     /// </summary>
     [SerializeField] private DirectionInput.DirectionState[] directions;
+    [SerializeField] private LookInput.DirectionState[] lookDirections;
 
     // this var is for specifying walk directions for iterative tricks ONLY. e.g. the grab tricks all use the same buttons but have different input directions
     [SerializeField] private string[] iterations;
@@ -52,6 +53,6 @@ public class TrickData : ScriptableObject
 
     public ButtonInput.ButtonName Button => button;
     public DirectionInput.DirectionState[] Directions => directions;
-    public LookInput.DirectionState[] LookDirections => LookDirections;
+    public LookInput.DirectionState[] LookDirections => lookDirections;
     public string[] Iterations => iterations;
 }

@@ -10,14 +10,19 @@ public class TutorialArrow : MonoBehaviour {
     [SerializeField]
     SingleSFX sfx;
     bool collected;
+    private void Awake() {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy() {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable() {
         anim = GetComponentInChildren<Animator>();
         Trigger.onTriggerFired += Triggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable() {
         Trigger.onTriggerFired -= Triggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void Triggered(string triggerID) {
         if (triggerID == arrowID) {
@@ -32,15 +37,15 @@ public class TutorialArrow : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Deactivating runs OnDisable, so a hidden arrow stops hearing triggers and restarts, and
-    /// ReInitialize cannot bring it back.
+    /// Deactivating runs OnDisable, so a hidden arrow stops hearing triggers until a restart
+    /// brings it back.
     /// </summary>
     public void DisableArrow() {
         gameObject.SetActive(false);
     }
     void ReInitialize() {
         gameObject.SetActive(true);
-        collected = true;
+        collected = false;
         if (anim != null) {
             anim.SetBool("collected", false);
         }

@@ -10,14 +10,19 @@ public class TutorialCoastArrow : MonoBehaviour {
     Animator anim;
     [SerializeField]
     SingleSFX sfx;
+    private void Awake() {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy() {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable() {
         anim = GetComponentInChildren<Animator>();
         CoastTrigger.onTriggered += TutorialCoastTriggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable() {
         CoastTrigger.onTriggered -= TutorialCoastTriggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void TutorialCoastTriggered(string triggerID) {
         if (triggerID == arrowID) {
@@ -31,7 +36,7 @@ public class TutorialCoastArrow : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Deactivating unsubscribes through OnDisable, so this arrow also misses later restarts.
+    /// Deactivating unsubscribes through OnDisable from coasts; a restart brings the arrow back.
     /// </summary>
     public void DisableArrow() {
         gameObject.SetActive(false);

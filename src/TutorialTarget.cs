@@ -13,6 +13,14 @@ public class TutorialTarget : MonoBehaviour
 
     bool collected;
 
+    void OnEnable()
+    {
+        GameManager.onRestartGame += ReInitialize;
+    }
+    void OnDisable()
+    {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     void Start()
     {
         anim = GetComponent<Animator>();
@@ -43,9 +51,12 @@ public class TutorialTarget : MonoBehaviour
         }
         
     }
-    private void Reset()
+    private void ReInitialize()
     {
         collected = false;
-        anim.SetBool("collected", collected);
+        if (anim != null)
+        {
+            anim.SetBool("collected", collected);
+        }
     }
 }

@@ -141,6 +141,48 @@ public class CheatTests : World
         NoErrors();
     }
 
+    // The rider's parts with materials of their own each get their own back when a material cheat is turned off.
+    [Fact]
+    public void MaterialCheatsPutBackEachPartsOwnMaterial()
+    {
+        StartRound(GameManager.GameMode.Career);
+        Renderer body = gm.charModel.transform.Find("Body").GetComponent<Renderer>();
+        Renderer unicycle = gm.charModel.transform.Find("Unicycle").GetComponent<Renderer>();
+        body.material = new Material { name = "skin" };
+        unicycle.material = new Material { name = "metal" };
+        Func<string> looks = () => body.material.name + " " + unicycle.material.name;
+
+        CheatData ghost = Resources.Load<CheatData>("Cheats/GhostRider");
+        gm.cheat.ToggleCheat(ghost);
+        gm.cheat.ToggleCheat(ghost);
+        Assert.Equal("skin metal", looks());
+
+        // A wheel cheat whose effect names both parts.
+        CheatData chrome = Resources.Load<CheatData>("Cheats/ChromeWheel");
+        typeof(CheatChangeUnicycleMaterial).GetField("targetNames", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(chrome.effects.GetComponent<CheatChangeUnicycleMaterial>(), new[] { "Body", "Unicycle" });
+        gm.cheat.ToggleCheat(chrome);
+        Assert.Equal("cheat-chrome cheat-chrome", looks());
+        gm.cheat.ToggleCheat(chrome);
+        Assert.Equal("skin metal", looks());
+        NoErrors();
+    }
+
+    // A bone cheat for a bone the rider's model lacks changes nothing and turns off.
+    [Fact]
+    public void BoneCheatWithNoSuchBoneTurnsOff()
+    {
+        StartRound(GameManager.GameMode.Career);
+        typeof(CheatChangeBoneSize).GetField("boneName", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(BigHead.effects.GetComponent<CheatChangeBoneSize>(), "Tail");
+        gm.cheat.ToggleCheat(BigHead);
+        Step();
+        Assert.Equal(1f, Head.localScale.y);
+        gm.cheat.ToggleCheat(BigHead);
+        Assert.Empty(gm.cheat.enabledCheats);
+        NoErrors();
+    }
+
     private Func<string> Probe(string kind)
     {
         Transform model = gm.charModel.transform;

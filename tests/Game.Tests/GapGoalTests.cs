@@ -169,6 +169,24 @@ public class GapGoalTests : CareerWorld
         NoErrors();
     }
 
+    // A hidden stat collectable has no view to show or hide: it counts, and a restart and the goal loading
+    // reset it as any other.
+    [Fact]
+    public void HiddenCollectableWithNoViewCounts()
+    {
+        CollectableStat stat = TriggerBox("Stat", new Vector3(-20, 1, 0), null, typeof(CollectableStat)).GetComponent<CollectableStat>();
+        stat.collectID = "items";
+        CollectableStat stray = TriggerBox("Stray", new Vector3(-30, 1, 0), null, typeof(CollectableStat)).GetComponent<CollectableStat>();
+        stray.collectID = "none";
+        Visit(stat);
+        Assert.Equal(1, ((CollectableGoal)gm.gc.activeGoals.Single(g => g.goalID == "items")).numCollected);
+        gm.RestartGame();
+        Step();
+        Assert.False(stat.collected);
+        Assert.True(stray.collected);
+        NoErrors();
+    }
+
     [Fact]
     public void GapCompletes()
     {
