@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,7 @@ public class CheatChangePlayerMaterial : MonoBehaviour, ICheatEffect
 
     [SerializeField]
     private Material newMaterial;
-    private Material oldMaterial;
+    private Dictionary<SkinnedMeshRenderer, Material> oldMaterials = new Dictionary<SkinnedMeshRenderer, Material>();
     [SerializeField]
     private string targetName;
 
@@ -23,9 +24,8 @@ public class CheatChangePlayerMaterial : MonoBehaviour, ICheatEffect
             {
                 if (renderList[i].transform.name == targetName)
                 {
-                    // If several renderers share the name, only the last one's material is kept
-                    // and all get it back on disable.
-                    oldMaterial = renderList[i].material;
+                    // Each renderer's own material is kept for disabling.
+                    oldMaterials[renderList[i]] = renderList[i].material;
                     renderList[i].material = newMaterial;
                 }
             }
@@ -43,7 +43,7 @@ public class CheatChangePlayerMaterial : MonoBehaviour, ICheatEffect
                 {
                     // Without a saved material from ApplyCheat, disabling leaves the renderers
                     // unchanged.
-                    if (oldMaterial != null)
+                    if (oldMaterials.TryGetValue(renderList[i], out Material oldMaterial))
                     {
                         renderList[i].material = oldMaterial;
                     }

@@ -12,16 +12,23 @@ public class TutorialGrindArrow : MonoBehaviour
     [SerializeField]
     SingleSFX sfx;
 
+    private void Awake()
+    {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy()
+    {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable()
     {
         anim = GetComponentInChildren<Animator>();
         GrindTrigger.onTriggered += TutorialGrindTriggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable()
     {
         GrindTrigger.onTriggered -= TutorialGrindTriggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void TutorialGrindTriggered(string triggerID)
     {
@@ -43,8 +50,7 @@ public class TutorialGrindArrow : MonoBehaviour
         gameObject.SetActive(false);
     }
     /// <summary>
-    /// Runs only while enabled. DisableArrow unsubscribes through OnDisable, so a hidden arrow
-    /// stays hidden after a restart.
+    /// Also runs while hidden, so a restart brings back an arrow hidden by DisableArrow.
     /// </summary>
     void ReInitialize()
     {

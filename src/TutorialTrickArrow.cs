@@ -17,16 +17,23 @@ public class TutorialTrickArrow : MonoBehaviour {
     /// Static, so every subscriber, such as TrickGate, hears collections from every trick arrow.
     /// </summary>
     public static event Action onCollected;
+    private void Awake()
+    {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy()
+    {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable()
     {
         anim = GetComponentInChildren<Animator>();
         TrickController.onAerialTrick += TutorialTrickTriggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable()
     {
         TrickController.onAerialTrick -= TutorialTrickTriggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void TutorialTrickTriggered(Trick trick)
     {

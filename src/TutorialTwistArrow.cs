@@ -16,16 +16,23 @@ public class TutorialTwistArrow : MonoBehaviour {
     SpinTracker spin;
     bool collected;
     public static event Action onCollected;
+    private void Awake()
+    {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy()
+    {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable()
     {
         anim = GetComponentInChildren<Animator>();
         SpinTracker.onTwistIterated += TutorialTwistTriggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable()
     {
         SpinTracker.onTwistIterated -= TutorialTwistTriggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void TutorialTwistTriggered()
     {

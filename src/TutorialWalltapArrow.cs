@@ -10,14 +10,19 @@ public class TutorialWalltapArrow : MonoBehaviour {
     Animator anim;
     [SerializeField]
     SingleSFX sfx;
+    private void Awake() {
+        // Kept while the arrow is hidden, so a restart can bring it back.
+        GameManager.onRestartGame += ReInitialize;
+    }
+    private void OnDestroy() {
+        GameManager.onRestartGame -= ReInitialize;
+    }
     private void OnEnable() {
         anim = GetComponentInChildren<Animator>();
         WallplantTrigger.onTriggered += TutorialWallplantTriggered;
-        GameManager.onRestartGame += ReInitialize;
     }
     private void OnDisable() {
         WallplantTrigger.onTriggered -= TutorialWallplantTriggered;
-        GameManager.onRestartGame -= ReInitialize;
     }
     void TutorialWallplantTriggered(string triggerID) {
         if (triggerID == arrowID) {
@@ -31,7 +36,7 @@ public class TutorialWalltapArrow : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Deactivating unsubscribes through OnDisable, so this arrow misses later restarts.
+    /// Deactivating unsubscribes through OnDisable from taps; a restart brings the arrow back.
     /// </summary>
     public void DisableArrow() {
         gameObject.SetActive(false);
