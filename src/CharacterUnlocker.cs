@@ -10,6 +10,10 @@ public class CharacterUnlocker : MonoBehaviour
         Goal.onComplete +=  UnlockCharacter;
     }
 
+    void OnDisable(){
+        Goal.onComplete -= UnlockCharacter;
+    }
+
     void UnlockCharacter(Goal goal){
         // The goal ID must equal the rider ID. This unlocks that rider in the current game data.
         if(goal.goalID == character.riderID){

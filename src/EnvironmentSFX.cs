@@ -1,7 +1,8 @@
 using System;
 using UnityEngine;
 /// <summary>
-/// Looping ambience that starts at a random offset so copies of the same clip do not play in phase.
+/// Looping ambience that, with staggerPlaytime on, starts at a random offset so copies of the same
+/// clip do not play in phase.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class EnvironmentSFX : MonoBehaviour
@@ -49,7 +50,8 @@ public class EnvironmentSFX : MonoBehaviour
     {
         source.Play();
         // Set after Play so the seek applies to the clip now playing; needs a clip assigned.
-        source.time = UnityEngine.Random.Range(0.0f, source.clip.length);
+        if (staggerPlaytime)
+            source.time = UnityEngine.Random.Range(0.0f, source.clip.length);
     }
 
     public void Pause()

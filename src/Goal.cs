@@ -21,7 +21,7 @@ public abstract class Goal : MonoBehaviour
         onGoalCompleted?.Invoke();
     }
     /// <summary>
-    /// Called by GoalController on the prefab, not on the instance it creates.
+    /// Called by GoalController on the instance it creates.
     /// </summary>
     public virtual void Initialize()
     {

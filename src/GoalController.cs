@@ -88,10 +88,10 @@ public class GoalController : MonoBehaviour
                     //don't add the goal if you already have it completed
                     if (!GameManager.Instance.saver.IsGoalCompleted(g, lvl.LevelID))
                     {
-                        // The instance is stored, but Initialize runs on the prefab, so LetterGoal
-                        // resets the prefab's array instead of the instance's.
+                        // The instance is stored and initialized, so LetterGoal resets the
+                        // instance's array.
                         activeGoals.Add(Instantiate(g));
-                        g.Initialize();
+                        activeGoals[activeGoals.Count - 1].Initialize();
                     }
                 }
             }

@@ -58,6 +58,7 @@ public class RoomSFXTrigger : MonoBehaviour
         {
             sound.Pause();
         }
+        UnPauseGame();
     }
 
     private void PauseAllSounds()

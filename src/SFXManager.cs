@@ -28,10 +28,13 @@ public static class SFXManager
     public static void PlaySFXClip(AudioClip sfxClip, float volume, bool looping, bool oneShot, AudioMixerGroup mixerGroup){
         AudioSource source = GetPlaybackSource();
 
-        // The volume argument is in decibels. For example, 0 dB gives a linear volume of 1.
-        source.volume = AudioConversionUtilities.dbtoLinear(volume);
-        source.outputAudioMixerGroup = mixerGroup;
-        source.loop = looping;
+        // A one-shot over a playing loop keeps the loop's volume, routing and loop flag.
+        if(!oneShot || !(source.loop && source.isPlaying)){
+            // The volume argument is in decibels. For example, 0 dB gives a linear volume of 1.
+            source.volume = AudioConversionUtilities.dbtoLinear(volume);
+            source.outputAudioMixerGroup = mixerGroup;
+            source.loop = looping;
+        }
 
         // One-shots leave the assigned clip untouched, so they can play over a looping clip.
         if(oneShot){

@@ -282,8 +282,8 @@ public class SaveDataController : MonoBehaviour
         RiderSaveData r;
         GameManager.Instance.saver.CurrentGameData.riders.TryGetValue(character.riderID, out r);
         if (r == null || r.riderLocked)
-            return true;
-        return false;
+            return false;
+        return true;
     }
 
     public bool IsGoalCompleted(Goal g, string lvlID)
@@ -346,6 +346,7 @@ public class SaveDataController : MonoBehaviour
         } else
         {
             currentGameData.gaps.Add(g.id, new GapSaveData(g, true));
+            currentGameData.numGapsComplete += 1;
         }
 
         GapSaveData levelGap;
@@ -397,7 +398,7 @@ public class SaveDataController : MonoBehaviour
     
     public float GetRiderCompletion(CharacterData rider)
     {
-        return (float)GameManager.Instance.saver.CurrentRiderData.numGoalsComplete / (float)GameManager.Instance.gc.totalRiderGoals * 100;
+        return (float)GameManager.Instance.saver.CurrentGameData.riders[rider.riderID].numGoalsComplete / (float)GameManager.Instance.gc.totalRiderGoals * 100;
     }    
     
     public float GetCareerCompletion()

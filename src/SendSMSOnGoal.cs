@@ -13,6 +13,11 @@ public class SendSMSOnGoal : MonoBehaviour
         Goal.onComplete += UnlockCheat;
     }
 
+    private void OnDisable()
+    {
+        Goal.onComplete -= UnlockCheat;
+    }
+
     private void UnlockCheat(Goal goal)
     {
         // Repeat sends are harmless, because SendSMSMessage ignores messages already in the inbox.

@@ -57,6 +57,7 @@ public class VersionChecker : MonoBehaviour
                 }
             }
         }
+        request.Dispose();
     }
     /// <summary>
     /// Opens the download page, plays the back sound, then quits the game.

@@ -23,7 +23,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         private static readonly List<UnityWebRequest> pending = new List<UnityWebRequest>();
@@ -49,6 +49,11 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest { url = uri };
+        }
+
+        // The reply is already released in Finish; nothing native is held.
+        public void Dispose()
+        {
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()

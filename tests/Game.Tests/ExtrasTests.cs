@@ -145,6 +145,9 @@ public class ExtrasTests : RiderWorld
         combo.comboing = true;
         Run(30);
         Assert.True(gm.overtime);
+        // A phone button's one-shot over the overtime loop leaves it looping.
+        gm.sfx.PlayPhoneButton();
+        Assert.True(GameObject.Find("SFX Playback").GetComponent<AudioSource>().loop);
         Assert.False(Achieved("ACH_OVERTIME"));
         Run(31);
         Assert.True(Achieved("ACH_OVERTIME"));
@@ -473,6 +476,7 @@ public class DemoTests : World
         Assert.False(gm.saver.CurrentRiderData.levels.ContainsKey("airship"));
         gm.saver.CurrentRiderData.levels["school"].goalsComplete.Add("school-1");
         Assert.Equal(1, gm.saver.CurrentRiderData.numGoalsComplete);
+        Assert.Empty(gm.saver.CurrentRiderData.GetNewUnlocks());
 
         // The demo's level list starts at the school; the next one is locked in the demo.
         LevelSelectScreen select = ScreenManager.Instance.Push<LevelSelectScreen>();

@@ -125,6 +125,16 @@ public class GapGoalTests : CareerWorld
     }
 
     [Fact]
+    public void LoadedLetterGoalStartsWithNoLetters()
+    {
+        // The level's letter goal saved with a letter set: the goal loaded for the round is reset.
+        gm.selectedLevel.Goals.OfType<LetterGoal>().Single().lettersCollected[0] = true;
+        gm.gc.LoadGoals(gm.selectedLevel);
+        Assert.DoesNotContain(true, gm.gc.activeGoals.OfType<LetterGoal>().Single().lettersCollected);
+        NoErrors();
+    }
+
+    [Fact]
     public void ScoreCollectableAndWifiGoalsComplete()
     {
         GameScreen hud = Screen<GameScreen>();

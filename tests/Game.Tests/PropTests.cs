@@ -224,6 +224,16 @@ public class PropTests : CareerWorld
         Assert.False(Sounding(sounds[0]));
         Assert.True(Sounding(sounds[1]));
 
+        // A restart that puts the rider back at a start inside the same room plays its sounds again.
+        Transform start = GameObject.Find("Restart_Start").transform;
+        Vector3 startAt = start.position;
+        start.position = sounds[1].transform.position;
+        gm.RestartGame();
+        Step(2);
+        Assert.False(Sounding(sounds[0]));
+        Assert.True(Sounding(sounds[1]));
+        start.position = startAt;
+
         // Between two ambiences a portal fades one into the other along its axis; a restart puts them back.
         AmbientSFX[] amb = { new GameObject("A", typeof(AudioSource)).AddComponent<AmbientSFX>(), new GameObject("B", typeof(AudioSource)).AddComponent<AmbientSFX>() };
         amb[1].Stop();

@@ -101,6 +101,7 @@ public class SaveTests : World
         GameSaveData saved = Saved();
         Assert.Contains("highscore", saved.riders["mimo"].levels["water"].goalsComplete);
         Assert.True(saved.gaps[101].completed && saved.levels["water"].gaps[101].completed);
+        Assert.Equal(1, saved.numGapsComplete);
         Restart();
         LoadAndChoose();
         Assert.True(gm.saver.IsGapCompleted(Resources.Load<GapData>("Gaps/Water1")));
@@ -246,10 +247,13 @@ public class SaveTests : World
         LoadAndChoose();
         // The airship goal named after a rider unlocks that rider; another goal leaves it locked.
         gm.gc.LoadGoals(Resources.Load<Level>("Levels/Airship"));
+        CharacterData wire = Resources.Load<CharacterData>("Riders/RiderK");
         gm.gc.activeGoals.First(g => g.GetComponent<CharacterUnlocker>() == null).Complete();
         Assert.True(Data.riders["wire"].riderLocked);
+        Assert.False(gm.saver.IsCharacterUnlocked(wire));
         gm.gc.activeGoals.Single(g => g.GetComponent<CharacterUnlocker>() != null).Complete();
         Assert.False(Data.riders["wire"].riderLocked);
+        Assert.True(gm.saver.IsCharacterUnlocked(wire));
         NoErrors();
     }
 
