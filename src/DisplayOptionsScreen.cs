@@ -188,6 +188,7 @@ public class DisplayOptionsScreen : FrontendMenuScreen
 
             TMP_Dropdown.OptionData newOption = new TMP_Dropdown.OptionData(selectedResOption.refreshRates[i].ToString() + "Hz");
             refreshRateDropdown.options.Add(newOption);
+            refreshRateOptions.Add(selectedResOption.refreshRates[i]);
         }
 
         refreshRateDropdown.value = selectedOption;
@@ -200,7 +201,7 @@ public class DisplayOptionsScreen : FrontendMenuScreen
         lastRefreshRate = Screen.currentResolution.refreshRate;
         lastMode = Screen.fullScreenMode;
 
-        Screen.SetResolution(resOptions[selectedResIndex].screenRes.width, resOptions[selectedResIndex].screenRes.height, fullscreenOptions[selectedFullscreenIndex], lastRefreshRate);
+        Screen.SetResolution(resOptions[selectedResIndex].screenRes.width, resOptions[selectedResIndex].screenRes.height, fullscreenOptions[selectedFullscreenIndex], refreshRateOptions[selectedRefreshRateIndex]);
 
 
         ScreenManager.Instance.Push<ResolutionChangedPopup>().Init("Resolution Changed", "", "Looks Good", "Looks bad", null, RevertResolution);

@@ -369,7 +369,7 @@ public class GameManager : Singleton<GameManager>
         }
 
         //find spawn point
-        levelSpawn = GameObject.Find("Restart_Start").GetComponent<SpawnPoint>();
+        levelSpawn = GameObject.Find("Restart_Start")?.GetComponent<SpawnPoint>();
         if(levelSpawn == null)
         {
             levelSpawn = FindObjectOfType<SpawnPoint>();

@@ -62,8 +62,9 @@ public class LoadingScreen : UIScreen {
     }
 
     public void LoadDumb(string scene) {
-        SceneManager.LoadScene(scene);
-        SceneManager.SetActiveScene(SceneManager.GetSceneByName(scene));
+        // The load finishes a frame later, so the scene is set active once it has loaded.
+        SceneManager.LoadSceneAsync(scene).completed += op =>
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(scene));
     }
 
     IEnumerator DoLoading(string sceneToLoad, ScreenToLoad screenToLoad = ScreenToLoad.MainMenuScreen, LoadSceneMode mode = LoadSceneMode.Additive) {

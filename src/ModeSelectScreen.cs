@@ -47,12 +47,12 @@ public class ModeSelectScreen : FrontendMenuScreen
             axisInUse = false;
         }
         // Cancel is checked before confirm, so if both arrive in the same frame the pop happens
-        // first and the confirm still reaches the selector.
+        // and the confirm is dropped.
         if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
         {
             Singleton<ScreenManager>.Instance.Pop();
         }
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
+        else if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
         {
             polaroidSelector.ConfirmSelection();
         }

@@ -49,6 +49,17 @@ public class MusicController : MonoBehaviour
 
     public void PlayMenuMusic()
     {
+        StartCoroutine(DoPlayMenuMusic());
+    }
+
+    public IEnumerator DoPlayMenuMusic()
+    {
+        // Waits for a running fade to finish, as its stop would silence the new clip.
+        while (fadingOut)
+        {
+            yield return null;
+        }
+
         MusicManager.PlayMusicClip(menuMusic, 0, true, musGroup);
         isPlaying = true;
     }

@@ -11,7 +11,8 @@ public class PauseMenuButton : Button
     private float deselectSize = 64f;
     private RectTransform rect;
     /// <summary>
-    /// Starts at 0 until the first select or deselect event sets a target.
+    /// Starts at 0 until the first select or deselect event sets a target; until then the size is
+    /// left alone.
     /// </summary>
     private float targetSize;
     private float smoothVelocity;
@@ -24,12 +25,13 @@ public class PauseMenuButton : Button
     
     void Update()
     {
-        if(rect != null && rect.sizeDelta.x != targetSize)
+        if(rect != null && targetSize != 0 && rect.sizeDelta.x != targetSize)
         {
             // SmoothDamp keeps its speed in smoothVelocity between frames, so the field must
             // persist across updates.
             float newSize = Mathf.SmoothDamp(rect.sizeDelta.x, targetSize, ref smoothVelocity, smoothTime);
             Vector2 newVector = new Vector2(newSize, newSize);
+            rect.sizeDelta = newVector;
          }
     }
 

@@ -42,6 +42,7 @@ public class PhonePauseScreen : PhoneUIScreen {
         if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career) {
             this.goalsList.gameObject.SetActive(true);
             this.goalsLabel.SetActive(true);
+            this.goalsList.Clear();
             this.goalsList.ShowGoals();
             btnGaps.SetActive(gapListUnlocked);
             btnEndRun.SetActive(true);

@@ -15,6 +15,7 @@ public class PolaroidSelector : MonoBehaviour
     {
         if (firstSelected != -1)
         {
+            selectables[selected].selected = false;
             selected = firstSelected;
         }
         for(int i = 0; i < selectables.Length; i++)

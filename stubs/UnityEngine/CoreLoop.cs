@@ -329,11 +329,13 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0.5f; } }
+        public event Action<AsyncOperation> completed;
 
         protected internal void SetDone()
         {
             if (isDone) return;
             isDone = true;
+            completed?.Invoke(this);
         }
     }
 }

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The menu jobs: main menu, mode select, rider select, level select, loading.
@@ -59,12 +60,13 @@ public class MenuTests : World
         Assert.Equal(GameManager.GameMode.Free, gm.gameMode);
         Assert.False(Screen<RiderSelectScreen>().transform.Find("progressPanel").gameObject.activeSelf);
 
-        // With the tutorial done, mode select starts on Career.
+        // With the tutorial done, mode select starts on Career, and Free, picked last time, is picked no more.
         Press("UICancel");
         Press("UICancel");
         gm.saver.CurrentGameData.tutorialComplete = true;
         Press("UIConfirm");
         Assert.True(Picked("Career"));
+        Assert.False(Picked("Free"));
         Tilt("UIHorizontal", -1);
         Press("UIConfirm");
         Assert.Equal(GameManager.GameMode.Tutorial, gm.gameMode);
@@ -195,6 +197,25 @@ public class MenuTests : World
         Press("UIConfirm");
         Assert.True(Shown<RiderSelectScreen>());
         Assert.Equal(12, bar.childCount);
+        NoErrors();
+    }
+
+    [Fact]
+    public void PauseMenuButtonEasesToItsSelectedSizeAndBack()
+    {
+        RectTransform rect = new GameObject("Button", typeof(RectTransform), typeof(PauseMenuButton)).GetComponent<RectTransform>();
+        Button other = new GameObject("Other", typeof(Button)).GetComponent<Button>();
+        // Left alone until first selected, then eased to 100 while selected and back to 64 once left.
+        rect.sizeDelta = new Vector2(64, 64);
+        Run(1);
+        Assert.Equal(64f, rect.sizeDelta.x);
+        rect.GetComponent<PauseMenuButton>().Select();
+        Run(2);
+        Assert.Equal(100f, rect.sizeDelta.x, 2);
+        Assert.Equal(100f, rect.sizeDelta.y, 2);
+        other.Select();
+        Run(2);
+        Assert.Equal(64f, rect.sizeDelta.x, 2);
         NoErrors();
     }
 }

@@ -113,6 +113,20 @@ public class MusicTipsTests : World
     }
 
     [Fact]
+    public void MenuMusicStartsAfterARunningFade()
+    {
+        StartRound(GameManager.GameMode.Career);
+        gm.music.FadeOutMusic(1f);
+        gm.ReturnToMenu();
+        Run(2);
+        Assert.True(Shown<MainMenuScreen>());
+        Assert.Same(Clip("Audio/MenuMusic"), Music.clip);
+        Assert.True(Music.isPlaying);
+        Assert.Equal(1f, Music.volume, 3);
+        NoErrors();
+    }
+
+    [Fact]
     public void PlaylistScreenListsTheTracks()
     {
         StartRound(GameManager.GameMode.Free);

@@ -228,6 +228,27 @@ public class OptionsTests : World
     }
 
     [Fact]
+    public void DisplayOptionsApplyTheChosenRefreshRate()
+    {
+        ScreenManager.Instance.Push<MainOptionsScreen>();
+        Click(Screen<MainOptionsScreen>(), "Items/Display");
+        DisplayOptionsScreen screen = Screen<DisplayOptionsScreen>();
+        TMP_Dropdown rate = Get<TMP_Dropdown>(screen, "Items/RefreshRate");
+        Assert.Equal(new[] { "60Hz", "144Hz" }, rate.options.Select(o => o.text));
+        Click(screen, "Items/RefreshRate");
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Assert.Equal("144Hz", rate.options[rate.value].text);
+
+        // Apply sets the chosen rate; no answer reverts to the old one.
+        Click(screen, "Items/Apply");
+        Assert.Equal(144, UnityEngine.Screen.currentResolution.refreshRate);
+        Run(10.1f);
+        Assert.Equal(60, UnityEngine.Screen.currentResolution.refreshRate);
+        NoErrors();
+    }
+
+    [Fact]
     public void HudToggles()
     {
         Click(PauseOptionsInARound(), "Items/Interface");

@@ -97,6 +97,18 @@ public class RoundTests : World
     }
 
     [Fact]
+    public void RoundStartsAtASpawnPointOfAnotherName()
+    {
+        StartRound(GameManager.GameMode.Career, LoadingScreen.ScreenToLoad.GoalCamScreen);
+        GameObject spawn = GameObject.Find("Restart_Start");
+        spawn.name = "Spawn";
+        for (int i = 0; i < 8 && !Shown<GameScreen>(); i++) Press("UIConfirm");
+        Assert.NotNull(gm.playerGO);
+        Assert.Equal(spawn.transform.position, gm.playerGO.transform.position);
+        NoErrors();
+    }
+
+    [Fact]
     public void FreeRoundHasNoGoalsAndEndRunEndsIt()
     {
         StartRound(GameManager.GameMode.Free, LoadingScreen.ScreenToLoad.GameScreen);
