@@ -77,6 +77,18 @@ public class MusicController : MonoBehaviour
 
     public void PlayPostRoundMusic()
     {
+        StartCoroutine(DoPlayPostRoundMusic());
+    }
+
+    public IEnumerator DoPlayPostRoundMusic()
+    {
+        // Waits for a running fade, such as the one at the end of the timer, as its stop would
+        // silence the new clip.
+        while (fadingOut)
+        {
+            yield return null;
+        }
+
         // Career music only when the round completed at least one goal; otherwise free-mode music.
         if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career && Singleton<GameManager>.Instance.gc.roundCompletedGoals.Count > 0)
             MusicManager.PlayMusicClip(postRoundCareerMusic, 0f, true, musGroup);

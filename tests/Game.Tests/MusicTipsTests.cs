@@ -113,7 +113,7 @@ public class MusicTipsTests : World
     }
 
     [Fact]
-    public void MenuMusicStartsAfterARunningFade()
+    public void MusicStartsAfterARunningFade()
     {
         StartRound(GameManager.GameMode.Career);
         gm.music.FadeOutMusic(1f);
@@ -123,6 +123,14 @@ public class MusicTipsTests : World
         Assert.Same(Clip("Audio/MenuMusic"), Music.clip);
         Assert.True(Music.isPlaying);
         Assert.Equal(1f, Music.volume, 3);
+
+        // The round's end music waits for the fade at the end of the timer too.
+        StartRound(GameManager.GameMode.Free);
+        gm.music.FadeOutMusic(1f);
+        gm.EndGame(false);
+        Run(2);
+        Assert.Same(Clip("Audio/PostRoundFreeMusic"), Music.clip);
+        Assert.True(Music.isPlaying);
         NoErrors();
     }
 
