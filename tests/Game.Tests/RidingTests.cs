@@ -85,6 +85,18 @@ public abstract class RiderWorld : World
         Assert.Equal(State.Coasting, mc.movState);
     }
 
+    // Hops onto a rail ahead with both grind buttons held: a rail ride.
+    protected void RailRide()
+    {
+        Rail(new Vector3(0, 0.3f, 1.5f), new Vector3(0, 0.3f, 9));
+        input.SetButton("Grind Left", true);
+        input.SetButton("Grind Right", true);
+        Hop(1.2f);
+        Assert.True(Until(() => mc.movState == State.RailRiding, 1));
+        input.SetButton("Grind Left", false);
+        input.SetButton("Grind Right", false);
+    }
+
     protected bool Landed()
     {
         return Until(() => mc.movState != State.Airborne) && mc.movState == State.Riding;
@@ -210,13 +222,7 @@ public class RidingTests : RiderWorld
     public void RailRideWithBothGrindButtons()
     {
         StartRound();
-        Rail(new Vector3(0, 0.3f, 1.5f), new Vector3(0, 0.3f, 9));
-        input.SetButton("Grind Left", true);
-        input.SetButton("Grind Right", true);
-        Hop(1.2f);
-        Assert.True(Until(() => mc.movState == State.RailRiding, 1));
-        input.SetButton("Grind Left", false);
-        input.SetButton("Grind Right", false);
+        RailRide();
         Assert.Equal("Rail Ride", combo.comboString);
         float z = mc.transform.position.z;
         Run(0.3f);
@@ -234,13 +240,7 @@ public class RidingTests : RiderWorld
     {
         StartRound();
         PlayerSFX sfx = mc.GetComponent<PlayerSFX>();
-        Rail(new Vector3(0, 0.3f, 1.5f), new Vector3(0, 0.3f, 9));
-        input.SetButton("Grind Left", true);
-        input.SetButton("Grind Right", true);
-        Hop(1.2f);
-        Assert.True(Until(() => mc.movState == State.RailRiding, 1));
-        input.SetButton("Grind Left", false);
-        input.SetButton("Grind Right", false);
+        RailRide();
         Run(0.3f);
         // The pedal loop stops with the ride.
         Assert.True(sfx.isPlaying);
