@@ -199,11 +199,18 @@ public class OptionsTests : World
         Press("UIConfirm");
         Assert.Equal("1280 x 720", resolution.options[resolution.value].text);
         Assert.Equal(2, mode.value);
+        TMP_Dropdown rate = Get<TMP_Dropdown>(screen, "Items/RefreshRate");
+        Assert.Equal(new[] { "60Hz", "144Hz" }, rate.options.Select(o => o.text));
+        Click(screen, "Items/RefreshRate");
+        Tilt("UIVertical", -1);
+        Press("UIConfirm");
+        Assert.Equal("144Hz", rate.options[rate.value].text);
 
-        // Apply with no answer: the popup counts down and reverts after 10 s.
+        // Apply with no answer: the popup counts down and reverts after 10 s, refresh rate too.
         Click(screen, "Items/Apply");
         Assert.Equal(1280, UnityEngine.Screen.width);
         Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
+        Assert.Equal(144, UnityEngine.Screen.currentResolution.refreshRate);
         Text countdown = Screen<ResolutionChangedPopup>().descriptionLabel;
         Assert.Equal("Reverting in 10 seconds", countdown.text);
         Run(5);
@@ -212,6 +219,7 @@ public class OptionsTests : World
         Assert.True(Shown<DisplayOptionsScreen>());
         Assert.Equal(1920, UnityEngine.Screen.width);
         Assert.Equal(FullScreenMode.FullScreenWindow, UnityEngine.Screen.fullScreenMode);
+        Assert.Equal(60, UnityEngine.Screen.currentResolution.refreshRate);
         Assert.Equal(2, resolution.value);
 
         // Apply and "Looks Good": the new size stays.
@@ -224,27 +232,6 @@ public class OptionsTests : World
         Assert.False(Shown<ResolutionChangedPopup>());
         Run(10);
         Assert.Equal(1600, UnityEngine.Screen.width);
-        NoErrors();
-    }
-
-    [Fact]
-    public void DisplayOptionsApplyTheChosenRefreshRate()
-    {
-        ScreenManager.Instance.Push<MainOptionsScreen>();
-        Click(Screen<MainOptionsScreen>(), "Items/Display");
-        DisplayOptionsScreen screen = Screen<DisplayOptionsScreen>();
-        TMP_Dropdown rate = Get<TMP_Dropdown>(screen, "Items/RefreshRate");
-        Assert.Equal(new[] { "60Hz", "144Hz" }, rate.options.Select(o => o.text));
-        Click(screen, "Items/RefreshRate");
-        Tilt("UIVertical", -1);
-        Press("UIConfirm");
-        Assert.Equal("144Hz", rate.options[rate.value].text);
-
-        // Apply sets the chosen rate; no answer reverts to the old one.
-        Click(screen, "Items/Apply");
-        Assert.Equal(144, UnityEngine.Screen.currentResolution.refreshRate);
-        Run(10.1f);
-        Assert.Equal(60, UnityEngine.Screen.currentResolution.refreshRate);
         NoErrors();
     }
 
