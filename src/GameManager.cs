@@ -125,11 +125,11 @@ public class GameManager : Singleton<GameManager>
     {
         LoadPlayerPrefs();
         // Needs the settings loaded first so the first screen shows the saved volumes.
-        Singleton<ScreenManager>.Instance.Push(initialScreen.GetType());
+        ScreenManager.Instance.Push(initialScreen.GetType());
 
-        if(Singleton<GameManager>.Instance.version.demo)
+        if(GameManager.Instance.version.demo)
         {
-            Singleton<GameManager>.Instance.GetComponent<DemoResetter>().RegisterDDOL(gameObject);
+            GameManager.Instance.GetComponent<DemoResetter>().RegisterDDOL(gameObject);
             // The demo asks whether a newer demo is out.
             version.GetLatestVersion();
         }
@@ -285,7 +285,7 @@ public class GameManager : Singleton<GameManager>
         selectedLevel = tutorialLevel;
         // Tutorial scene loads on top of the persistent scenes, and the round itself begins when
         // StartGame runs from there.
-        Singleton<ScreenManager>.Instance.Push<LoadingScreen>().
+        ScreenManager.Instance.Push<LoadingScreen>().
             LoadAsync(tutorialLevel.Scene, LoadingScreen.ScreenToLoad.GameScreen, LoadSceneMode.Additive);
         sfx.PlayMenuLevelSelect();       
     }
@@ -464,11 +464,11 @@ public class GameManager : Singleton<GameManager>
         prevAnimSpeed = anim.speed;
         anim.speed = 0;
 
-        Singleton<ScreenManager>.Instance.Push<PhonePauseScreen>();
+        ScreenManager.Instance.Push<PhonePauseScreen>();
 
         if (toSMS)
         {
-            Singleton<ScreenManager>.Instance.Push<PhoneSMSInboxScreen>();
+            ScreenManager.Instance.Push<PhoneSMSInboxScreen>();
         }
 
         //player input maps
@@ -524,7 +524,7 @@ public class GameManager : Singleton<GameManager>
 
     public void HardRestart()
     {
-        Singleton<ScreenManager>.Instance.Push<InsertDiscScreen>();
+        ScreenManager.Instance.Push<InsertDiscScreen>();
     }
 
     /// <summary>
@@ -609,11 +609,11 @@ public class GameManager : Singleton<GameManager>
         if (gameMode == GameMode.Career)
         {
 
-            Singleton<ScreenManager>.Instance.Push<GoalCamScreen>().PlayCompleteCams();
+            ScreenManager.Instance.Push<GoalCamScreen>().PlayCompleteCams();
         }
         else
         {
-            Singleton<ScreenManager>.Instance.Push<GameEndScreen>();
+            ScreenManager.Instance.Push<GameEndScreen>();
         }
     }
     void PushGameEndScreenImmediate()
@@ -624,11 +624,11 @@ public class GameManager : Singleton<GameManager>
         if (gameMode == GameMode.Career)
         {
 
-            Singleton<ScreenManager>.Instance.Push<GoalCamScreen>().PlayCompleteCams();
+            ScreenManager.Instance.Push<GoalCamScreen>().PlayCompleteCams();
         }
         else
         {
-            Singleton<ScreenManager>.Instance.Push<GameEndScreen>();
+            ScreenManager.Instance.Push<GameEndScreen>();
         }
     }
 
@@ -637,7 +637,7 @@ public class GameManager : Singleton<GameManager>
     {
         // Drop the player object now so that StartGame builds a fresh one for the next level.
         Destroy(playerGO);
-        Singleton<ScreenManager>.Instance.Push<LoadingScreen>().
+        ScreenManager.Instance.Push<LoadingScreen>().
             LoadAsync("main-menu", LoadingScreen.ScreenToLoad.MainMenuScreen);
     }
 
@@ -645,7 +645,7 @@ public class GameManager : Singleton<GameManager>
     public void ReturnToRiderSelect()
     {
         Destroy(playerGO);
-        Singleton<ScreenManager>.Instance.Push<LoadingScreen>().
+        ScreenManager.Instance.Push<LoadingScreen>().
             LoadAsync("main-menu", LoadingScreen.ScreenToLoad.RiderSelectScreen);
     }
 
@@ -653,7 +653,7 @@ public class GameManager : Singleton<GameManager>
     public void ReturnToLevelSelect()
     {
         Destroy(playerGO);
-        Singleton<ScreenManager>.Instance.Push<LoadingScreen>().
+        ScreenManager.Instance.Push<LoadingScreen>().
             LoadAsync("main-menu", LoadingScreen.ScreenToLoad.LevelSelectScreen);
     }
 
@@ -829,7 +829,7 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void DoVibration(int motor, float intensity, float duration = -1)
     {
-        if (!Singleton<GameManager>.Instance.vibeOn)
+        if (!GameManager.Instance.vibeOn)
         {
             return;
         }

@@ -87,7 +87,7 @@ public class GameSaveData
         numBails = 0;
 
         // Debug builds start with every rider unlocked; other builds lock the last six.
-        if (Singleton<GameManager>.Instance.version.debug == true)
+        if (GameManager.Instance.version.debug == true)
         {
             riders = new Dictionary<string, RiderSaveData>()
             {

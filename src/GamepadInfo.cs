@@ -41,12 +41,12 @@ public class GamepadInfo : MonoBehaviour
         controllerChangedDelegate = new PlayerActiveControllerChangedDelegate(ControllerChangedDelegate);
         // OnEnable runs before Start, so a controller change can come in before controllerTypes
         // exists.
-        Singleton<GameManager>.Instance.player.controllers.AddLastActiveControllerChangedDelegate(controllerChangedDelegate);
+        GameManager.Instance.player.controllers.AddLastActiveControllerChangedDelegate(controllerChangedDelegate);
     }
 
     private void OnDisable()
     {
-        Singleton<GameManager>.Instance.player.controllers.RemoveLastActiveControllerChangedDelegate(controllerChangedDelegate);
+        GameManager.Instance.player.controllers.RemoveLastActiveControllerChangedDelegate(controllerChangedDelegate);
     }
 
     // Start is called before the first frame update
@@ -86,7 +86,7 @@ public class GamepadInfo : MonoBehaviour
     {
 
         // With no active controller yet, the current glyph set stays as it was.
-        lastActiveController = Singleton<GameManager>.Instance.player.controllers.GetLastActiveController();
+        lastActiveController = GameManager.Instance.player.controllers.GetLastActiveController();
         if (lastActiveController!= null)
         {
             switch (lastActiveController.type)

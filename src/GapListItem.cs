@@ -47,7 +47,7 @@ public class GapListItem : MonoBehaviour
     public void RefreshColours()
     {
         // Reads completion from save data, so the list matches the saved progress.
-        completed = Singleton<GameManager>.Instance.saver.IsGapCompleted(gapData);
+        completed = GameManager.Instance.saver.IsGapCompleted(gapData);
 
         //set the colours
         if (completed)

@@ -88,6 +88,6 @@ public class GapListScreen : PhoneUIScreen {
     /// </summary>
     public void OnReturnButton() {
         menuController.InitializeSelection();
-        Singleton<ScreenManager>.Instance.Pop<GapListScreen>();
+        ScreenManager.Instance.Pop<GapListScreen>();
     }
 }

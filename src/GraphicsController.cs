@@ -93,8 +93,8 @@ public class GraphicsController : MonoBehaviour
     void Initialize()
     {
         // Taken from the 3D camera at run time, replacing anything set in the inspector.
-        ditherEffect = Singleton<ScreenManager>.Instance.cam3D.GetComponent<PostProcess>();
-        colourEffect = Singleton<ScreenManager>.Instance.cam3D.GetComponent<cPrecision>();
+        ditherEffect = ScreenManager.Instance.cam3D.GetComponent<PostProcess>();
+        colourEffect = ScreenManager.Instance.cam3D.GetComponent<cPrecision>();
 
         LoadGFXPrefs();
 
@@ -368,8 +368,8 @@ public class GraphicsController : MonoBehaviour
                 break;
         }
 
-        Singleton<ScreenManager>.Instance.cam3D.targetTexture = selectedResTarget;
-        Singleton<ScreenManager>.Instance.camUI.targetTexture = selectedResTarget;
+        ScreenManager.Instance.cam3D.targetTexture = selectedResTarget;
+        ScreenManager.Instance.camUI.targetTexture = selectedResTarget;
         gameImage.texture = selectedResTarget;
 
         // Affine / Perspective Mapping
@@ -390,7 +390,7 @@ public class GraphicsController : MonoBehaviour
         lut.Saturation = saturation;
 
         // Screen Size
-        Singleton<ScreenManager>.Instance.SetScreenSize(screenSize);
+        ScreenManager.Instance.SetScreenSize(screenSize);
 
         // Save...
         PlayerPrefs.Save();
@@ -430,7 +430,7 @@ public class GraphicsController : MonoBehaviour
     {
         screenSize = newSize;
 
-        Singleton<ScreenManager>.Instance.SetScreenSize(screenSize);
+        ScreenManager.Instance.SetScreenSize(screenSize);
 
         PlayerPrefs.SetFloat("ScreenSize", screenSize);
         PlayerPrefs.Save();

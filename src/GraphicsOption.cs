@@ -28,7 +28,7 @@ public class GraphicsOption : Selectable
     {
         if (IsHighlighted(baseEvent))
         {
-            float upOrDown = Singleton<GameManager>.Instance.player.GetAxis("UIHorizontal");
+            float upOrDown = GameManager.Instance.player.GetAxis("UIHorizontal");
             // The 0.1 dead zone and the axisInUse latch give one step per tilt; the stick must
             // come back to centre before it steps again.
             if (Mathf.Abs(upOrDown) > 0.1f)
@@ -52,7 +52,7 @@ public class GraphicsOption : Selectable
             }
 
             // Confirm behaves the same as a step to the right.
-            if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
+            if (GameManager.Instance.player.GetButtonDown("UIConfirm"))
             {
                 nextFunc.Invoke();
             }

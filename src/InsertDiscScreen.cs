@@ -40,14 +40,14 @@ public class InsertDiscScreen : UIScreen
     void Update()
     {
         // Holding Cancel and Start together skips straight to the main menu.
-        if (Singleton<GameManager>.Instance.player.GetButton("UICancel") && Singleton<GameManager>.Instance.player.GetButton("UIStart"))
+        if (GameManager.Instance.player.GetButton("UICancel") && GameManager.Instance.player.GetButton("UIStart"))
         {
             SkipIntro();
         }
 
         // Only starts the animation; the screen change happens when the animation calls
         // DiscInserted.
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
+        if (GameManager.Instance.player.GetButtonDown("UIConfirm"))
         {
             InsertDisc();
         }
@@ -74,13 +74,13 @@ public class InsertDiscScreen : UIScreen
         StopMusic();
 
         // Demo builds clear saved data when the intro is skipped.
-        if (Singleton<GameManager>.Instance.version.demo)
+        if (GameManager.Instance.version.demo)
         {
             // If this is the demo, clear the data if the player saved anything
-            Singleton<GameManager>.Instance.saver.ClearData();
+            GameManager.Instance.saver.ClearData();
         }
 
-        Singleton<ScreenManager>.Instance.Push<MainMenuScreen>();
+        ScreenManager.Instance.Push<MainMenuScreen>();
     }
 
     /// <summary>
@@ -89,8 +89,8 @@ public class InsertDiscScreen : UIScreen
     /// </summary>
     public void DiscInserted()
     {
-        Singleton<ScreenManager>.Instance.Push<BiosScreen>();
-        Singleton<ScreenManager>.Instance.Pop<InsertDiscScreen>();
+        ScreenManager.Instance.Push<BiosScreen>();
+        ScreenManager.Instance.Pop<InsertDiscScreen>();
 
         discAnim?.SetBool("insert", false);
     }

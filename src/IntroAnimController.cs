@@ -12,6 +12,6 @@ public class IntroAnimController : MonoBehaviour
 
     public void PushIntroScreen()
     {
-        Singleton<ScreenManager>.Instance.Push<IntroScreen>();
+        ScreenManager.Instance.Push<IntroScreen>();
     }
 }

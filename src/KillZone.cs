@@ -17,8 +17,8 @@ public class KillZone : MonoBehaviour
             // Needs the MovementController on the collider's own object, unlike GrindTrigger,
             // which searches the parents.
             movController.Respawn(spawn, false);
-            Singleton<GameManager>.Instance.sfx.PlayKillMessage();
-            Singleton<GameManager>.Instance.DoVibration(0, 0.5f, 0.3f);
+            GameManager.Instance.sfx.PlayKillMessage();
+            GameManager.Instance.DoVibration(0, 0.5f, 0.3f);
             
             // An empty array has no message to show.
             if (killMessages != null && killMessages.Length > 0)

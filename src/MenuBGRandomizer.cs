@@ -13,7 +13,7 @@ public class MenuBGRandomizer : MonoBehaviour
     {
         // Pressing Grind Left switches the background to a random material; it may pick the one
         // already showing.
-        if (gameObject.activeInHierarchy && Singleton<GameManager>.Instance.player.GetButtonDown("Grind Left"))
+        if (gameObject.activeInHierarchy && GameManager.Instance.player.GetButtonDown("Grind Left"))
         {
             renderer.material = materials[Random.Range(0, materials.Length)];
         }

@@ -21,8 +21,8 @@ public class ModeSelectScreen : FrontendMenuScreen
     protected override void Update() 
     {
         base.Update();
-        float hori = Singleton<GameManager>.Instance.player.GetAxis("UIHorizontal");
-        float vert = Singleton<GameManager>.Instance.player.GetAxis("UIVertical");
+        float hori = GameManager.Instance.player.GetAxis("UIHorizontal");
+        float vert = GameManager.Instance.player.GetAxis("UIVertical");
         // Values within 0.1 of centre count as released, so stick drift neither moves the
         // selection nor keeps the latch set.
         if (Mathf.Abs(hori) > 0.1f)
@@ -48,11 +48,11 @@ public class ModeSelectScreen : FrontendMenuScreen
         }
         // Cancel is checked before confirm, so if both arrive in the same frame the pop happens
         // and the confirm is dropped.
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
-            Singleton<ScreenManager>.Instance.Pop();
+            ScreenManager.Instance.Pop();
         }
-        else if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm"))
+        else if (GameManager.Instance.player.GetButtonDown("UIConfirm"))
         {
             polaroidSelector.ConfirmSelection();
         }
@@ -77,7 +77,7 @@ public class ModeSelectScreen : FrontendMenuScreen
         progressLabel.UpdateProgressLabel();
         // A player who has not finished the tutorial starts on entry 0; everyone else starts on
         // entry 1.
-        if (!Singleton<GameManager>.Instance.saver.CurrentGameData.tutorialComplete)
+        if (!GameManager.Instance.saver.CurrentGameData.tutorialComplete)
         {
             polaroidSelector.InitializeSelection(0);
         }
@@ -100,27 +100,27 @@ public class ModeSelectScreen : FrontendMenuScreen
     //-------------------------------------------------------
     public void OnCareerButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<GameManager>.Instance.SetGameMode(GameManager.GameMode.Career);
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        GameManager.Instance.SetGameMode(GameManager.GameMode.Career);
         // The game mode is set before the rider screen is pushed, so that screen sees the chosen
         // mode when it initialises.
-        RiderSelectScreen sel = Singleton<ScreenManager>.Instance.Push<RiderSelectScreen>();
+        RiderSelectScreen sel = ScreenManager.Instance.Push<RiderSelectScreen>();
         sel.InitCharacterSelection();
     }
 
     //-------------------------------------------------------
     public void OnFreeButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<GameManager>.Instance.SetGameMode(GameManager.GameMode.Free);
-        RiderSelectScreen sel = Singleton<ScreenManager>.Instance.Push<RiderSelectScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        GameManager.Instance.SetGameMode(GameManager.GameMode.Free);
+        RiderSelectScreen sel = ScreenManager.Instance.Push<RiderSelectScreen>();
         sel.InitCharacterSelection();
     }
 
     //-------------------------------------------------------
     public void OnTutorialButton()
     {
-        Singleton<GameManager>.Instance.StartTutorial();
+        GameManager.Instance.StartTutorial();
     }
 
     //-------------------------------------------------------
@@ -132,7 +132,7 @@ public class ModeSelectScreen : FrontendMenuScreen
     //-------------------------------------------------------
     public void OnConfirmExit()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
+        GameManager.Instance.sfx.PlayMenuBack();
         Application.Quit();
     }
 

@@ -270,7 +270,7 @@ public class MovementController : MonoBehaviour {
         anims = gameObject.GetComponentInChildren<Animator>();
 
         ac = transform.GetComponentInChildren<AnimController>();
-        ac.Initialize( Singleton<GameManager>.Instance.selectedCharacter );
+        ac.Initialize( GameManager.Instance.selectedCharacter );
 
         combo = transform.GetComponent<ComboController>();
         sfx = transform.GetComponent<PlayerSFX>();
@@ -298,11 +298,11 @@ public class MovementController : MonoBehaviour {
         // Stats are divided by ten so a stat of 10 gives a modifier of 1; speed is scaled by a
         // further 1.5, so a speed stat of 10 adds 1.5 to the speed cap. Twist is multiplied by ten
         // instead, so a twist stat of 4 adds 40 degrees per second to spinSpeed.
-        speedStatModifier = Singleton<GameManager>.Instance.selectedCharacter.stats.speed/10f*1.5f;
-        jumpStatModifier = Singleton<GameManager>.Instance.selectedCharacter.stats.jump/10f;
-        grindStatModifier = Singleton<GameManager>.Instance.selectedCharacter.stats.grind/10f;
-        coastStatModifier = Singleton<GameManager>.Instance.selectedCharacter.stats.coast/10f;
-        twistSpeedModifier = Singleton<GameManager>.Instance.selectedCharacter.stats.twist*10f;
+        speedStatModifier = GameManager.Instance.selectedCharacter.stats.speed/10f*1.5f;
+        jumpStatModifier = GameManager.Instance.selectedCharacter.stats.jump/10f;
+        grindStatModifier = GameManager.Instance.selectedCharacter.stats.grind/10f;
+        coastStatModifier = GameManager.Instance.selectedCharacter.stats.coast/10f;
+        twistSpeedModifier = GameManager.Instance.selectedCharacter.stats.twist*10f;
 
         bailBlood = GameObject.Find("Blood").GetComponent<ParticleSystem>();
 
@@ -348,7 +348,7 @@ public class MovementController : MonoBehaviour {
                 moveDirection = Vector3.ProjectOnPlane(transform.forward, groundNormal).normalized;
 
                 if (movementEnabled) {
-                    speedFireMod = Singleton<GameManager>.Instance.special.OnFire ? speedFireModifier : 0;
+                    speedFireMod = GameManager.Instance.special.OnFire ? speedFireModifier : 0;
                     // Holding jump raises the cap from baseSpeed to sprintSpeed while the jump
                     // charges. Example with default values, a speed stat of 10 and no fire: 7.5 +
                     // 1.5 = 9.
@@ -511,7 +511,7 @@ public class MovementController : MonoBehaviour {
             // Most of any downward speed is removed first, so a late jump while falling still pops
             // upward.
             if(resetVel.y < 0f) resetVel = new Vector3(resetVel.x, resetVel.y*0.1f, resetVel.z);
-            float fireMod = Singleton<GameManager>.Instance.special.OnFire ? jumpFireModifier : 0f;
+            float fireMod = GameManager.Instance.special.OnFire ? jumpFireModifier : 0f;
             // Pop height scales linearly from minJumpPercent at zero charge to full at full
             // charge. Example with minJumpPercent 0.5 and half charge: 0.5 + 0.5 × 0.5 = 0.75 of
             // (jumpSpeed + stat + fire).
@@ -1043,7 +1043,7 @@ public class MovementController : MonoBehaviour {
 
     private void ApplyTwist( float percentage = 1f ) {
 
-        float fireMod = Singleton<GameManager>.Instance.special.OnFire ? twistFireModifier : 1f;
+        float fireMod = GameManager.Instance.special.OnFire ? twistFireModifier : 1f;
         float twistAngle = vc.twist*percentage*(spinSpeed + twistSpeedModifier)*fireMod* Time.deltaTime;
         transform.Rotate( Vector3.up, twistAngle, Space.Self );
 
@@ -1246,7 +1246,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Idling) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
             transform.Rotate( transform.up, vc.move.x * turnSpeed * Time.deltaTime );
 
             anims.SetBool("crouch", vc.jump.isPressed);
@@ -1290,7 +1290,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Riding) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             if(sfx.isPlaying && Mathf.Abs(speed) < 0.2f) {
                 sfx.StopUniPedal();
@@ -1387,7 +1387,7 @@ public class MovementController : MonoBehaviour {
 
         while(movState == MoveStates.Coasting) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             if(sfx.isPlaying && Mathf.Abs(speed) < 0.2f) {
                 sfx.StopUniCoast();
@@ -1429,7 +1429,7 @@ public class MovementController : MonoBehaviour {
             // Balance gravity pushes away from centre, so an unattended lean grows. Better coast
             // stat or fire weakens it, and can turn it into a restoring push.
             if(coastBal != 0f) {
-                float fireMod = Singleton<GameManager>.Instance.special.OnFire ? coastFireModifier : 0f;
+                float fireMod = GameManager.Instance.special.OnFire ? coastFireModifier : 0f;
                 balVelocity += (Mathf.Sign(coastBal)*(balanceGravity - coastStatModifier - fireMod)*Time.deltaTime);
             }
 
@@ -1497,7 +1497,7 @@ public class MovementController : MonoBehaviour {
             float balGravBufferTime = 0.5f;
             float curBalBufferTime = 0f;
 
-            Singleton<GameManager>.Instance.DoVibration( 0, (speed)/sprintSpeed, -1f );
+            GameManager.Instance.DoVibration( 0, (speed)/sprintSpeed, -1f );
             combo.StartGrind(tc.grindTrick);
 
             //Lerp player onto grind at the start, but cameras don't know of target yet. Let them update to where new target is, then start lerp / start actual grind
@@ -1539,12 +1539,12 @@ public class MovementController : MonoBehaviour {
             Vector3 lastFromPos = grindingFrom.transform.position;
         while(movState == MoveStates.Grinding) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) {
-                Singleton<GameManager>.Instance.DoVibration( 0, 0, -1f );
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) {
+                GameManager.Instance.DoVibration( 0, 0, -1f );
                 yield return null;
             }
 
-            Singleton<GameManager>.Instance.DoVibration( 0, (speed)/sprintSpeed, -1f );
+            GameManager.Instance.DoVibration( 0, (speed)/sprintSpeed, -1f );
 
             sfx.SetGrindSpeed(speed);
 
@@ -1630,7 +1630,7 @@ public class MovementController : MonoBehaviour {
                 // sin(balance) pulls it further from centre, like an inverted pendulum.
                 if(curBalBufferTime < balGravBufferTime) curBalBufferTime += Time.deltaTime;
                 else {
-                    float fireMod = Singleton<GameManager>.Instance.special.OnFire ?  grindFireModifier : 0f;
+                    float fireMod = GameManager.Instance.special.OnFire ?  grindFireModifier : 0f;
                     balAccel = Mathf.Sin(grindBal)*(grindBalGravity - grindStatModifier - fireMod)*Time.deltaTime;
                 }
 
@@ -1745,7 +1745,7 @@ public class MovementController : MonoBehaviour {
             yield return null;
         }
 
-        Singleton<GameManager>.Instance.player.StopVibration();
+        GameManager.Instance.player.StopVibration();
         GrindStateExit();
     }
 
@@ -2010,7 +2010,7 @@ public class MovementController : MonoBehaviour {
         bool balanceBuffer = true;
         while(curLerpTime < mountTime) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             curLerpTime += Time.deltaTime;
             if(curLerpTime > mountTime) curLerpTime = mountTime;
@@ -2030,7 +2030,7 @@ public class MovementController : MonoBehaviour {
 
         while(movState == MoveStates.RailRiding) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             cc.followDirection = grindDirection;
 
@@ -2060,7 +2060,7 @@ public class MovementController : MonoBehaviour {
 
             anims.SetLayerWeight(jumpingLayer, jumpCharge/jumpChargeTime);
 
-            speedFireMod = Singleton<GameManager>.Instance.special.OnFire ? speedFireModifier : 0;
+            speedFireMod = GameManager.Instance.special.OnFire ? speedFireModifier : 0;
             // The cap never cuts speed already above it; it only stops input from adding more.
             speedCap = Mathf.Max(speed, (vc.jump.isPressed ? sprintSpeed : baseSpeed) + speedStatModifier + speedFireMod);
 
@@ -2103,7 +2103,7 @@ public class MovementController : MonoBehaviour {
                 float balAccel = 0f;
                 if(curBalBufferTime < balGravBufferTime) curBalBufferTime += Time.deltaTime;
                 else {
-                    float fireMod = Singleton<GameManager>.Instance.special.OnFire ?  grindFireModifier : 0f;
+                    float fireMod = GameManager.Instance.special.OnFire ?  grindFireModifier : 0f;
                     balAccel = Mathf.Sin(grindBal)*(grindBalGravity - grindStatModifier - fireMod)*Time.deltaTime;
                 }
 
@@ -2252,7 +2252,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Airborne) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
             airtime += Time.deltaTime;
 
             // A short coyote window: jump still works for jumpAssistTime seconds after leaving the
@@ -2332,7 +2332,7 @@ public class MovementController : MonoBehaviour {
                         // gives 0.5, clamped to 0.2–1.
                         float vibLerpTime = Mathf.Abs(fallHeight)/maxFallHeight;
                         vibLerpTime = Mathf.Clamp( vibLerpTime, 0.2f, 1f );
-                        Singleton<GameManager>.Instance.DoVibration( 0, vibLerpTime, 0.2f ); //Vibration clean on land
+                        GameManager.Instance.DoVibration( 0, vibLerpTime, 0.2f ); //Vibration clean on land
                         fallHeight = 0;
 
                     sfx.PlayUniLandSoft();
@@ -2448,7 +2448,7 @@ public class MovementController : MonoBehaviour {
         anims.SetBool("backwards", backwards);
         anims.SetBool("bail", true);
         anims.SetTrigger("bail-trigger");
-        Singleton<GameManager>.Instance.DoVibration( 0, 1f, 0.5f );
+        GameManager.Instance.DoVibration( 0, 1f, 0.5f );
         tc.ClearBufferedTrick();
 
         yield return null;
@@ -2464,7 +2464,7 @@ public class MovementController : MonoBehaviour {
 
         while(movState == MoveStates.Bailing) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             DoAnyState();
 
@@ -2517,7 +2517,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Recovering) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             // Each press speeds up the recovery animation by recBoost, and the extra decays back
             // to the base rate.
@@ -2549,7 +2549,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Grabbing) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             //Exit conditiosn
             if(vc.jump.wasReleased) {
@@ -2569,7 +2569,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Flatting) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             //Exit conditiosn
             if(vc.jump.wasReleased) {
@@ -2618,7 +2618,7 @@ public class MovementController : MonoBehaviour {
 
         if(resetVel.y < 0f) resetVel = new Vector3(resetVel.x, resetVel.y*0.1f, resetVel.z);
 
-        float fireMod = Singleton<GameManager>.Instance.special.OnFire ? jumpFireModifier : 0f;
+        float fireMod = GameManager.Instance.special.OnFire ? jumpFireModifier : 0f;
         resetVel += transform.up*(jumpSpeed + jumpStatModifier + fireMod)*(minJumpPercent+jumpCharge/jumpChargeTime*(1f - minJumpPercent));
 
         if(grounded) {
@@ -2655,7 +2655,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Footplanting) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             OnGround();
 
@@ -2778,7 +2778,7 @@ public class MovementController : MonoBehaviour {
                         tc.DoFootplant();
 
                     movementEnabled = true;
-                    Singleton<GameManager>.Instance.DoVibration(0, 0.6f, 0.2f);
+                    GameManager.Instance.DoVibration(0, 0.6f, 0.2f);
 
                     // A rail just below the bounce point is marked as dismounted so the rider does
                     // not snap onto it.
@@ -2795,7 +2795,7 @@ public class MovementController : MonoBehaviour {
                 canBounce = false;
                 anims.SetBool("impact", false);
                 anims.SetBool("bounce", true);
-                Singleton<GameManager>.Instance.DoVibration(0, 0.6f, 0.2f);
+                GameManager.Instance.DoVibration(0, 0.6f, 0.2f);
                 speed = 0f;
                 velocity = moveDirection*speed;
 
@@ -2841,7 +2841,7 @@ public class MovementController : MonoBehaviour {
         while(curLerp < plantLerpTime) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             curLerp += Time.deltaTime;
             if(curLerp > plantLerpTime) curLerp = plantLerpTime;
@@ -2875,14 +2875,14 @@ public class MovementController : MonoBehaviour {
         sfx.PlayWalltap();
 
         movementEnabled = true;
-        Singleton<GameManager>.Instance.DoVibration(0, 0.6f, 0.2f);
+        GameManager.Instance.DoVibration(0, 0.6f, 0.2f);
 
         PlayImpactFX(tapPoint, tapNormal);
 
         yield return null;
         while(movState == MoveStates.Walltapping) {
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
 
             // Walltapping lasts one frame: the wall triggers fire once, then the state hands over
             // to airborne.
@@ -2947,7 +2947,7 @@ public class MovementController : MonoBehaviour {
         while(movState == MoveStates.Standing) {
 
             //Exit setups
-            while(Singleton<GameManager>.Instance.gameState == GameManager.GameState.InCountdown || Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused) yield return null;
+            while(GameManager.Instance.gameState == GameManager.GameState.InCountdown || GameManager.Instance.gameState == GameManager.GameState.Paused) yield return null;
             DoAnyState();
 
             yield return null;

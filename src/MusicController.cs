@@ -90,7 +90,7 @@ public class MusicController : MonoBehaviour
         }
 
         // Career music only when the round completed at least one goal; otherwise free-mode music.
-        if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career && Singleton<GameManager>.Instance.gc.roundCompletedGoals.Count > 0)
+        if (GameManager.Instance.gameMode == GameManager.GameMode.Career && GameManager.Instance.gc.roundCompletedGoals.Count > 0)
             MusicManager.PlayMusicClip(postRoundCareerMusic, 0f, true, musGroup);
         else
             MusicManager.PlayMusicClip(postRoundFreeMusic, 0f, true, musGroup);

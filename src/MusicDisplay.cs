@@ -17,7 +17,7 @@ public class MusicDisplay : MonoBehaviour
     {
         // When music is muted the banner never updates or animates, so its text may show an older
         // track.
-        if (Singleton<GameManager>.Instance.sfx.musicMuted)
+        if (GameManager.Instance.sfx.musicMuted)
             return;
 
         track.text = nowPlaying.track;

@@ -34,7 +34,7 @@ public class MusicPlaylistScreen : PhoneUIScreen
     protected override void Update() 
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -63,11 +63,11 @@ public class MusicPlaylistScreen : PhoneUIScreen
         // The scroll controller's list is cleared too, so it never keeps references to destroyed
         // items.
         menuController.menuItems.Clear();
-        for (int i = 0; i < Singleton<GameManager>.Instance.music.playlist.Length; i++)
+        for (int i = 0; i < GameManager.Instance.music.playlist.Length; i++)
         {
             GameObject go = Instantiate<MusicPlaylistItem>(musicItemPrefab, playlistContent).gameObject;
             MusicPlaylistItem item = go.GetComponent<MusicPlaylistItem>();
-            item.Initialize(Singleton<GameManager>.Instance.music.playlist[i]);
+            item.Initialize(GameManager.Instance.music.playlist[i]);
             playlistItems.Add(item);
 
             // add a menu item component for scrolling
@@ -90,6 +90,6 @@ public class MusicPlaylistScreen : PhoneUIScreen
     {
         // The selection is reset before popping, so the next visit starts at the top of the list.
         menuController.InitializeSelection();
-        Singleton<ScreenManager>.Instance.Pop<MusicPlaylistScreen>();
+        ScreenManager.Instance.Pop<MusicPlaylistScreen>();
     }
 }

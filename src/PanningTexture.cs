@@ -33,7 +33,7 @@ public class PanningTexture : MonoBehaviour
     void LateUpdate()
     {
         // While paused the offset stops advancing, so panning resumes from the same spot.
-        if (Singleton<GameManager>.Instance.gameState == GameManager.GameState.Paused)
+        if (GameManager.Instance.gameState == GameManager.GameState.Paused)
         {
             return;
         }

@@ -9,7 +9,7 @@ public class PauseControlsScreen : PhoneUIScreen
     protected override void Update() 
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -18,15 +18,15 @@ public class PauseControlsScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnRemapButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<ScreenManager>.Instance.Push<ControlMappingScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        ScreenManager.Instance.Push<ControlMappingScreen>();
     }
 
     //-------------------------------------------------------
     public void OnReturnButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
+        GameManager.Instance.sfx.PlayMenuBack();
         // Pop with no type argument removes whatever screen is on top.
-        Singleton<ScreenManager>.Instance.Pop();
+        ScreenManager.Instance.Pop();
     }
 }

@@ -60,7 +60,7 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
     {
         // Cached in Awake, so the GameManager singleton must exist before this screen is first
         // activated.
-        gfx = Singleton<GameManager>.Instance.graphics;
+        gfx = GameManager.Instance.graphics;
     }
 
     //-------------------------------------------------------
@@ -73,10 +73,10 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
         // The controller stores brightness, contrast and saturation as fractions, scaled here to
         // the slider range: 0.5 with maxValue 10 sets the slider to 5. Screen size is passed
         // through unscaled.
-        brightSlider.value = Singleton<GameManager>.Instance.graphics.GetBrightness() * brightSlider.maxValue;
-        contrastSlider.value = Singleton<GameManager>.Instance.graphics.GetContrast() * contrastSlider.maxValue;
-        saturationSlider.value = Singleton<GameManager>.Instance.graphics.GetSaturation() * saturationSlider.maxValue;
-        screenSizeSlider.value = Singleton<GameManager>.Instance.graphics.GetScreenSize();
+        brightSlider.value = GameManager.Instance.graphics.GetBrightness() * brightSlider.maxValue;
+        contrastSlider.value = GameManager.Instance.graphics.GetContrast() * contrastSlider.maxValue;
+        saturationSlider.value = GameManager.Instance.graphics.GetSaturation() * saturationSlider.maxValue;
+        screenSizeSlider.value = GameManager.Instance.graphics.GetScreenSize();
         UpdateUiFields();
     }
 
@@ -91,7 +91,7 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
     protected override void Update() 
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -269,8 +269,8 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
     public void OnReturnButton()
     {
         // Player prefs are saved only when leaving this screen, not on each change.
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
-        Singleton<ScreenManager>.Instance.Pop();
+        GameManager.Instance.SavePlayerPrefs();
+        ScreenManager.Instance.Pop();
     }
 
     //-------------------------------------------------------
@@ -278,24 +278,24 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
     {
         // Divides by maxValue to turn the slider back into the 0..1 fraction the controller
         // stores: slider 5 of 10 sends 0.5.
-        Singleton<GameManager>.Instance.graphics.UpdateBrightnessSetting(newVal / brightSlider.maxValue);
+        GameManager.Instance.graphics.UpdateBrightnessSetting(newVal / brightSlider.maxValue);
     }
 
     //-------------------------------------------------------
     public void OnContrastSliderChanged(float newVal)
     {
-        Singleton<GameManager>.Instance.graphics.UpdateContrastSetting(newVal / contrastSlider.maxValue);
+        GameManager.Instance.graphics.UpdateContrastSetting(newVal / contrastSlider.maxValue);
     }
 
     //-------------------------------------------------------
     public void OnSaturationSliderChanged(float newVal)
     {
-        Singleton<GameManager>.Instance.graphics.UpdateSaturationSetting(newVal / saturationSlider.maxValue);
+        GameManager.Instance.graphics.UpdateSaturationSetting(newVal / saturationSlider.maxValue);
     }
 
     //-------------------------------------------------------
     public void OnScreenSizeSliderChanged(float newVal)
     {
-        Singleton<GameManager>.Instance.graphics.UpdateScreenSize(newVal);
+        GameManager.Instance.graphics.UpdateScreenSize(newVal);
     }
 }

@@ -23,7 +23,7 @@ public class PauseOptionsScreen : PhoneUIScreen
     //-------------------------------------------------------
     protected override void Update() {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -32,62 +32,62 @@ public class PauseOptionsScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnControlsButton()
     {
-        Singleton<ScreenManager>.Instance.Push<PauseControlsScreen>();
+        ScreenManager.Instance.Push<PauseControlsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnGraphicsButton()
     {
-        Singleton<ScreenManager>.Instance.Push<PauseGraphicsOptionsScreen>();
+        ScreenManager.Instance.Push<PauseGraphicsOptionsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnColourButton()
     {
-        Singleton<ScreenManager>.Instance.Push<ScreenOptionsScreen>();
+        ScreenManager.Instance.Push<ScreenOptionsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnAudioButton()
     {
-        Singleton<ScreenManager>.Instance.Push<PauseSoundOptionsScreen>();
+        ScreenManager.Instance.Push<PauseSoundOptionsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnInterfaceButton()
     {
-        Singleton<ScreenManager>.Instance.Push<PauseUIOptionsScreen>();
+        ScreenManager.Instance.Push<PauseUIOptionsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnReturnButton()
     {
-        Singleton<ScreenManager>.Instance.Pop();
+        ScreenManager.Instance.Pop();
     }
 
     //-------------------------------------------------------
     public void OnToggleVibrate()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
         // Flip the flag before testing, so the sample vibration plays only when vibration has just
         // been turned on.
-        Singleton<GameManager>.Instance.vibeOn = !Singleton<GameManager>.Instance.vibeOn;
+        GameManager.Instance.vibeOn = !GameManager.Instance.vibeOn;
         // test vibration
-        if (Singleton<GameManager>.Instance.vibeOn) 
+        if (GameManager.Instance.vibeOn) 
         {
             // A short test pulse so the player can feel the new setting.
-            Singleton<GameManager>.Instance.DoVibration(0, 1.0f, 0.5f);
+            GameManager.Instance.DoVibration(0, 1.0f, 0.5f);
         }
         UpdateVibeLabel();
         // Save straight away; this page has no save on exit.
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     private void UpdateVibeLabel()
     {
         // Exactly one of the on/off labels is active at a time.
-        if (Singleton<GameManager>.Instance.vibeOn)
+        if (GameManager.Instance.vibeOn)
         {
             vibeOnLabel.gameObject.SetActive(true);
             vibeOffLabel.gameObject.SetActive(false);
@@ -102,17 +102,17 @@ public class PauseOptionsScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnToggleTips()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showTips = !Singleton<GameManager>.Instance.showTips;
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showTips = !GameManager.Instance.showTips;
         UpdateTipsLabel();
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.SavePlayerPrefs();
     }
 
 
     //-------------------------------------------------------
     private void UpdateTipsLabel()
     {
-        if (Singleton<GameManager>.Instance.showTips)
+        if (GameManager.Instance.showTips)
         {
             tipsOnLabel.gameObject.SetActive(true);
             tipsOffLabel.gameObject.SetActive(false);

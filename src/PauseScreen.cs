@@ -22,13 +22,13 @@ public class PauseScreen : PhoneUIScreen
 
         // Career shows goals and End Run; Free hides goals but keeps End Run; any other mode hides
         // and clears goals and offers Quit.
-        if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career)
+        if (GameManager.Instance.gameMode == GameManager.GameMode.Career)
         {
             goalsList.gameObject.SetActive(true);
             goalsList.ShowGoals();
             btnEndRun.SetActive(true);
             btnQuit.SetActive(false);
-        } else if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Free)
+        } else if (GameManager.Instance.gameMode == GameManager.GameMode.Free)
         {
             goalsList.gameObject.SetActive(false);
             btnEndRun.SetActive(true);
@@ -42,7 +42,7 @@ public class PauseScreen : PhoneUIScreen
         }
 
         // enable cheats button if player has cheats unlocked
-        if (Singleton<GameManager>.Instance.saver.CurrentGameData.cheatsUnlocked > 0)
+        if (GameManager.Instance.saver.CurrentGameData.cheatsUnlocked > 0)
         {
             btnCheats.SetActive(true);
         }
@@ -60,39 +60,39 @@ public class PauseScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnResumeButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
+        GameManager.Instance.sfx.PlayMenuConfirm();
         // The game resumes before the screen is popped.
-        Singleton<GameManager>.Instance.ResumeGame();
-        Singleton<ScreenManager>.Instance.Pop<PauseScreen>();
+        GameManager.Instance.ResumeGame();
+        ScreenManager.Instance.Pop<PauseScreen>();
     }
 
     //-------------------------------------------------------
     public void OnRetryButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<GameManager>.Instance.RestartGame();
-        Singleton<ScreenManager>.Instance.Pop<PauseScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        GameManager.Instance.RestartGame();
+        ScreenManager.Instance.Pop<PauseScreen>();
     }
 
     //-------------------------------------------------------
     public void OnOptionsButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<ScreenManager>.Instance.Push<PauseOptionsScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        ScreenManager.Instance.Push<PauseOptionsScreen>();
     }
 
     //-------------------------------------------------------
     public void OnCheatsButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<ScreenManager>.Instance.Push<CheatListScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        ScreenManager.Instance.Push<CheatListScreen>();
     }
 
     //-------------------------------------------------------
     public void OnGapListButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
-        Singleton<ScreenManager>.Instance.Push<GapListScreen>();
+        GameManager.Instance.sfx.PlayMenuConfirm();
+        ScreenManager.Instance.Push<GapListScreen>();
     }
 
     //-------------------------------------------------------
@@ -100,24 +100,24 @@ public class PauseScreen : PhoneUIScreen
     {
         // The pause screen is popped before EndGame runs, so ending the run does not happen
         // underneath an open pause menu.
-        Singleton<ScreenManager>.Instance.Pop<PauseScreen>();
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
-        Singleton<GameManager>.Instance.EndGame(false);
+        ScreenManager.Instance.Pop<PauseScreen>();
+        GameManager.Instance.sfx.PlayMenuBack();
+        GameManager.Instance.EndGame(false);
     }
 
     //-------------------------------------------------------
     public void OnQuitButton()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
+        GameManager.Instance.sfx.PlayMenuBack();
         // Quit does not pop the screen; it leaves that to ReturnToMenu.
-        Singleton<GameManager>.Instance.ReturnToMenu();
+        GameManager.Instance.ReturnToMenu();
     }
 
     //-------------------------------------------------------
     private void UpdateTrackTitle()
     {
         // While music is muted, the track panel is hidden and no track is looked up.
-        if (Singleton<GameManager>.Instance.sfx.musicMuted)
+        if (GameManager.Instance.sfx.musicMuted)
         {
             if (musicDisplay.activeInHierarchy)
             {
@@ -133,7 +133,7 @@ public class PauseScreen : PhoneUIScreen
             }
         }
 
-        MusicData currentTrack = Singleton<GameManager>.Instance.music.GetCurrentTrack();
+        MusicData currentTrack = GameManager.Instance.music.GetCurrentTrack();
         trackLabel.text = currentTrack.track;
         // The artist line is prefixed with "by ".
         artistLabel.text = "by " + currentTrack.artist;

@@ -13,8 +13,8 @@ public class PauseSoundOptionsScreen : PhoneUIScreen
     protected override void OnEnable() {
         // Stored volumes are in decibels and converted to the linear slider range; base.OnEnable
         // is not called.
-        sfxSlider.value = AudioConversionUtilities.dbtoLinear(Singleton<GameManager>.Instance.sfx.GetSFXVolume());
-        musicSlider.value = AudioConversionUtilities.dbtoLinear(Singleton<GameManager>.Instance.sfx.GetMusicVolume());
+        sfxSlider.value = AudioConversionUtilities.dbtoLinear(GameManager.Instance.sfx.GetSFXVolume());
+        musicSlider.value = AudioConversionUtilities.dbtoLinear(GameManager.Instance.sfx.GetMusicVolume());
         sfxSlider.Select();
         sfxSlider.OnSelect(null);
     }
@@ -23,7 +23,7 @@ public class PauseSoundOptionsScreen : PhoneUIScreen
     protected override void Update() 
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -32,22 +32,22 @@ public class PauseSoundOptionsScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnReturnButton()
     {
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
-        Singleton<ScreenManager>.Instance.Pop();
+        GameManager.Instance.SavePlayerPrefs();
+        ScreenManager.Instance.Pop();
     }
 
     //-------------------------------------------------------
     public void OnMusicPlaylistButton()
     {
-        Singleton<ScreenManager>.Instance.Push<MusicPlaylistScreen>();
+        ScreenManager.Instance.Push<MusicPlaylistScreen>();
     }
 
     //-------------------------------------------------------
     public void OnSFXSliderChanged(float newVal)
     {
         // A menu sound plays on each change, so the new effects level can be heard as it is set.
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.sfx.UpdateSFXVolume(AudioConversionUtilities.linearToDecibel(newVal));
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.sfx.UpdateSFXVolume(AudioConversionUtilities.linearToDecibel(newVal));
     }
 
     //-------------------------------------------------------
@@ -57,16 +57,16 @@ public class PauseSoundOptionsScreen : PhoneUIScreen
         // the pause screen.
         if (newVal <= 0.01f)
         {
-            Singleton<GameManager>.Instance.sfx.musicMuted = true;
+            GameManager.Instance.sfx.musicMuted = true;
 
         }
         else
         {
-            Singleton<GameManager>.Instance.sfx.musicMuted = false;
+            GameManager.Instance.sfx.musicMuted = false;
         }
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
         // The volume is still sent while muted, so raising the slider later resumes from that
         // level.
-        Singleton<GameManager>.Instance.sfx.UpdateMusicVolume(AudioConversionUtilities.linearToDecibel(newVal));
+        GameManager.Instance.sfx.UpdateMusicVolume(AudioConversionUtilities.linearToDecibel(newVal));
     }
 }

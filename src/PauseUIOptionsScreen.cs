@@ -20,21 +20,21 @@ public class PauseUIOptionsScreen : PhoneUIScreen
     protected override void OnEnable() {
         // Each widget is set from its flag on enable so the page matches the current settings.
         base.OnEnable();
-        directionToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showDirectionInputs);
-        scoreToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showScoreDisplay);
-        comboScoreToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showComboScore);
-        comboTricksToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showComboTricks);
-        heatMeterToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showHeatMeter);
-        bailMessageToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showBailMessage);
-        grindBalanceToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showGrindBalance);
-        coastBalanceToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showCoastBalance);
+        directionToggle.ToggleOptionDisplay(GameManager.Instance.showDirectionInputs);
+        scoreToggle.ToggleOptionDisplay(GameManager.Instance.showScoreDisplay);
+        comboScoreToggle.ToggleOptionDisplay(GameManager.Instance.showComboScore);
+        comboTricksToggle.ToggleOptionDisplay(GameManager.Instance.showComboTricks);
+        heatMeterToggle.ToggleOptionDisplay(GameManager.Instance.showHeatMeter);
+        bailMessageToggle.ToggleOptionDisplay(GameManager.Instance.showBailMessage);
+        grindBalanceToggle.ToggleOptionDisplay(GameManager.Instance.showGrindBalance);
+        coastBalanceToggle.ToggleOptionDisplay(GameManager.Instance.showCoastBalance);
     }
 
     //-------------------------------------------------------
     protected override void Update()
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -44,81 +44,81 @@ public class PauseUIOptionsScreen : PhoneUIScreen
     public void OnReturnButton()
     {
         // No save on exit; every toggle has already saved.
-        Singleton<ScreenManager>.Instance.Pop();
+        ScreenManager.Instance.Pop();
     }
 
     //-------------------------------------------------------
     public void OnToggleDirectionDisplay()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
         // Flip the flag before updating the widget so it shows the new value, then save.
-        Singleton<GameManager>.Instance.showDirectionInputs = !Singleton<GameManager>.Instance.showDirectionInputs;
-        directionToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showDirectionInputs);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.showDirectionInputs = !GameManager.Instance.showDirectionInputs;
+        directionToggle.ToggleOptionDisplay(GameManager.Instance.showDirectionInputs);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleScoreDisplay()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showScoreDisplay = !Singleton<GameManager>.Instance.showScoreDisplay;
-        scoreToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showScoreDisplay);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showScoreDisplay = !GameManager.Instance.showScoreDisplay;
+        scoreToggle.ToggleOptionDisplay(GameManager.Instance.showScoreDisplay);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleComboScore()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showComboScore = !Singleton<GameManager>.Instance.showComboScore;
-        comboScoreToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showComboScore);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showComboScore = !GameManager.Instance.showComboScore;
+        comboScoreToggle.ToggleOptionDisplay(GameManager.Instance.showComboScore);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleComboTricks()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showComboTricks = !Singleton<GameManager>.Instance.showComboTricks;
-        comboTricksToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showComboTricks);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showComboTricks = !GameManager.Instance.showComboTricks;
+        comboTricksToggle.ToggleOptionDisplay(GameManager.Instance.showComboTricks);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
 
     //-------------------------------------------------------
     public void OnToggleHeatMeter()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showHeatMeter = !Singleton<GameManager>.Instance.showHeatMeter;
-        heatMeterToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showHeatMeter);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showHeatMeter = !GameManager.Instance.showHeatMeter;
+        heatMeterToggle.ToggleOptionDisplay(GameManager.Instance.showHeatMeter);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleBailMessage()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showBailMessage = !Singleton<GameManager>.Instance.showBailMessage;
-        bailMessageToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showBailMessage);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showBailMessage = !GameManager.Instance.showBailMessage;
+        bailMessageToggle.ToggleOptionDisplay(GameManager.Instance.showBailMessage);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleCoastBalance()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
         // Coast and grind balance toggles follow the same flip, show and save order as the others.
-        Singleton<GameManager>.Instance.showCoastBalance = !Singleton<GameManager>.Instance.showCoastBalance;
-        coastBalanceToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showCoastBalance);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.showCoastBalance = !GameManager.Instance.showCoastBalance;
+        coastBalanceToggle.ToggleOptionDisplay(GameManager.Instance.showCoastBalance);
+        GameManager.Instance.SavePlayerPrefs();
     }
 
     //-------------------------------------------------------
     public void OnToggleGrindBalance()
     {
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelNext();
-        Singleton<GameManager>.Instance.showGrindBalance = !Singleton<GameManager>.Instance.showGrindBalance;
-        grindBalanceToggle.ToggleOptionDisplay(Singleton<GameManager>.Instance.showGrindBalance);
-        Singleton<GameManager>.Instance.SavePlayerPrefs();
+        GameManager.Instance.sfx.PlayMenuLevelNext();
+        GameManager.Instance.showGrindBalance = !GameManager.Instance.showGrindBalance;
+        grindBalanceToggle.ToggleOptionDisplay(GameManager.Instance.showGrindBalance);
+        GameManager.Instance.SavePlayerPrefs();
     }
 }

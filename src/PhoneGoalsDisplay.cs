@@ -14,7 +14,7 @@ public class PhoneGoalsDisplay : MonoBehaviour
     /// </summary>
     public void ShowGoals()
     {
-        currentLevel = Singleton<GameManager>.Instance.selectedLevel;
+        currentLevel = GameManager.Instance.selectedLevel;
         if(currentLevel == null)
         {
             return;
@@ -29,7 +29,7 @@ public class PhoneGoalsDisplay : MonoBehaviour
         {
             string goalDescription = "";
 
-            if(Singleton<GameManager>.Instance.saver.IsGoalCompleted(goals[i], currentLevel.LevelID))
+            if(GameManager.Instance.saver.IsGoalCompleted(goals[i], currentLevel.LevelID))
             {
                 goalDescription += "<color=#777777FF>";
                 goalDescription += "<s>";
@@ -42,7 +42,7 @@ public class PhoneGoalsDisplay : MonoBehaviour
             goalDescription += goals[i].description;
             goalDescription += "</color>";
 
-            if(Singleton<GameManager>.Instance.saver.IsGoalCompleted(goals[i], currentLevel.LevelID))
+            if(GameManager.Instance.saver.IsGoalCompleted(goals[i], currentLevel.LevelID))
             {
                  // The strikethrough is closed after the colour tag so the two tags stay properly
                  // nested.

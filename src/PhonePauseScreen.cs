@@ -28,7 +28,7 @@ public class PhonePauseScreen : PhoneUIScreen {
     /// </summary>
     private bool gapListUnlocked {
         get {
-            return (Singleton<GameManager>.Instance.saver.CurrentGameData.gaps.Count > 0);
+            return (GameManager.Instance.saver.CurrentGameData.gaps.Count > 0);
         }
     }
 
@@ -39,7 +39,7 @@ public class PhonePauseScreen : PhoneUIScreen {
         UpdateTrackTitle();
         // Career and Free both offer End Run in place of Quit and differ only in the goal list;
         // Tutorial, Credits and any other mode offer Quit instead.
-        if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career) {
+        if (GameManager.Instance.gameMode == GameManager.GameMode.Career) {
             this.goalsList.gameObject.SetActive(true);
             this.goalsLabel.SetActive(true);
             this.goalsList.Clear();
@@ -47,20 +47,20 @@ public class PhonePauseScreen : PhoneUIScreen {
             btnGaps.SetActive(gapListUnlocked);
             btnEndRun.SetActive(true);
             btnQuit.SetActive(false);
-        } else if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Free) {
+        } else if (GameManager.Instance.gameMode == GameManager.GameMode.Free) {
             this.goalsList.gameObject.SetActive(false);
             this.goalsLabel.SetActive(false);
             btnGaps.SetActive(gapListUnlocked);
             btnEndRun.SetActive(true);
             btnQuit.SetActive(false);
-        } else if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Tutorial) {
+        } else if (GameManager.Instance.gameMode == GameManager.GameMode.Tutorial) {
             this.goalsList.gameObject.SetActive(false);
             this.goalsLabel.SetActive(false);
             this.goalsList.Clear();
             btnGaps.SetActive(false);
             btnEndRun.SetActive(false);
             btnQuit.SetActive(true);
-        } else if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Credits) {
+        } else if (GameManager.Instance.gameMode == GameManager.GameMode.Credits) {
             this.goalsList.gameObject.SetActive(false);
             this.goalsLabel.SetActive(false);
             this.goalsList.Clear();
@@ -75,7 +75,7 @@ public class PhonePauseScreen : PhoneUIScreen {
             btnQuit.SetActive(true);
         }
         // Any positive cheatsUnlocked count shows the cheats button; zero or below hides it.
-        if (Singleton<GameManager>.Instance.saver.CurrentGameData.cheatsUnlocked > 0) {
+        if (GameManager.Instance.saver.CurrentGameData.cheatsUnlocked > 0) {
             btnCheats.SetActive(true);
         } else {
             btnCheats.SetActive(false);
@@ -91,30 +91,30 @@ public class PhonePauseScreen : PhoneUIScreen {
     }
 
     public void OnResumeButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<GameManager>.Instance.ResumeGame();
-        Singleton<ScreenManager>.Instance.Pop<PhonePauseScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        GameManager.Instance.ResumeGame();
+        ScreenManager.Instance.Pop<PhonePauseScreen>();
     }
 
     public void OnRetryButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<GameManager>.Instance.RestartGame();
-        Singleton<ScreenManager>.Instance.Pop<PhonePauseScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        GameManager.Instance.RestartGame();
+        ScreenManager.Instance.Pop<PhonePauseScreen>();
     }
 
     public void OnOptionsButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<ScreenManager>.Instance.Push<PauseOptionsScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        ScreenManager.Instance.Push<PauseOptionsScreen>();
     }
 
     public void OnCheatsButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<ScreenManager>.Instance.Push<CheatListScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        ScreenManager.Instance.Push<CheatListScreen>();
     }
 
     public void OnGapListButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<ScreenManager>.Instance.Push<GapListScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        ScreenManager.Instance.Push<GapListScreen>();
     }
 
     /// <summary>
@@ -122,26 +122,26 @@ public class PhonePauseScreen : PhoneUIScreen {
     /// screen still on the stack.
     /// </summary>
     public void OnEndRunButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<ScreenManager>.Instance.Pop<PhonePauseScreen>();
-        Singleton<GameManager>.Instance.EndGame(false);
+        GameManager.Instance.sfx.PlayPhoneButton();
+        ScreenManager.Instance.Pop<PhonePauseScreen>();
+        GameManager.Instance.EndGame(false);
     }
 
     public void OnQuitButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<GameManager>.Instance.ReturnToMenu();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        GameManager.Instance.ReturnToMenu();
     }
 
     public void OnSMSButton() {
-        Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
-        Singleton<ScreenManager>.Instance.Push<PhoneSMSInboxScreen>();
+        GameManager.Instance.sfx.PlayPhoneButton();
+        ScreenManager.Instance.Push<PhoneSMSInboxScreen>();
     }
 
     /// <summary>
     /// With music muted the track display is hidden and its labels keep their old text.
     /// </summary>
     void UpdateTrackTitle() {
-        if (Singleton<GameManager>.Instance.sfx.musicMuted) {
+        if (GameManager.Instance.sfx.musicMuted) {
             if (musicDisplay.activeInHierarchy) {
                 musicDisplay.SetActive(false);
             }
@@ -151,11 +151,11 @@ public class PhonePauseScreen : PhoneUIScreen {
             }
             // Tutorial shows a fixed title rather than asking the music player for its current
             // track.
-            if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Tutorial) {
+            if (GameManager.Instance.gameMode == GameManager.GameMode.Tutorial) {
                 trackLabel.text = "Technology";
                 artistLabel.text = "by Sample Artist";
             } else {
-                MusicData currentTrack = Singleton<GameManager>.Instance.music.GetCurrentTrack();
+                MusicData currentTrack = GameManager.Instance.music.GetCurrentTrack();
                 trackLabel.text = currentTrack.track;
                 artistLabel.text = "by " + currentTrack.artist;
             }

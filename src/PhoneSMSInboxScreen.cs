@@ -46,8 +46,8 @@ public class PhoneSMSInboxScreen : PhoneUIScreen {
 
     protected override void Update() {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel")) {
-            Singleton<ScreenManager>.Instance.Pop<PhoneSMSInboxScreen>();
+        if (GameManager.Instance.player.GetButtonDown("UICancel")) {
+            ScreenManager.Instance.Pop<PhoneSMSInboxScreen>();
         }
     }
 
@@ -71,7 +71,7 @@ public class PhoneSMSInboxScreen : PhoneUIScreen {
         // The scroll controller's list is cleared as well, so it holds no references to destroyed
         // items.
         menuController.menuItems.Clear();
-        List<SMSSaveData> loadedSMS = new List<SMSSaveData>(Singleton<GameManager>.Instance.saver.CurrentGameData.smsInbox.Values);
+        List<SMSSaveData> loadedSMS = new List<SMSSaveData>(GameManager.Instance.saver.CurrentGameData.smsInbox.Values);
         if (loadedSMS.Count > 0) {
             // Sorted newest first by comparing b with a, so index 0 is the latest message.
             loadedSMS.Sort((SMSSaveData a, SMSSaveData b) => DateTime.Compare(b.TimeStamp, a.TimeStamp));

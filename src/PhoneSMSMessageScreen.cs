@@ -26,14 +26,14 @@ public class PhoneSMSMessageScreen : PhoneUIScreen {
 
     protected override void Update() {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel")) {
-            Singleton<ScreenManager>.Instance.Pop<PhoneSMSMessageScreen>();
+        if (GameManager.Instance.player.GetButtonDown("UICancel")) {
+            ScreenManager.Instance.Pop<PhoneSMSMessageScreen>();
         }
     }
 
     public void OnResumeButton() {
-        Singleton<GameManager>.Instance.ResumeGame();
-        Singleton<ScreenManager>.Instance.Pop<PhonePauseScreen>();
+        GameManager.Instance.ResumeGame();
+        ScreenManager.Instance.Pop<PhonePauseScreen>();
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ public class PhoneSMSMessageScreen : PhoneUIScreen {
                 attachmentImageDisplay.enabled = false;
             }
             // Indexing by messageID expects that id to already exist in smsInbox.
-            Singleton<GameManager>.Instance.saver.CurrentGameData.smsInbox[smsToDisplay.messageID].IsRead = true;
+            GameManager.Instance.saver.CurrentGameData.smsInbox[smsToDisplay.messageID].IsRead = true;
         }
     }
 

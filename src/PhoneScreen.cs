@@ -33,8 +33,8 @@ public class PhoneScreen : UIScreen {
         base.Update();
 
         // Cancel closes the screen.
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel")) {
-            Singleton<ScreenManager>.Instance.Pop<PhoneScreen>();
+        if (GameManager.Instance.player.GetButtonDown("UICancel")) {
+            ScreenManager.Instance.Pop<PhoneScreen>();
         }
     }
 
@@ -68,8 +68,8 @@ public class PhoneScreen : UIScreen {
     public void SetClip(int newClipID) {
         // Ids outside 0 to clips.Length - 1, including -1, only log a warning and keep the current
         // clip.
-        if (newClipID > -1 && newClipID < Singleton<GameManager>.Instance.selectedCharacter.clips.Length) {
-            currentClip = Singleton<GameManager>.Instance.selectedCharacter.clips[newClipID];
+        if (newClipID > -1 && newClipID < GameManager.Instance.selectedCharacter.clips.Length) {
+            currentClip = GameManager.Instance.selectedCharacter.clips[newClipID];
             LoadClip();
         } else {
             Debug.LogWarning("Invalid clip");
@@ -88,7 +88,7 @@ public class PhoneScreen : UIScreen {
             phoneScreen.Play();
             clipIsPlaying = true;
             // Setting lastCollectedClip to -1 marks the collected clip as already shown.
-            Singleton<GameManager>.Instance.gc.lastCollectedClip = -1;
+            GameManager.Instance.gc.lastCollectedClip = -1;
         }
     }
 

@@ -22,14 +22,14 @@ public class PhoneUIScreen : UIScreen {
 
         // GetAnyButtonDown already covers the button checks, so in effect any button press clicks
         // once per frame.
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UIVertical") ||
-            Singleton<GameManager>.Instance.player.GetNegativeButtonDown("UIVertical") ||
-            Singleton<GameManager>.Instance.player.GetButtonDown("UIHorizontal") ||
-            Singleton<GameManager>.Instance.player.GetNegativeButtonDown("UIHorizontal") ||
-            Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm") ||
-            Singleton<GameManager>.Instance.player.GetButtonDown("UICancel") ||
-            Singleton<GameManager>.Instance.player.GetAnyButtonDown()) {
-            Singleton<GameManager>.Instance.sfx.PlayPhoneButton();
+        if (GameManager.Instance.player.GetButtonDown("UIVertical") ||
+            GameManager.Instance.player.GetNegativeButtonDown("UIVertical") ||
+            GameManager.Instance.player.GetButtonDown("UIHorizontal") ||
+            GameManager.Instance.player.GetNegativeButtonDown("UIHorizontal") ||
+            GameManager.Instance.player.GetButtonDown("UIConfirm") ||
+            GameManager.Instance.player.GetButtonDown("UICancel") ||
+            GameManager.Instance.player.GetAnyButtonDown()) {
+            GameManager.Instance.sfx.PlayPhoneButton();
         }
     }
 

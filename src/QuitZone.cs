@@ -13,21 +13,21 @@ public class QuitZone : MonoBehaviour
         if (other.GetComponent<MovementController>() != null)
         {
             //If the game is the demo:
-            if (Singleton<GameManager>.Instance.version.demo == true)
+            if (GameManager.Instance.version.demo == true)
             {
                 // The demo ends the run, rumbles briefly, returns to rider select and resets the
                 // mode to Career.
-                Singleton<GameManager>.Instance.EndGame(false);
-                Singleton<GameManager>.Instance.DoVibration(0, 0.5f, 0.3f);
-                Singleton<GameManager>.Instance.ReturnToRiderSelect();
-                Singleton<GameManager>.Instance.SetGameMode(GameManager.GameMode.Career);
+                GameManager.Instance.EndGame(false);
+                GameManager.Instance.DoVibration(0, 0.5f, 0.3f);
+                GameManager.Instance.ReturnToRiderSelect();
+                GameManager.Instance.SetGameMode(GameManager.GameMode.Career);
             }
             //If the game is the full version.
             else
             {
-                Singleton<GameManager>.Instance.EndGame(false);
-                Singleton<GameManager>.Instance.DoVibration(0, 0.5f, 0.3f);
-                Singleton<GameManager>.Instance.ReturnToMenu();
+                GameManager.Instance.EndGame(false);
+                GameManager.Instance.DoVibration(0, 0.5f, 0.3f);
+                GameManager.Instance.ReturnToMenu();
             }
 
         }

@@ -48,19 +48,19 @@ public class RewardUnlockedScreen : PhoneUIScreen {
 
     public void OnChangeRiderButton() {
         // Goes back to rider select only in Career; other modes just play the sound.
-        if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career) {
-            Singleton<GameManager>.Instance.ReturnToRiderSelect();
+        if (GameManager.Instance.gameMode == GameManager.GameMode.Career) {
+            GameManager.Instance.ReturnToRiderSelect();
         }
-        Singleton<GameManager>.Instance.sfx.PlayMenuLevelSelect();
+        GameManager.Instance.sfx.PlayMenuLevelSelect();
     }
 
     public void OnEnableCheatsButton() {
-        Singleton<ScreenManager>.Instance.Pop<RewardUnlockedScreen>();
-        Singleton<ScreenManager>.Instance.Push<CheatListScreen>();
+        ScreenManager.Instance.Pop<RewardUnlockedScreen>();
+        ScreenManager.Instance.Push<CheatListScreen>();
     }
 
     public void OnMaybeLaterButton() {
-        Singleton<ScreenManager>.Instance.Pop<RewardUnlockedScreen>();
-        Singleton<ScreenManager>.Instance.Push<GameEndScreen>();
+        ScreenManager.Instance.Pop<RewardUnlockedScreen>();
+        ScreenManager.Instance.Push<GameEndScreen>();
     }
 }

@@ -55,7 +55,7 @@ public class RiderSaveData
         careerComplete = false;
         stats = new StatSaveData();
 
-        if (Singleton<GameManager>.Instance.version.demo == true)
+        if (GameManager.Instance.version.demo == true)
         {
             levels = new Dictionary<string, CareerLevelSaveData>()
             {
@@ -67,7 +67,7 @@ public class RiderSaveData
                 { "downtown", new CareerLevelSaveData("downtown", 999, true) }
             };
         }
-        else if (Singleton<GameManager>.Instance.version.debug == true)
+        else if (GameManager.Instance.version.debug == true)
         {
             levels = new Dictionary<string, CareerLevelSaveData>()
             {

@@ -82,9 +82,9 @@ public class RiderSelectScreen : FrontendMenuScreen {
 
     protected override void OnEnable() {
         base.OnEnable();
-        if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Free) {
+        if (GameManager.Instance.gameMode == GameManager.GameMode.Free) {
             progressPanel.SetActive(false);
-        } else if (Singleton<GameManager>.Instance.gameMode == GameManager.GameMode.Career) {
+        } else if (GameManager.Instance.gameMode == GameManager.GameMode.Career) {
             progressPanel.SetActive(true);
         }
         PopulateRiders();
@@ -106,12 +106,12 @@ public class RiderSelectScreen : FrontendMenuScreen {
     }
 
     protected override void Update() {
-        float horAxis = Singleton<GameManager>.Instance.player.GetAxis("UIHorizontal");
+        float horAxis = GameManager.Instance.player.GetAxis("UIHorizontal");
 
-        float vertAxis = Singleton<GameManager>.Instance.player.GetAxis("UIVertical");
+        float vertAxis = GameManager.Instance.player.GetAxis("UIVertical");
 
-        float lookX = Singleton<GameManager>.Instance.player.GetAxis("UILookHorizontal");
-        float lookY = Singleton<GameManager>.Instance.player.GetAxis("UILookVertical");
+        float lookX = GameManager.Instance.player.GetAxis("UILookHorizontal");
+        float lookY = GameManager.Instance.player.GetAxis("UILookVertical");
 
         if (charAnims != null) {
             charAnims.SetFloat("look-x", lookX);
@@ -135,18 +135,18 @@ public class RiderSelectScreen : FrontendMenuScreen {
             axisInUse = false;
         }
 
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UIConfirm")) {
+        if (GameManager.Instance.player.GetButtonDown("UIConfirm")) {
             OnSelectPlayer();
         }
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel")) {
+        if (GameManager.Instance.player.GetButtonDown("UICancel")) {
             OnGoBack();
         }
     }
 
     void OnGoBack() {
         codeController.ClearDirectionBuffer();
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
-        Singleton<ScreenManager>.Instance.Pop();
+        GameManager.Instance.sfx.PlayMenuBack();
+        ScreenManager.Instance.Pop();
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
     void PopulateRiders() {
         playableCharacters = new List<CharacterData>();
         headShots = new List<CharSelectHeadshot>();
-        foreach (KeyValuePair<string, RiderSaveData> rider in Singleton<GameManager>.Instance.saver.CurrentGameData.riders) {
+        foreach (KeyValuePair<string, RiderSaveData> rider in GameManager.Instance.saver.CurrentGameData.riders) {
             if (!rider.Value.riderLocked) {
                 CharacterData data = GetRiderData(rider.Key);
                 if (data != null) {
@@ -201,17 +201,17 @@ public class RiderSelectScreen : FrontendMenuScreen {
 
     public void OnSelectPlayer() {
         //Move to level select
-        Singleton<GameManager>.Instance.sfx.PlayMenuConfirm();
+        GameManager.Instance.sfx.PlayMenuConfirm();
         ClearSelectedCharacter();
         codeController.ClearDirectionBuffer();
-        Singleton<ScreenManager>.Instance.Push<LevelSelectScreen>();
+        ScreenManager.Instance.Push<LevelSelectScreen>();
     }
 
     /// <summary>
     /// Wraps from the last rider to the first.
     /// </summary>
     void SelectNextCharacter() {
-        Singleton<GameManager>.Instance.sfx.PlayMenuCharNext();
+        GameManager.Instance.sfx.PlayMenuCharNext();
         ClearSelectedCharacter();
         selectionID++;
         if (selectionID >= playableCharacters.Count) {
@@ -221,7 +221,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
     }
 
     void SelectPrevCharacter() {
-        Singleton<GameManager>.Instance.sfx.PlayMenuCharNext();
+        GameManager.Instance.sfx.PlayMenuCharNext();
         ClearSelectedCharacter();
         selectionID--;
         if (selectionID < 0) {
@@ -231,7 +231,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
     }
 
     void SelectUpCharacter() {
-        Singleton<GameManager>.Instance.sfx.PlayMenuCharNext();
+        GameManager.Instance.sfx.PlayMenuCharNext();
         ClearSelectedCharacter();
         // C# % keeps the sign, so e.g. id 2 with 10 riders gives -4, and the check below catches
         // only too-large values.
@@ -243,7 +243,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
     }
 
     void SelectDownCharacter() {
-        Singleton<GameManager>.Instance.sfx.PlayMenuCharNext();
+        GameManager.Instance.sfx.PlayMenuCharNext();
         ClearSelectedCharacter();
         // Jumps six places, wrapping: id 7 with 10 riders gives 3.
         selectionID = (selectionID + 6) % playableCharacters.Count;
@@ -261,7 +261,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
         charName.text = "";
         charBio.text = "";
         charPic.sprite = null;
-        Singleton<GameManager>.Instance.charModel = null;
+        GameManager.Instance.charModel = null;
         if (selectionID < headShots.Count) {
             headShots[selectionID].Deselect();
         }
@@ -275,12 +275,12 @@ public class RiderSelectScreen : FrontendMenuScreen {
             charId = 0;
         }
         // Sets the game's character before the UI so the selection is committed with the display.
-        Singleton<GameManager>.Instance.SetCharacter(playableCharacters[charId]);
+        GameManager.Instance.SetCharacter(playableCharacters[charId]);
         ClearSelectedCharacter();
         charName.text = playableCharacters[charId].riderName;
         charBio.text = playableCharacters[charId].bio;
         headshotName.text = playableCharacters[charId].riderName;
-        float pctRiderComplete = Singleton<GameManager>.Instance.saver.GetRiderCompletion(playableCharacters[charId]);
+        float pctRiderComplete = GameManager.Instance.saver.GetRiderCompletion(playableCharacters[charId]);
         // Completion is rounded to a whole percent, e.g. 66.7 shows as 67%.
         string progressAsString = string.Format("{0}{1}{2}", "<size=14>Goal Progress:</size>\n", pctRiderComplete.ToString("0"), "%");
         progress.text = progressAsString;
@@ -293,7 +293,7 @@ public class RiderSelectScreen : FrontendMenuScreen {
         GenerateStatPoints(statGrind, playableCharacters[charId].stats.grind);
         charPic.sprite = playableCharacters[charId].headshot;
         charModel = Instantiate(playableCharacters[charId].prefab, riderSpawn);
-        Singleton<GameManager>.Instance.charModel = charModel;
+        GameManager.Instance.charModel = charModel;
         charAnims = charModel.GetComponent<Animator>();
         if (selectionID < headShots.Count) {
             headShots[selectionID].Select();

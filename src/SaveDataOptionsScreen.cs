@@ -12,43 +12,43 @@ public class SaveDataOptionsScreen : FrontendMenuScreen {
 
     protected override void Update() {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel")) {
+        if (GameManager.Instance.player.GetButtonDown("UICancel")) {
             OnReturnButton();
         }
     }
     
     protected override void OnEnable() {
         base.OnEnable();
-        if (Singleton<GameManager>.Instance.saver.CurrentGameData != null) {
-            dataInfo.text = "game data '" + Singleton<GameManager>.Instance.saver.CurrentGameData.fileName + "' loaded";
+        if (GameManager.Instance.saver.CurrentGameData != null) {
+            dataInfo.text = "game data '" + GameManager.Instance.saver.CurrentGameData.fileName + "' loaded";
         } else {
             dataInfo.text = "no game data loaded";
         }
     }
 
     public void OnSaveButton() {
-        Singleton<GameManager>.Instance.saver.Save("main");
+        GameManager.Instance.saver.Save("main");
         // Reads CurrentGameData after saving, so it must be non-null here.
-        dataInfo.text = "game data '" + Singleton<GameManager>.Instance.saver.CurrentGameData.fileName + "' saved";
+        dataInfo.text = "game data '" + GameManager.Instance.saver.CurrentGameData.fileName + "' saved";
     }
 
     public void OnLoadButton() {
         // After loading, a null CurrentGameData means the "main" save was not found.
-        Singleton<GameManager>.Instance.saver.Load("main");
-        if (Singleton<GameManager>.Instance.saver.CurrentGameData != null) {
-            dataInfo.text = "game data '" + Singleton<GameManager>.Instance.saver.CurrentGameData.fileName + "' loaded";
+        GameManager.Instance.saver.Load("main");
+        if (GameManager.Instance.saver.CurrentGameData != null) {
+            dataInfo.text = "game data '" + GameManager.Instance.saver.CurrentGameData.fileName + "' loaded";
         } else {
             dataInfo.text = "Game Data not found";
         }
     }
     
     public void OnClearButton() {
-        Singleton<GameManager>.Instance.saver.ClearData();
+        GameManager.Instance.saver.ClearData();
         dataInfo.text = "game data reset";
     }
 
     public void OnReturnButton() {
-        Singleton<GameManager>.Instance.sfx.PlayMenuBack();
-        Singleton<ScreenManager>.Instance.Pop();
+        GameManager.Instance.sfx.PlayMenuBack();
+        ScreenManager.Instance.Pop();
     }
 }

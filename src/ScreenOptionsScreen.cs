@@ -12,14 +12,14 @@ public class ScreenOptionsScreen : PhoneUIScreen
     protected override void OnEnable()
     {
         base.OnEnable();
-        screenSizeSlider.value = Singleton<GameManager>.Instance.graphics.GetScreenSize();
+        screenSizeSlider.value = GameManager.Instance.graphics.GetScreenSize();
     }
 
     //-------------------------------------------------------
     protected override void Update()
     {
         base.Update();
-        if (Singleton<GameManager>.Instance.player.GetButtonDown("UICancel"))
+        if (GameManager.Instance.player.GetButtonDown("UICancel"))
         {
             OnReturnButton();
         }
@@ -28,7 +28,7 @@ public class ScreenOptionsScreen : PhoneUIScreen
     //-------------------------------------------------------
     public void OnReturnButton()
     {
-        Singleton<ScreenManager>.Instance.Pop();
+        ScreenManager.Instance.Pop();
     }
 
     //-------------------------------------------------------
@@ -36,6 +36,6 @@ public class ScreenOptionsScreen : PhoneUIScreen
     {
         // The controller applies the size through ScreenManager.SetScreenSize and keeps it in the
         // prefs.
-        Singleton<GameManager>.Instance.graphics.UpdateScreenSize(newVal);
+        GameManager.Instance.graphics.UpdateScreenSize(newVal);
     }
 }

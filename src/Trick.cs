@@ -46,7 +46,7 @@ public class Trick : IComboItem
             // keeps its stance label.
             if (data.StanceDependant)
             {
-                if(Singleton<GameManager>.Instance.selectedCharacter.stance == CharacterData.Stance.Regular)
+                if(GameManager.Instance.selectedCharacter.stance == CharacterData.Stance.Regular)
                 {
                     returnStr += data.DisplayNameRFF;
                 }

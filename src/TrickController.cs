@@ -229,11 +229,11 @@ public class TrickController : MonoBehaviour
 
         // Re-picks the grind trick as direction changes, only while exactly one grind button is
         // held.
-        if(Singleton<GameManager>.Instance.vc.grindL.isPressed && !Singleton<GameManager>.Instance.vc.grindR.isPressed)
+        if(GameManager.Instance.vc.grindL.isPressed && !GameManager.Instance.vc.grindR.isPressed)
         {
             UpdateGrindTrick(ButtonInput.ButtonName.GrindL);
         }
-        else if(Singleton<GameManager>.Instance.vc.grindR.isPressed && !Singleton<GameManager>.Instance.vc.grindL.isPressed)
+        else if(GameManager.Instance.vc.grindR.isPressed && !GameManager.Instance.vc.grindL.isPressed)
         {
             UpdateGrindTrick(ButtonInput.ButtonName.GrindR);
         }
