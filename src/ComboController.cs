@@ -206,18 +206,18 @@ public class ComboController : MonoBehaviour
 			bailing = false;
 		}
 
-		bool multiplier = true;
+		bool addMultiplier = true;
 
 		//lastly checking duplicates
 		if(lastComboItem is Gap) {
 			if(((Gap)lastComboItem).data == activeGap) {
-				multiplier = false;
+				addMultiplier = false;
 			}
 		}
 
 		activeCombo.Add(new Gap(activeGap, null));
-		if(multiplier) {
-			this.multiplier += 1;
+		if(addMultiplier) {
+			multiplier += 1;
 		}
 		
 		special.AddHeat(activeGap.score);

@@ -118,14 +118,14 @@ public class FidelitySelectScreen : FrontendMenuScreen
 
         // Vertex snapping is shown as "on" only when the value is exactly 1; any other value shows
         // "off".
-        string f = gfx.vertexSnapping == 1 ? "on" : "off";
-        optVertex.text = "<   " + f + "   >";
+        string vertexSnappingText = gfx.vertexSnapping == 1 ? "on" : "off";
+        optVertex.text = "<   " + vertexSnappingText + "   >";
         
         optColour.text = "<   " + gfx.colour.ToString().ToLower() + "   >";
         
         // Dithering follows the same rule: only 1 shows "on".
-        string g = gfx.dithering == 1 ? "on" : "off";
-        optDither.text = "<   " + g + "   >";
+        string ditheringText = gfx.dithering == 1 ? "on" : "off";
+        optDither.text = "<   " + ditheringText + "   >";
     }
 
     /// <summary>

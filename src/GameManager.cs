@@ -663,9 +663,9 @@ public class GameManager : Singleton<GameManager>
         sfx.UpdateSFXVolume(PlayerPrefs.GetFloat("sfxVolume", 1));
 
         // The saved value is tested against -80, so a value of -80 or below reads as muted.
-        float muteMusic = PlayerPrefs.GetFloat("musVolume", 0.7f);
-        sfx.UpdateMusicVolume(muteMusic);
-        if (muteMusic > -80)
+        float musicVolume = PlayerPrefs.GetFloat("musVolume", 0.7f);
+        sfx.UpdateMusicVolume(musicVolume);
+        if (musicVolume > -80)
         {
             sfx.musicMuted = false;
         }

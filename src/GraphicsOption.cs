@@ -28,19 +28,19 @@ public class GraphicsOption : Selectable
     {
         if (IsHighlighted(baseEvent))
         {
-            float upOrDown = GameManager.Instance.player.GetAxis("UIHorizontal");
+            float horizontal = GameManager.Instance.player.GetAxis("UIHorizontal");
             // The 0.1 dead zone and the axisInUse latch give one step per tilt; the stick must
             // come back to centre before it steps again.
-            if (Mathf.Abs(upOrDown) > 0.1f)
+            if (Mathf.Abs(horizontal) > 0.1f)
             {
                 if (!axisInUse)
                 {
                     axisInUse = true;
-                    if (upOrDown > 0f)
+                    if (horizontal > 0f)
                     {
                         NextOption();
                     }
-                    else if (upOrDown < 0f)
+                    else if (horizontal < 0f)
                     {
                         PreviousOption();
                     }

@@ -634,10 +634,10 @@ public class MovementController : MonoBehaviour {
 
             Vector3 circlePos = new Vector3( pos.x, pos.y+colOffsets[i], pos.z );
             float rayDist = col.radius + moveVelocity.magnitude*Time.deltaTime;
-            Ray groundRay = new Ray( circlePos, moveVelocity.normalized );
+            Ray wallRay = new Ray( circlePos, moveVelocity.normalized );
             foreHit = new RaycastHit();
 
-            if(Physics.Raycast( groundRay, out foreHit, rayDist, groundLayer )) {
+            if(Physics.Raycast( wallRay, out foreHit, rayDist, groundLayer )) {
                 wallPoint = foreHit.point;
                 wallNormal = foreHit.normal;
                 return true;
@@ -733,12 +733,12 @@ public class MovementController : MonoBehaviour {
             rotationLeft = Quaternion.FromToRotation(-Vector3.right, wallNormal);
         }
 
-        float dotRight = Quaternion.Angle(transform.rotation, rotationRight);
-        float dotLeft = Quaternion.Angle(transform.rotation, rotationLeft);
+        float angleRight = Quaternion.Angle(transform.rotation, rotationRight);
+        float angleLeft = Quaternion.Angle(transform.rotation, rotationLeft);
 
         Vector3 bumpNormal;
 
-        if(dotRight < dotLeft) {
+        if(angleRight < angleLeft) {
             bumpNormal = rotationRight * Vector3.forward;
             // Flattened so the rider stays upright on sloped walls.
             bumpNormal.y = 0;
@@ -982,9 +982,9 @@ public class MovementController : MonoBehaviour {
         }
 
         proVel = Vector3.Project(proVel, grindDirection);
-        Vector3 projGrindSpeed = grindDirection;
-        projGrindSpeed.y = 0;
-        grindRotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+        Vector3 projGrindDirection = grindDirection;
+        projGrindDirection.y = 0;
+        grindRotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
 
             // The turn made to line up with the rail counts toward the trick's spin.
             tc.spinTracker.AddSpin(Quaternion.Angle(transform.rotation, grindRotation));
@@ -1555,9 +1555,9 @@ public class MovementController : MonoBehaviour {
 
                 grindDirection = (grindingTo.transform.position - grindingFrom.transform.position).normalized;
                 grindPos = Vector3.Lerp( grindingFrom.transform.position, grindingTo.transform.position, segmentProgress / segmentLength );
-                Vector3 projGrindSpeed = grindDirection;
-                projGrindSpeed.y = 0;
-                grindRotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+                Vector3 projGrindDirection = grindDirection;
+                projGrindDirection.y = 0;
+                grindRotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
                 grindSparks.transform.rotation = Quaternion.LookRotation( grindDirection );
 
                 transform.position = grindPos;
@@ -1712,9 +1712,9 @@ public class MovementController : MonoBehaviour {
                     grindDirection = grindingTo.transform.position - grindingFrom.transform.position;
                     segmentLength = grindDirection.magnitude;
                     grindDirection = grindDirection.normalized;
-                    Vector3 projGrindSpeed = grindDirection;
-                    projGrindSpeed.y = 0;
-                    grindRotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+                    Vector3 projGrindDirection = grindDirection;
+                    projGrindDirection.y = 0;
+                    grindRotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
 
                     // The rider is snapped to the new start node, so any overshoot past the old
                     // node is dropped.
@@ -1751,9 +1751,9 @@ public class MovementController : MonoBehaviour {
 
     private void GrindStateExit() {
         anims.SetBool("grinding", false);
-        Vector3 projGrindSpeed = grindDirection;
-        projGrindSpeed.y = 0;
-        transform.rotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+        Vector3 projGrindDirection = grindDirection;
+        projGrindDirection.y = 0;
+        transform.rotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
 
         // Starts the dismount timer and records this grindable so the rider cannot remount it at
         // once.
@@ -1943,9 +1943,9 @@ public class MovementController : MonoBehaviour {
         anims.SetBool("backwards", backwards);
 
         velocity = Vector3.Project(velocity, grindDirection);
-        Vector3 projGrindSpeed = grindDirection;
-        projGrindSpeed.y = 0;
-        grindRotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+        Vector3 projGrindDirection = grindDirection;
+        projGrindDirection.y = 0;
+        grindRotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
         rideRotation = grindRotation;
 
         transform.rotation = grindRotation;
@@ -2170,9 +2170,9 @@ public class MovementController : MonoBehaviour {
                     grindDirection = grindingTo.transform.position - grindingFrom.transform.position;
                     segmentLength = grindDirection.magnitude;
                     grindDirection = grindDirection.normalized;
-                    Vector3 projGrindSpeed = grindDirection;
-                    projGrindSpeed.y = 0;
-                    grindRotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+                    Vector3 projGrindDirection = grindDirection;
+                    projGrindDirection.y = 0;
+                    grindRotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
 
                     grindPos = grindingFrom.transform.position;
 
@@ -2201,9 +2201,9 @@ public class MovementController : MonoBehaviour {
     private void RailRidingStateExit() {
         sfx.StopUniPedal();
         anims.SetBool("railriding", false);
-        Vector3 projGrindSpeed = grindDirection;
-        projGrindSpeed.y = 0;
-        transform.rotation = Quaternion.LookRotation( backwards ? -projGrindSpeed : projGrindSpeed );
+        Vector3 projGrindDirection = grindDirection;
+        projGrindDirection.y = 0;
+        transform.rotation = Quaternion.LookRotation( backwards ? -projGrindDirection : projGrindDirection );
 
         timeSinceDismount = 0f;
         dismount = curGrindable;
@@ -2700,14 +2700,14 @@ public class MovementController : MonoBehaviour {
 
                         sfx.PlayFootplant();
 
-                        var check = groundHit.collider.GetComponent<FootplantGapTrigger>();
-                        if(check != null) {
-                            check.Fire();
+                        var fgt = groundHit.collider.GetComponent<FootplantGapTrigger>();
+                        if(fgt != null) {
+                            fgt.Fire();
                         }
 
-                        var check1 = groundHit.collider.GetComponent<FootplantTrigger>();
-                        if(check1 != null) {
-                            check1.Fire();
+                        var ft = groundHit.collider.GetComponent<FootplantTrigger>();
+                        if(ft != null) {
+                            ft.Fire();
                         }
                 }
 
@@ -2887,21 +2887,21 @@ public class MovementController : MonoBehaviour {
             // Walltapping lasts one frame: the wall triggers fire once, then the state hands over
             // to airborne.
             if(tapCollider != null) {
-                var check = tapCollider.GetComponent<WallplantTrigger>();
-                if(check != null) {
-                    check.Trigger();
+                var wallplantTrigger = tapCollider.GetComponent<WallplantTrigger>();
+                if(wallplantTrigger != null) {
+                    wallplantTrigger.Trigger();
                 }
-                var check2 = tapCollider.GetComponent<WallGapCheckpoint>();
-                if(check2 != null) {
-                    check2.CheckpointTapped();
+                var gapCheckpoint = tapCollider.GetComponent<WallGapCheckpoint>();
+                if(gapCheckpoint != null) {
+                    gapCheckpoint.CheckpointTapped();
                 }
-                var check3 = tapCollider.GetComponent<WallGapTrigger>();
-                if(check3 != null) {
-                    check3.Fire();
+                var gapTrigger = tapCollider.GetComponent<WallGapTrigger>();
+                if(gapTrigger != null) {
+                    gapTrigger.Fire();
                 }
-                var check4 = tapCollider.GetComponent<WallplantSFX>();
-                if(check4 != null) {
-                    check4.Play();
+                var wallplantSFX = tapCollider.GetComponent<WallplantSFX>();
+                if(wallplantSFX != null) {
+                    wallplantSFX.Play();
                 }
             }
 

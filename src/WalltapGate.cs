@@ -17,15 +17,15 @@ public class WalltapGate : MonoBehaviour
     private void OnEnable()
     {
         toggler = GetComponent<ObjectToggler>();
-        WallplantTrigger.onTriggered += TutorialCoastTriggered;
+        WallplantTrigger.onTriggered += TutorialWallplantTriggered;
     }
 
     private void OnDisable()
     {
-        WallplantTrigger.onTriggered -= TutorialCoastTriggered;
+        WallplantTrigger.onTriggered -= TutorialWallplantTriggered;
     }
 
-    private void TutorialCoastTriggered(string triggerID)
+    private void TutorialWallplantTriggered(string triggerID)
     {
         if (triggerID.Contains("walltap"))
         {
