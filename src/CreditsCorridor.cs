@@ -29,9 +29,7 @@ public class CreditsCorridor : MonoBehaviour
 	{
 		// The first chunk is placed at z = -54 and stays blank; each credit line is placed one
 		// chunkOffset after the previous chunk.
-		var credit1 = Instantiate(chunkTemplate, new Vector3(0, 0, -54), Quaternion.identity);
-
-		var lastChunk = credit1;
+		var lastChunk = Instantiate(chunkTemplate, new Vector3(0, 0, -54), Quaternion.identity);
 
 		// Splits only on '\n', so a text file with CRLF line endings leaves '\r' on each line.
 		var creditLines = credits.text.Split(new char[] { '\n' });

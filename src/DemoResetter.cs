@@ -24,8 +24,7 @@ public class DemoResetter : MonoBehaviour
 
 	private void UpdateDemoResetText(float time)
 	{
-		var output = "demo resetting in " + ((int)time).ToString() + " seconds";
-		demoResetText.text = output;
+		demoResetText.text = "demo resetting in " + ((int)time).ToString() + " seconds";
 	}
 
 	public void RegisterDDOL(GameObject ddolObject)

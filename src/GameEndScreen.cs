@@ -147,8 +147,7 @@ public class GameEndScreen : PhoneUIScreen
     void UpdateDemoResetText(float time)
     {
         // The cast truncates toward zero, so 20.9 seconds displays as 20.
-        string s = "demo resetting in " + ((int)time).ToString() + " seconds";
-        demoResetText.text = s;
+        demoResetText.text = "demo resetting in " + ((int)time).ToString() + " seconds";
     }
 
     /// <summary>

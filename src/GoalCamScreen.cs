@@ -63,7 +63,7 @@ public class GoalCamScreen : PhoneUIScreen {
     }
     private void EndGame() {
         ScreenManager.Instance.Pop<GoalCamScreen>();
-        GameEndScreen ges = ScreenManager.Instance.Push<GameEndScreen>();
+        ScreenManager.Instance.Push<GameEndScreen>();
     }
 
     /// <summary>

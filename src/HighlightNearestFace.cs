@@ -109,7 +109,7 @@ public class HighlightNearestFace : MonoBehaviour
 			center.z += verts[i].z;
 		}
 
-		float div = (float)face.distinctIndices.Length;
+		float div = face.distinctIndices.Length;
 		center.x = center.x / div;
 		center.y = center.y / div;
 		center.z = center.z / div;

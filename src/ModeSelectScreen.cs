@@ -22,7 +22,6 @@ public class ModeSelectScreen : FrontendMenuScreen
     {
         base.Update();
         float hori = GameManager.Instance.player.GetAxis("UIHorizontal");
-        float vert = GameManager.Instance.player.GetAxis("UIVertical");
         // Values within 0.1 of centre count as released, so stick drift neither moves the
         // selection nor keeps the latch set.
         if (Mathf.Abs(hori) > 0.1f)

@@ -326,7 +326,6 @@ public class MovementController : MonoBehaviour {
     private void CollideAndMove() {
         Vector3 resetVel = velocity;
         Vector3 pos = transform.position;
-        Vector3 resetHoriVel = new Vector3(resetVel.x, 0f, resetVel.z);
 
         float dt = Time.deltaTime;
 
@@ -464,9 +463,8 @@ public class MovementController : MonoBehaviour {
                     // is cleared when DoAirborneState starts. Horizontal velocity is cleared and
                     // rebuilt along the new facing, and speed is zeroed.
                     if( !didWallReflection ) DoWallReflection();
-                    resetHoriVel = Vector3.zero;
-                    resetVel.x = resetHoriVel.x;
-                    resetVel.z = resetHoriVel.z;
+                    resetVel.x = 0f;
+                    resetVel.z = 0f;
 
                     Vector3 reflectVel = backwards ? -transform.forward * resetVel.magnitude : transform.forward * resetVel.magnitude;
                     resetVel.x = reflectVel.x;
@@ -1522,8 +1520,7 @@ public class MovementController : MonoBehaviour {
 
                 // The rail point keeps moving at half speed during the slide, so the rider lands
                 // ahead of the initial contact.
-                var tempPos = grindPos + grindDirection*speed*0.5f*Time.deltaTime;
-                grindPos = tempPos;
+                grindPos += grindDirection*speed*0.5f*Time.deltaTime;
                 targetPos = grindPos + transform.TransformVector(currentGrindOffset);
 
                 cc.UpdateCamera();
@@ -2019,8 +2016,7 @@ public class MovementController : MonoBehaviour {
             transform.position = Vector3.Lerp( startPos, targetPos, perc );
             if(transform.rotation != rideRotation) transform.rotation = Quaternion.RotateTowards( transform.rotation, rideRotation, grindTurnSpeed *2* Time.deltaTime );
 
-            var tempPos = grindPos + grindDirection*speed*0.5f*Time.deltaTime;
-            grindPos = tempPos;
+            grindPos += grindDirection*speed*0.5f*Time.deltaTime;
             targetPos = grindPos + transform.TransformVector(currentGrindOffset);
 
             cc.UpdateCamera();

@@ -65,7 +65,7 @@ public class MusicPlaylistScreen : PhoneUIScreen
         menuController.menuItems.Clear();
         for (int i = 0; i < GameManager.Instance.music.playlist.Length; i++)
         {
-            GameObject go = Instantiate<MusicPlaylistItem>(musicItemPrefab, playlistContent).gameObject;
+            GameObject go = Instantiate(musicItemPrefab, playlistContent).gameObject;
             MusicPlaylistItem item = go.GetComponent<MusicPlaylistItem>();
             item.Initialize(GameManager.Instance.music.playlist[i]);
             playlistItems.Add(item);

@@ -102,8 +102,7 @@ public class PauseGraphicsOptionsScreen : PhoneUIScreen
     {
         // Each setting has one label per possible value; only the label for the current value
         // stays active. A value outside the listed cases changes no labels.
-        GraphicsController.TextureMapping _mapping = gfx.mapping;    
-        switch (_mapping)
+        switch (gfx.mapping)
         {
             case GraphicsController.TextureMapping.Perspective:
                 affineText.gameObject.SetActive(false);

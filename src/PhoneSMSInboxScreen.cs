@@ -77,7 +77,7 @@ public class PhoneSMSInboxScreen : PhoneUIScreen {
             loadedSMS.Sort((SMSSaveData a, SMSSaveData b) => DateTime.Compare(b.TimeStamp, a.TimeStamp));
             int index = 0;
             foreach (SMSSaveData smsSave in loadedSMS) {
-                SMSInboxItem newItem = UnityEngine.Object.Instantiate(messagePrefab, messagesContent).GetComponent<SMSInboxItem>();
+                SMSInboxItem newItem = Instantiate(messagePrefab, messagesContent).GetComponent<SMSInboxItem>();
                 newItem.Initialize(smsSave);
                 inboxItems.Add(newItem);
                 if (!smsSave.IsRead) {

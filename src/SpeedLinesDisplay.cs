@@ -53,9 +53,7 @@ public class SpeedLinesDisplay : MonoBehaviour
     {
         if (GameManager.Instance.gameState != GameManager.GameState.Paused)
         {
-            Vector3 lc = transform.localScale;
-            lc = SpeedToScale(Mathf.Abs(GameManager.Instance.mc.speed));
-            transform.localScale = lc;
+            transform.localScale = SpeedToScale(Mathf.Abs(GameManager.Instance.mc.speed));
         }
     }
 
