@@ -117,7 +117,7 @@ public class GraphicsController : MonoBehaviour
         brightness = PlayerPrefs.GetFloat("Brightness", 0);
         contrast = PlayerPrefs.GetFloat("Contrast", defaultContrast);
         saturation = PlayerPrefs.GetFloat("Saturation", defaultSaturation);
-        screenSize = PlayerPrefs.GetFloat("ScreenSize", 1);
+        screenSize = PlayerPrefs.GetFloat("ScreenSize", defaultScreenSize);
     }
 
     /// <summary>
@@ -201,8 +201,7 @@ public class GraphicsController : MonoBehaviour
                 break;
 
             case Fidelity.Emulator:
-                // Fidelity value 0 is Console.
-                fidelity = 0;
+                fidelity = Fidelity.Console;
                 SetFidelity(fidelity);
                 break;
 

@@ -1410,15 +1410,15 @@ public class MovementController : MonoBehaviour {
             // Balance past ±1 bails; the direction number depends on the tilt side and on riding
             // backwards.
             if(coastBal > 1f) {
-                if(backwards) anims.SetInteger("bail-direction", 1);
-                else          anims.SetInteger("bail-direction", 0);
+                if(backwards) anims.SetInteger("bail-direction", (int)BailDirections.Backward);
+                else          anims.SetInteger("bail-direction", (int)BailDirections.Forward);
 
                 ChangeMoveState(MoveStates.Bailing);
                 break;
             }
             if(coastBal < -1f) {
-                if(backwards) anims.SetInteger("bail-direction", 0);
-                else          anims.SetInteger("bail-direction", 1);
+                if(backwards) anims.SetInteger("bail-direction", (int)BailDirections.Forward);
+                else          anims.SetInteger("bail-direction", (int)BailDirections.Backward);
 
                 ChangeMoveState(MoveStates.Bailing);
                 break;
@@ -1594,7 +1594,7 @@ public class MovementController : MonoBehaviour {
                     anims.SetBool( "bump", true );
                 }
                 else {
-                    anims.SetInteger("bail-direction", 0);
+                    anims.SetInteger("bail-direction", (int)BailDirections.Forward);
                     ChangeMoveState( MoveStates.Bailing );
                 }
 
@@ -1612,7 +1612,7 @@ public class MovementController : MonoBehaviour {
                     anims.SetBool( "bump", true );
                 }
                 else {
-                    anims.SetInteger("bail-direction", 0);
+                    anims.SetInteger("bail-direction", (int)BailDirections.Forward);
                     ChangeMoveState( MoveStates.Bailing );
                 }
 

@@ -266,7 +266,7 @@ public class SpecialController : MonoBehaviour
     {
         currentHeat = 0;
         potentialHeat = 0;
-        targetFOV = 60;
+        targetFOV = baseFOV;
         specialSmokeFX.Stop();
         specialFireTrailFX.Stop();
         specialFlamesFX.Stop();
