@@ -47,8 +47,6 @@ public class GoalCamScreen : PhoneUIScreen {
         origParent = sceneCam.parent;
         origCamPos = sceneCam.position;
         origCamRot = sceneCam.rotation;
-
-        gc = GameManager.Instance.gc;
     }
 
     public override void OnPop() {

@@ -87,7 +87,6 @@ public class GraphicsController : MonoBehaviour
     void Start()
     {
         Initialize();
-        Initialize();
     }
 
     void Initialize()

@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class PhoneAspectRatioRecognizer : MonoBehaviour 
 {
-    /// <summary>
-    /// Keeps a camera's render texture matched to the screen size so the phone view is not
-    /// stretched.
-    /// </summary>
     private Camera cam;
     [SerializeField]
     private RenderTexture renderTexture;
@@ -52,7 +48,6 @@ public class PhoneAspectRatioRecognizer : MonoBehaviour
 
         //turn the camera off and back on again to refresh the render texture
         cam.enabled = false;
-        // Turning the camera off and on makes it pick up the resized target texture.
         cam.enabled = true;
     }
 
