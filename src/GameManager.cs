@@ -759,14 +759,14 @@ public class GameManager : Singleton<GameManager>
         }
 
         //coast
-        int showCoastBalance = PlayerPrefs.GetInt("showCoastBalance", 1);
-        if (showCoastBalance == 0)
+        int showCoast = PlayerPrefs.GetInt("showCoastBalance", 1);
+        if (showCoast == 0)
         {
-            this.showCoastBalance = false;
+            showCoastBalance = false;
         }
-        else if (showCoastBalance == 1)
+        else if (showCoast == 1)
         {
-            this.showCoastBalance = true;
+            showCoastBalance = true;
         }
 
         int showTip = PlayerPrefs.GetInt("showTips", 1);
